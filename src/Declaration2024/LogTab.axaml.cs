@@ -1,0 +1,19 @@
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using ReactiveUI;
+using System.Reactive;
+using Avalonia.Markup.Xaml;
+
+namespace Declaration2024;
+public partial class LogTab : UserControl
+{
+    /// <summary>
+    /// Plain CLR property, not an AvaloniaProperty, so bindings cannot target it.
+    /// </summary>
+    public LogTab()
+    {
+        AvaloniaXamlLoader.Load(this);
+    }
+
+    public string LogPath { get; set; }
+}

@@ -1,0 +1,98 @@
+using Avalonia.Media;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
+using System.Diagnostics.CodeAnalysis;
+
+
+namespace Declaration2024;
+
+public class ValidateDialogWindow : Window
+{
+    internal TextBlock? TB_Message;
+    internal StackPanel? SP_Validate;
+    internal Button? BT_Warning;
+    internal Button? Button1;
+    internal StackPanel? SP_Message;
+    internal Button? ButtonNo;
+
+    private SolidColorBrush brush1 = new SolidColorBrush(Color.Parse("#D9F2DD"), 1);
+    private SolidColorBrush brush2 = new SolidColorBrush(Color.Parse("#267333"), 1);
+    public ValidateDialogWindow()
+    {
+        InitializeComponent();
+
+    }
+    public string ValidationMessage
+    {
+        set
+        {
+            // Throws if InitializeComponent did not find TB_Message.
+            TB_Message!.Text = value;
+        }
+
+    }
+
+    public bool IsWarning
+    {
+        set
+        {
+            // Only true restyles the button; false leaves its current look.
+            if (value)
+            {
+                BT_Warning!.Content = "Продолжить";
+                BT_Warning.Background = brush1;
+                BT_Warning.Foreground = brush2;
+            }
+        }
+    }
+
+
+
+    public enum ResultEnum
+    {
+        Yes,
+        No,
+        Cancel
+    }
+    public bool IsSkipped;
+    /// <summary>
+    /// Default is Yes, the first member, so closing the window without using a button reports Yes.
+    /// </summary>
+    public ResultEnum Result;
+    private void ButtonFix_Click(object? sender, RoutedEventArgs e)
+    {
+        IsSkipped = false;
+        Result = ResultEnum.Yes;
+        Close();
+    }
+    private void ButtonSkip_Click(object? sender, RoutedEventArgs e)
+    {
+        IsSkipped = true;
+        Result = ResultEnum.No;
+        Close();
+    }
+
+    private void ButtonCancel_Click(object? sender, RoutedEventArgs e)
+    {
+        // IsSkipped keeps its previous value, which is false unless set earlier.
+        Result = ResultEnum.Cancel;
+        Close();
+    }
+
+
+
+    public void InitializeComponent(bool loadXaml = true)
+    {
+        if (loadXaml)
+        {
+            AvaloniaXamlLoader.Load(this);
+        }
+        TB_Message = this.FindNameScope()?.Find<TextBlock>("TB_Message");
+        SP_Validate = this.FindNameScope()?.Find<StackPanel>("SP_Validate");
+        BT_Warning = this.FindNameScope()?.Find<Button>("BT_Warning");
+        Button1 = this.FindNameScope()?.Find<Button>("Button1");
+        SP_Message = this.FindNameScope()?.Find<StackPanel>("SP_Message");
+        ButtonNo = this.FindNameScope()?.Find<Button>("ButtonNo");
+    }
+}
