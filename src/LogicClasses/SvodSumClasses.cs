@@ -784,7 +784,7 @@ namespace LogicClasses
                 N53 = Math.Round(N43 * 0.3M, MidpointRounding.AwayFromZero);
                 N54 = Math.Round(N44 * 0.3M, MidpointRounding.AwayFromZero);
             }
-            else if (type == InputClasses.TypeDeclEnum.Main)
+            else if (type == InputClasses.TypeDeclEnum.Simple)
             {
                 if (N41 > 5000000)
                 {

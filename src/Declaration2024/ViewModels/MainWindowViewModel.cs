@@ -705,7 +705,7 @@ namespace Declaration2024.ViewModels
             _WindowService.GetIncomeTab().FindControl<TabControl>("IncomesTabControl").SelectedIndex = 0;
             var mw = _WindowService.GetMainWindow();
             mw.FindControl<TabControl>("MenuTab").SelectedIndex = 0;
-            if (value == TypeDeclEnum.Extended)
+            if (value == TypeDeclEnum.Simple)
             {
                 mw.FindControl<TabItem>("TabItem_IncomeOut").IsEnabled = false;
                 mw.FindControl<TabItem>("TabItem_PayOut").IsEnabled = true;

@@ -353,7 +353,7 @@ public class SocialDeductionsTabViewModel : ReactiveObject
             // index for both collections.
             foreach (var contrac in _contract)
             {
-                if (contrac.TypePension == PensionPayment.TypePensionList.AdditionalContributions)
+                if (contrac.TypePension == TypePensionEnum.SVNP_additional)
                 {
                     // Contributions of this type are listed under a fixed caption instead of their
                     // Name. Add and edit use the same caption.
@@ -394,13 +394,13 @@ public class SocialDeductionsTabViewModel : ReactiveObject
             var socialDeduct = declaration.SocialDeduct;
             foreach (var contract in socialDeduct.PensionPaymentsList)
             {
-                if (contract.TypePension != PensionPayment.TypePensionList.AdditionalContributions)
+                if (contract.TypePension != TypePensionEnum.SVNP_additional)
                 {
                     sumContractsOther += contract.PaymentsSum;
                 }
             }
 
-            // Contributions other than AdditionalContributions share one 150000 cap with
+            // Contributions other than SVNP_additional share one 150000 cap with
             // self-education, medical, simple pension and fitness costs. Only the part of the cap
             // left after those contracts counts, and never below zero. Example: contracts 100000
             // and costs 80000 give min(50000, 80000) = 50000; contracts 200000 give 0.
@@ -536,7 +536,7 @@ public class SocialDeductionsTabViewModel : ReactiveObject
 
         if (result != null)
         {
-            if (result.TypePension == PensionPayment.TypePensionList.AdditionalContributions)
+            if (result.TypePension == TypePensionEnum.SVNP_additional)
             {
                 ContractItems.Add("Дополнительные страховые взносы на накопительную пенсию");
             }
@@ -587,7 +587,7 @@ public class SocialDeductionsTabViewModel : ReactiveObject
             {
                 if (selectedIndex >= 0)
                 {
-                    if (result.TypePension == PensionPayment.TypePensionList.AdditionalContributions)
+                    if (result.TypePension == TypePensionEnum.SVNP_additional)
                     {
                         ContractItems[selectedIndex] = "Дополнительные страховые взносы на накопительную пенсию";
                     }
