@@ -7,6 +7,10 @@ namespace InputClasses
     /// </summary>
     public class SourseInfo
     {
+        public string Name { get; set; } // наименование (ФИО) источника выплаты
+        public string INN { get; set; } // ИНН источника
+        public string KPP { get; set; } // КПП (пусто - источник не организация)
+        public string OKTMO { get; set; } // ОКТМО источника
         public bool IsPrimaryWork { get; set; } // основное место работы
         public decimal CorpIncomeTaxSum { get; set; } // налог удержанный по ставке 13%
         public decimal CorpIncomeTaxSum15 { get; set; } // налог удержанный по ставке 15%
@@ -17,6 +21,10 @@ namespace InputClasses
 
         public SourseInfo()
         {
+            Name = string.Empty;
+            INN = string.Empty;
+            KPP = string.Empty;
+            OKTMO = string.Empty;
             IsPrimaryWork = false;
             CorpIncomeTaxSum = 0;
             CorpIncomeTaxSum15 = 0;
