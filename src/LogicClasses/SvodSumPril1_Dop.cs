@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Collections.ObjectModel;
 using InputClasses;
 
@@ -30,9 +32,25 @@ namespace LogicClasses
             Spis = new List<bmPril1DopRec>();
         }
 
+        /// <summary>
+        /// A row for each sale of real estate that carries its cadastral data; the taxable income is
+        /// the greater of the contract price and 0.7 of the cadastral value.
+        /// </summary>
         public void FormSvodSum(ObservableCollection<SourseInfo> RFSourses)
         {
             Spis.Clear();
+            foreach (SourseInfo s in RFSourses)
+            {
+                foreach (var t in s.Income13List.Select(t => (t.CadastralNumber, t.CadastralPrice, t.AgreementPrice))
+                    .Concat(s.IncomeOtherList.Select(t => (t.CadastralNumber, t.CadastralPrice, t.AgreementPrice))))
+                {
+                    if (string.IsNullOrWhiteSpace(t.CadastralNumber) || t.CadastralPrice <= 0) continue;
+                    var row = new bmPril1DopRec { KNum = t.CadastralNumber, S20 = t.CadastralPrice, S30 = t.AgreementPrice };
+                    row.S40 = Math.Round(t.CadastralPrice * 0.7M, 2, MidpointRounding.AwayFromZero);
+                    row.S50 = Math.Max(row.S30, row.S40);
+                    Spis.Add(row);
+                }
+            }
         }
 
         public void FakeList()
