@@ -875,7 +875,7 @@ namespace LogicClasses
                     case "1544":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_11 += CurIncome.IncomeSum;
+                            Doh_11 += CurIncome.IncomeRoubleSum;
                             if (CurIncome.SubtractCod == "225" || CurIncome.SubtractCod == "253") Rash_12 += CurIncome.SubtractSum;
                             if (CurIncome.SubtractCod == "233") Rash_15_Dop += CurIncome.SubtractSum;
                         }
@@ -883,14 +883,14 @@ namespace LogicClasses
                     case "1549":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_21 += CurIncome.IncomeSum;
+                            Doh_21 += CurIncome.IncomeRoubleSum;
                             Rash_22 += CurIncome.SubtractSum;
                         }
                         break;
                     case "1545":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_31 += CurIncome.IncomeSum;
+                            Doh_31 += CurIncome.IncomeRoubleSum;
                             if (CurIncome.SubtractCod == "226" || CurIncome.SubtractCod == "253") Rash_32 += CurIncome.SubtractSum;
                             if (CurIncome.SubtractCod == "234") Rash_35_Dop += CurIncome.SubtractSum;
                         }
@@ -898,49 +898,49 @@ namespace LogicClasses
                     case "1546":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_41 += CurIncome.IncomeSum;
+                            Doh_41 += CurIncome.IncomeRoubleSum;
                             Rash_42 += CurIncome.SubtractSum;
                         }
                         break;
                     case "1548":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_51 += CurIncome.IncomeSum;
+                            Doh_51 += CurIncome.IncomeRoubleSum;
                             Rash_52 += CurIncome.SubtractSum;
                         }
                         break;
                     case "1547":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_61 += CurIncome.IncomeSum;
+                            Doh_61 += CurIncome.IncomeRoubleSum;
                             Rash_62 += CurIncome.SubtractSum;
                         }
                         break;
                     case "1551":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_7_o += CurIncome.IncomeSum;
+                            Doh_7_o += CurIncome.IncomeRoubleSum;
                             Rash_7_o += CurIncome.SubtractSum;
                         }
                         break;
                     case "9551":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_7_n += CurIncome.IncomeSum;
+                            Doh_7_n += CurIncome.IncomeRoubleSum;
                             Rash_7_n += CurIncome.SubtractSum;
                         }
                         break;
                     case "1552":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_8_o += CurIncome.IncomeSum;
+                            Doh_8_o += CurIncome.IncomeRoubleSum;
                             Rash_8_o += CurIncome.SubtractSum;
                         }
                         break;
                     case "9552":
                         if ((CurIncome.SubtractCod != "0") && (CurIncome.SubtractCod != ""))
                         {
-                            Doh_8_n += CurIncome.IncomeSum;
+                            Doh_8_n += CurIncome.IncomeRoubleSum;
                             Rash_8_n += CurIncome.SubtractSum;
                         }
                         break;
