@@ -245,6 +245,7 @@ namespace LogicClasses
                         break;
                     case "10":
                         Sum_V10 += item.N70_SumDohRubl;
+                        Osv_V10 += item.N80_DohOsvob;
                         To_7_V10 += item.N_to_7;
                         break;
                     case "11":
@@ -344,7 +345,7 @@ namespace LogicClasses
                 }
                 //N160_СуммНалИсчислРФ
                 //с учетом скидки
-                item.N160_SumNalIschislRF = Math.Round((item.N70_SumDohRubl - item.N80_DohOsvob - item.SumVych) * item.Proc, MidpointRounding.AwayFromZero);
+                item.N160_SumNalIschislRF = Math.Round(Math.Max(0, item.N70_SumDohRubl - item.N80_DohOsvob - item.SumVych) * item.Proc, MidpointRounding.AwayFromZero);
 
                 //по 446 решению
                 if (item.KodDoh == "1003")
@@ -789,14 +790,12 @@ namespace LogicClasses
                 if (N41 > 5000000)
                 {
                     // Above 5000000 the rate is 13% up to the threshold (650000) and 15% on the
-                    // excess. Example: 6000000 gives 650000 + 150000 = 800000. Below the
-                    // threshold, Math.Round uses the default banker's rounding, not away from
-                    // zero.
+                    // excess. Example: 6000000 gives 650000 + 150000 = 800000.
                     N51 = 650000 + Math.Round((N41 - 5000000) * 0.15M, MidpointRounding.AwayFromZero);
                 }
                 else
                 {
-                    N51 = Math.Round(N41 * 0.13M);
+                    N51 = Math.Round(N41 * 0.13M, MidpointRounding.AwayFromZero);
                 }
                 if (N42 > 5000000)
                 {
@@ -804,7 +803,7 @@ namespace LogicClasses
                 }
                 else
                 {
-                    N52 = Math.Round(N42 * 0.13M);
+                    N52 = Math.Round(N42 * 0.13M, MidpointRounding.AwayFromZero);
                 }
                 if (N43 > 5000000)
                 {
@@ -812,7 +811,7 @@ namespace LogicClasses
                 }
                 else
                 {
-                    N53 = Math.Round(N43 * 0.13M);
+                    N53 = Math.Round(N43 * 0.13M, MidpointRounding.AwayFromZero);
                 }
                 if (N44 > 5000000)
                 {
@@ -820,7 +819,7 @@ namespace LogicClasses
                 }
                 else
                 {
-                    N54 = Math.Round(N44 * 0.13M);
+                    N54 = Math.Round(N44 * 0.13M, MidpointRounding.AwayFromZero);
                 }
             }
                 else if (type == InputClasses.TypeDeclEnum.NextYear)
@@ -838,7 +837,7 @@ namespace LogicClasses
         /// that. Example: 3000000 gives 312000 + 90000 = 402000. A negative val would give negative
         /// tax, but the callers pass bases floored at zero.
         /// </summary>
-        private decimal TakeNal(decimal val)
+        internal static decimal TakeNal(decimal val)
         {
             return Math.Round((Math.Min(val, 2400000)) * 0.13M +
                 Math.Max(0, Math.Min(val - 2400000, 2600000)) * 0.15M +
