@@ -1,0 +1,174 @@
+using System.Xml.Linq;
+using Declaration2024.ViewModels;
+using InputClasses;
+using LogicClasses;
+
+namespace Declaration2024.Tests;
+
+/// <summary>
+/// Расчет и XML декларации так, как их вызывает MainWindowViewModel.UploadXML: MakeSvodSum, затем
+/// MakeXML_1 в папку, и чтение записанного файла.
+/// </summary>
+public class CalculationTests
+{
+    private static DeclarationClass Decl(TypeDeclEnum type = TypeDeclEnum.Simple)
+    {
+        var decl = new DeclarationClass { DeclType = type, InspectionNumber = "7701" };
+        decl.PersonInfo.Fake();
+        return decl;
+    }
+
+    private static SourseInfo Employer(DeclarationClass decl, decimal monthSum, decimal tax, decimal sum15 = 0, decimal tax15 = 0)
+    {
+        var s = decl.SourseInfoList[decl.AddSourseInfo()];
+        s.Name = "ПАО Ромашка";
+        s.INN = "7707083893";
+        s.KPP = "773601001";
+        s.OKTMO = "45382000";
+        s.CorpIncomeTaxSum = tax;
+        s.CorpIncomeTaxSum15 = tax15;
+        for (byte m = 1; m <= 12; m++)
+            s.Income13List.Add(new Income13 { Month = m, IncomeCod = "2000", IncomeSum = monthSum });
+        if (sum15 > 0) s.Income15List.Add(new Income15 { Month = 12, IncomeCod = "2000", IncomeSum = sum15 });
+        return s;
+    }
+
+    private static XElement Export(DeclarationClass decl)
+    {
+        var sv = new SvodSum();
+        sv.MakeSvodSum(decl);
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+        Directory.CreateDirectory(dir);
+        try
+        {
+            string name = ExportXML.MakeXML_1(decl, sv, dir);
+            return XDocument.Load(dir + name + ".xml").Root!.Element("Документ")!;
+        }
+        finally
+        {
+            Directory.Delete(dir, true);
+        }
+    }
+
+    private static XElement Sheet(XElement doc, string vid) =>
+        doc.Element("НДФЛ3")!.Elements("НалБаза").Single(e => (string?)e.Attribute("ВидДоход") == vid);
+
+    private static string? Attr(XElement? e, string name) => (string?)e?.Attribute(name);
+
+    [Fact]
+    public void ResidentWithMedicalDeductionGetsRefund()
+    {
+        var decl = Decl();
+        Employer(decl, 100000, 156000);
+        decl.SocialDeduct.MedicalSum = 100000;
+
+        var doc = Export(decl);
+        var ndfl = doc.Element("НДФЛ3")!;
+        var s10 = Sheet(doc, "10");
+        Assert.Equal("1200000.00", Attr(s10.Element("РасчНалБаза"), "СумДох"));
+        Assert.Equal("100000.00", Attr(s10.Element("РасчНалБаза"), "СумНалВыч"));
+        Assert.Equal("1100000.00", Attr(s10.Element("РасчНалБаза"), "НалБаза"));
+        Assert.Equal("143000", Attr(s10.Element("РасчНалПУ"), "Исчисл"));
+        Assert.Equal("156000", Attr(s10.Element("РасчНалПУ"), "Удерж"));
+        Assert.Equal("13000", Attr(s10.Element("РасчНалПУ"), "ПодлВозв"));
+        Assert.Equal("0", Attr(s10.Element("РасчНалПУ"), "ПодлУпл"));
+
+        var r1 = Assert.Single(ndfl.Element("СумНалПу")!.Elements("СумНалПуИскл227"));
+        Assert.Equal("18210102010011000110", Attr(r1, "КБК"));
+        Assert.Equal("45382000", Attr(r1, "ОКТМО"));
+        Assert.Equal("13000", Attr(r1, "ПодлВозв"));
+
+        var p1 = Assert.Single(ndfl.Elements("ДоходИстРФ"));
+        Assert.Equal(("10", "13", "1200000.00", "156000"), (Attr(p1, "ВидДоход"), Attr(p1, "Ставка"), Attr(p1, "Доход"), Attr(p1, "НалУдерж")));
+        Assert.Equal(("7707083893", "773601001"), (Attr(p1.Element("ИстЮЛ"), "ИННЮЛ"), Attr(p1.Element("ИстЮЛ"), "КПП")));
+
+        var p5 = ndfl.Element("ВычСтандСоц")!;
+        Assert.Equal("100000.00", Attr(p5, "ВычСтандСоц"));
+        Assert.Equal("100000.00", Attr(p5.Element("РасчВычСоц219.2"), "СумМедУсл"));
+        Assert.Null(ndfl.Element("ЗаявРаспДС"));
+    }
+
+    [Fact]
+    public void SalaryAboveFiveMillionIsTaxedAtFifteenPercentAboveIt()
+    {
+        var decl = Decl();
+        // агент удержал с дохода сверх 5 млн. только 13%, доплата 2% идет по КБК 15%-ной части
+        Employer(decl, 5000000m / 12, 650000, 1000000, 130000);
+
+        var doc = Export(decl);
+        var s10 = Sheet(doc, "10");
+        Assert.Equal("6000000.00", Attr(s10.Element("РасчНалБаза"), "НалБаза"));
+        Assert.Equal("5000000.00", Attr(s10.Element("РасчНалБаза"), "НалБаза2.1.224"));
+        Assert.Equal("1000000.00", Attr(s10.Element("РасчНалБаза"), "НалБаза3.1.224"));
+        Assert.Equal("800000", Attr(s10.Element("РасчНалПУ"), "Исчисл"));
+        Assert.Equal("20000", Attr(s10.Element("РасчНалПУ"), "ПодлУпл"));
+
+        var r1 = Assert.Single(doc.Element("НДФЛ3")!.Element("СумНалПу")!.Elements("СумНалПуИскл227"));
+        Assert.Equal(("18210102080011000110", "20000"), (Attr(r1, "КБК"), Attr(r1, "ПодлУпл")));
+        Assert.Equal(["13", "15"], doc.Element("НДФЛ3")!.Elements("ДоходИстРФ").Select(e => Attr(e, "Ставка")));
+    }
+
+    [Fact]
+    public void NonResidentIsTaxedAtThirtyPercent()
+    {
+        var decl = Decl(TypeDeclEnum.NeRez);
+        Employer(decl, 100000, 156000);
+
+        var doc = Export(decl);
+        Assert.Equal("2", Attr(doc.Element("СвНП")!.Element("НПФЛ3"), "Статус"));
+        var s20 = Sheet(doc, "20");
+        Assert.Equal("1200000.00", Attr(s20.Element("РасчНалБаза"), "НалБаза"));
+        Assert.Equal("360000", Attr(s20.Element("РасчНалПУ"), "Исчисл"));
+        Assert.Equal("204000", Attr(s20.Element("РасчНалПУ"), "ПодлУпл"));
+        Assert.Equal("30", Attr(doc.Element("НДФЛ3")!.Element("ДоходИстРФ"), "Ставка"));
+        var r1 = Assert.Single(doc.Element("НДФЛ3")!.Element("СумНалПу")!.Elements("СумНалПуИскл227"));
+        Assert.Equal(("18210102030011000110", "204000"), (Attr(r1, "КБК"), Attr(r1, "ПодлУпл")));
+    }
+
+    [Fact]
+    public void NextYearReturnWithBusinessOnlyUsesTheScaleOf2025()
+    {
+        var decl = Decl(TypeDeclEnum.NextYear);
+        var b = decl.Business.BusinessIncomeList[decl.Business.AddBusiness()];
+        b.IncomeSum = 3000000;
+        b.ExpenseSum = 400000;
+        b.IncomeSumKv1 = b.IncomeSumKv2 = b.IncomeSumKv3 = b.IncomeSumKv4 = 750000;
+        b.ExpenseSumKv1 = b.ExpenseSumKv2 = b.ExpenseSumKv3 = b.ExpenseSumKv4 = 100000;
+
+        var doc = Export(decl);
+        Assert.Equal(("86", "2025"), (Attr(doc, "Период"), Attr(doc, "ОтчетГод")));
+        var s7 = Assert.Single(doc.Element("НДФЛ3")!.Elements("НалБаза"));
+        Assert.Equal("07", Attr(s7, "ВидДоход"));
+        Assert.Equal("400000.00", Attr(s7.Element("РасчНалБаза"), "СумНалВыч"));
+        Assert.Equal("2600000.00", Attr(s7.Element("РасчНалБаза"), "НалБаза"));
+        // 13% с 2,4 млн. и 15% с 200 тыс.
+        Assert.Equal("342000", Attr(s7.Element("РасчНалПУ"), "Исчисл"));
+        var sum = doc.Element("НДФЛ3")!.Element("СумНалПу")!;
+        Assert.Empty(sum.Elements("СумНалПуИскл227"));
+        Assert.Equal("18210102020011000110", Attr(sum.Element("СумНалПу227"), "КБК"));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void RefundApplicationIsWrittenOnlyWhenAsked(bool asked)
+    {
+        var decl = Decl();
+        Employer(decl, 100000, 156000);
+        decl.SocialDeduct.MedicalSum = 100000;
+        decl.BIK = "044525225";
+        decl.AccountType = TypeBankAccount.running;
+        decl.AccountNumber = "40817810000000000001";
+        if (asked) decl.ContentSet |= ContentTypeEnum.Account;
+
+        var app = Export(decl).Element("НДФЛ3")!.Element("ЗаявРаспДС");
+        if (!asked)
+        {
+            Assert.Null(app);
+            return;
+        }
+        Assert.Equal("13000.00", Attr(app, "Сумма"));
+        Assert.Equal(("044525225", "02", "40817810000000000001"),
+            (Attr(app!.Element("СвСчБанк"), "БИК"), Attr(app.Element("СвСчБанк"), "ВидСч"), Attr(app.Element("СвСчБанк"), "НомСч")));
+    }
+}
