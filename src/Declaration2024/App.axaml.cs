@@ -45,55 +45,68 @@ namespace Declaration2024
 
             var conditionViewModel = new ConditionTabViewModel(
                 provider.GetRequiredService<IService>(), mainViewModel, provider.GetRequiredService<IWindowService>());
-            var conditionView = new ConditionTabView { DataContext = conditionViewModel };
+            var conditionView = mainWindow.ConditionView;
+            conditionView.DataContext = conditionViewModel;
 
             var incomeOutViewModel = new IncomeOutTabViewModel(
                 provider.GetRequiredService<IService>(), mainViewModel, mainWindow, provider.GetRequiredService<IWindowService>());
-            var incomeOutView = new IncomeOutTab { DataContext = incomeOutViewModel };
+            var incomeOutView = mainWindow.IncomeOutView;
+            incomeOutView.DataContext = incomeOutViewModel;
 
             var incomeViewModel = new IncomeTabViewModel(
                 provider.GetRequiredService<IService>(), provider.GetRequiredService<IWindowService>());
-            var incomeView = new IncomeTab { DataContext = incomeViewModel };
+            var incomeView = mainWindow.IncomeView;
+            incomeView.DataContext = incomeViewModel;
 
             var personInfoViewModel = new PersonInfoTabViewModel(
                 provider.GetRequiredService<IService>(), provider.GetRequiredService<IWindowService>());
-            var personInfoView = new PersonInfoTab { DataContext = personInfoViewModel };
+            var personInfoView = mainWindow.PersonInfoView;
+            personInfoView.DataContext = personInfoViewModel;
 
             var socialViewModel = new SocialDeductionsTabViewModel(
                 provider.GetRequiredService<IWindowService>(), provider.GetRequiredService<IService>(), mainViewModel, mainWindow);
-            var socialView = new SocialDeductionsTabView { DataContext = socialViewModel };
+            var socialView = mainWindow.SocialView;
+            socialView.DataContext = socialViewModel;
 
             var standartViewModel = new StandartDeductionsTabViewModel(
                 provider.GetRequiredService<IWindowService>(), provider.GetRequiredService<IService>(), mainViewModel, mainWindow);
-            var standartView = new StandartDeductionsTabView { DataContext = standartViewModel };
+            var standartView = mainWindow.StandartView;
+            standartView.DataContext = standartViewModel;
 
             var investViewModel = new InvestDeductionsTabViewModel(
                 provider.GetRequiredService<IService>(), mainViewModel, mainWindow);
-            var investView = new InvestDeductionsTabView { DataContext = investViewModel };
+            var investView = mainWindow.InvestView;
+            investView.DataContext = investViewModel;
 
             var longTermViewModel = new LongTermDeductionsTabViewModel(
                 provider.GetRequiredService<IService>(), mainViewModel, mainWindow);
-            var longTermView = new LongTermDeductionsTabView { DataContext = longTermViewModel };
+            var longTermView = mainWindow.LongTermView;
+            longTermView.DataContext = longTermViewModel;
 
             var cbViewModel = new CBDeductionsTabViewModel(
                 provider.GetRequiredService<IService>(), mainViewModel, mainWindow);
-            var cbView = new CBDeductionsTabView { DataContext = cbViewModel };
+            var cbView = mainWindow.CBView;
+            cbView.DataContext = cbViewModel;
 
             var bankViewModel = new BankTabViewModel(
                 provider.GetRequiredService<IService>(), provider.GetRequiredService<IWindowService>());
-            var bankView = new BankTabView { DataContext = bankViewModel };
+            var bankView = mainWindow.BankView;
+            bankView.DataContext = bankViewModel;
 
             var xmlModel = new XmlTabModel(
                 provider.GetRequiredService<IWindowService>(), provider.GetRequiredService<IService>());
-            var xmlView = new XmlTab { DataContext = xmlModel };
+            var xmlView = mainWindow.XmlView;
+            xmlView.DataContext = xmlModel;
 
             var constructionViewModel = new ConstructionDeductionsTabViewModel(
                 provider.GetRequiredService<IService>(), mainViewModel, mainWindow, provider.GetRequiredService<IWindowService>());
-            var constructionView = new ConstructionDeductionsTabView { DataContext = constructionViewModel };
+            var constructionView = mainWindow.ConstructionView;
+            constructionView.DataContext = constructionViewModel;
 
             var businessViewModel = new BusinessTabViewModel(
                 provider.GetRequiredService<IService>(), provider.GetRequiredService<IWindowService>());
-            var businessView = new BusinessTabView { DataContext = businessViewModel };
+            var businessView = mainWindow.BusinessView;
+            businessView.DataContext = businessViewModel;
 
             // The tab view models above receive mainViewModel before any of these properties are
             // assigned, so their constructors must not read the tab properties of mainViewModel,

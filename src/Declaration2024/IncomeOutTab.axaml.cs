@@ -5,6 +5,15 @@ using System;
 using Declaration2024.Utilities;
 using Declaration2024.Models;
 using Declaration2024.ViewModels;
+using System.Formats.Tar;
+using Avalonia;
+using Avalonia.Data;
+using Avalonia.Data.Core;
+using Avalonia.Data.Core.Plugins;
+using Avalonia.Interactivity;
+using DynamicData;
+using Tmds.DBus.Protocol;
+using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace Declaration2024
 {
@@ -12,7 +21,12 @@ namespace Declaration2024
     {
         private DateTime _startdate = new DateTime(2024, 1, 1);
 
-        public IncomeOutTab() => InitializeComponent();
+        public IncomeOutTab()
+        {
+            // Must run first: named controls and the XAML event handlers are hooked up only after this
+            // call.
+            InitializeComponent();
+        }
 
         private void InitializeComponent()
         {
@@ -91,6 +105,15 @@ namespace Declaration2024
                 ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 12, 2, IncomeOutTabViewModel._maxSum);
             else
                 ControlHandlers.HandleNumericUpDownKeyDown(sender, e);
+        }
+
+        private static Control BuildTestTextBlock()
+        {
+            var textBlock = new TextBlock();
+            // Path resolves against the DataContext inherited once the block is attached.
+            textBlock.Bind(TextBlock.TextProperty, new Binding("TestText"));
+
+            return textBlock;
         }
     }
 }

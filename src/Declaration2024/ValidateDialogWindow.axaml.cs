@@ -7,15 +7,8 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace Declaration2024;
 
-public class ValidateDialogWindow : Window
+public partial class ValidateDialogWindow : Window
 {
-    internal TextBlock? TB_Message;
-    internal StackPanel? SP_Validate;
-    internal Button? BT_Warning;
-    internal Button? Button1;
-    internal StackPanel? SP_Message;
-    internal Button? ButtonNo;
-
     private SolidColorBrush brush1 = new SolidColorBrush(Color.Parse("#D9F2DD"), 1);
     private SolidColorBrush brush2 = new SolidColorBrush(Color.Parse("#267333"), 1);
     public ValidateDialogWindow()
@@ -78,21 +71,5 @@ public class ValidateDialogWindow : Window
         // IsSkipped keeps its previous value, which is false unless set earlier.
         Result = ResultEnum.Cancel;
         Close();
-    }
-
-
-
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml)
-        {
-            AvaloniaXamlLoader.Load(this);
-        }
-        TB_Message = this.FindNameScope()?.Find<TextBlock>("TB_Message");
-        SP_Validate = this.FindNameScope()?.Find<StackPanel>("SP_Validate");
-        BT_Warning = this.FindNameScope()?.Find<Button>("BT_Warning");
-        Button1 = this.FindNameScope()?.Find<Button>("Button1");
-        SP_Message = this.FindNameScope()?.Find<StackPanel>("SP_Message");
-        ButtonNo = this.FindNameScope()?.Find<Button>("ButtonNo");
     }
 }

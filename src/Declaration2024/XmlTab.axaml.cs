@@ -1,8 +1,13 @@
+#pragma warning disable IL2070
 using Avalonia.Controls;
 using Avalonia.Input;
 using Avalonia.Interactivity;
 using Declaration2024.Utilities;
 using System;
+using Avalonia;
+using Avalonia.Controls.Templates;
+using Avalonia.Data;
+using Avalonia.Media;
 
 namespace Declaration2024
 {
@@ -14,6 +19,22 @@ namespace Declaration2024
         private readonly DateTime _minSpr = new DateTime(2024, 1, 1);
         private readonly DateTime _minBirth = new DateTime(1900, 1, 1);
         private readonly DateTime _minDoc = new DateTime(1990, 1, 1);
+
+        /// <summary>
+        /// Builds a fresh TextBlock for each item.
+        /// </summary>
+        public static readonly FuncDataTemplate<object> LineTemplate = new((_, _) =>
+        {
+            var textBlock = new TextBlock
+            {
+                Margin = new Thickness(2, 2, 2, 2),
+                TextWrapping = TextWrapping.NoWrap
+            };
+            // A path-less Binding shows the item itself, its DataContext, as text.
+            textBlock.Bind(TextBlock.TextProperty, new Binding());
+            return textBlock;
+        });
+
         public XmlTab()
         {
             InitializeComponent();

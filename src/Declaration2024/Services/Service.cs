@@ -1,4 +1,4 @@
-using Declaration2024.InputClasses;
+using InputClasses;
 
 namespace Declaration2024.Services
 {

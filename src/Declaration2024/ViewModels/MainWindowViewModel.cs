@@ -13,18 +13,15 @@ using System.Reactive;
 using System.Text;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Declaration2024.InputClasses;
+using InputClasses;
 using Declaration2024.ViewModels;
-using AuxiliaryClasses;
 using System.Runtime.InteropServices;
-using Declaration2024.LogicClasses;
+using LogicClasses;
 using System.Diagnostics;
 using Avalonia.Threading;
-using Declaration2024.DocumentData;
 using Avalonia.Collections;
 using System.Xml;
 using Declaration2024.Views.Dialogs;
-using Declaration2024.DocumentData.BusinessInDeclaration;
 using Declaration2024.ViewModels.DialogViewModels;
 using Avalonia.Controls.Presenters;
 
@@ -374,11 +371,11 @@ namespace Declaration2024.ViewModels
                 if (BusinessTabViewModel.BusinessIncomes.Count > 0)
                     BusinessTabViewModel.SaveBusinessIncome(BusinessTabViewModel.BusinessIncomeSelectedIndex);
 
-                var saveDlg = new SaveFileDialog();
+                var saveDlg = new FilePickerSaveOptions();
                 saveDlg.DefaultExtension = "de4";
-                saveDlg.Filters = new List<FileDialogFilter>() { new FileDialogFilter() { Name = "Declaration Files", Extensions = new List<string>() { "de4" } } };
+                saveDlg.FileTypeChoices = new List<FilePickerFileType>() { new FilePickerFileType("Declaration Files") { Patterns = new List<string>() { "*.de4" } } };
 
-                var result = await saveDlg.ShowAsync(mainWindow);
+                var result = (await mainWindow.StorageProvider.SaveFilePickerAsync(saveDlg))?.TryGetLocalPath();
 
                 // A cancelled dialog returns null, and nothing is written.
                 if (result != null && !string.IsNullOrEmpty(result))
@@ -423,11 +420,11 @@ namespace Declaration2024.ViewModels
         {
             try
             {
-                var loadDlg = new OpenFileDialog();
-                loadDlg.Filters = new List<FileDialogFilter>() { new FileDialogFilter() { Name = "Declaration Files (*.de4)", Extensions = new List<string>() { "de4" } } };
+                var loadDlg = new FilePickerOpenOptions();
+                loadDlg.FileTypeFilter = new List<FilePickerFileType>() { new FilePickerFileType("Declaration Files (*.de4)") { Patterns = new List<string>() { "*.de4" } } };
 
                 MainWindow mainWindow = _WindowService.GetMainWindow();
-                var result = await loadDlg.ShowAsync(mainWindow);
+                var result = (await mainWindow.StorageProvider.OpenFilePickerAsync(loadDlg)).Select(file => file.TryGetLocalPath()).ToArray();
 
                 DeserializeFileAndLoadAsync(result[0]);
 

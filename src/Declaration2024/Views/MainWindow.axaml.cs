@@ -5,6 +5,26 @@ using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 using Declaration2024.Services;
 using Avalonia.Interactivity;
+using Avalonia;
+using Avalonia.Layout;
+using Avalonia.Media;
+using Avalonia.Media.Imaging;
+using Avalonia.Platform;
+using System.Drawing.Printing;
+using System.Text.Json;
+using Avalonia.Controls.Platform;
+using Avalonia.Controls.Templates;
+using Avalonia.Input.Platform;
+using ReactiveUI;
+using System.IO;
+using Declaration2024.ViewModels;
+using MsBox.Avalonia;
+using MsBox.Avalonia.Enums;
+using MsBox.Avalonia.Models;
+using static System.Formats.Asn1.AsnWriter;
+using Avalonia.Data;
+using Declaration2024.Models;
+using Avalonia.Media.Immutable;
 
 namespace Declaration2024.Views
 {
@@ -19,12 +39,13 @@ namespace Declaration2024.Views
         public bool Close_Accepted;
         public MainWindow()
         {
+            InitializeComponent();
+            MostPopularNotification = new MostPopularNotification();
         }
 
-        public MainWindow(IWindowService windowService)
+        public MainWindow(IWindowService windowService) : this()
         {
             _windowService = windowService;
-            InitializeComponent();
         }
 
         //Функция делает объект доступным
@@ -255,6 +276,201 @@ namespace Declaration2024.Views
                     }
                 }
             }
+        }
+
+        private static Control BuildConditionsHeader()
+        {
+            return CreateSectionHeader("avares://Declaration2024/Assets/Frame 28.png", "Задание условий", true);
+        }
+
+        private static Control BuildDeclarantHeader()
+        {
+            return CreateSectionHeader("avares://Declaration2024/Assets/Frame 38.png", "Сведения о декларанте", false);
+        }
+
+        private static Control BuildDomesticIncomeHeader()
+        {
+            return CreateSectionHeader("avares://Declaration2024/Assets/Frame 62.png", "Доходы, полученные в РФ", false);
+        }
+
+        private static Control BuildForeignIncomeHeader()
+        {
+            return CreateSectionHeader("avares://Declaration2024/Assets/Frame 278.png", "Доходы за пределами РФ", false);
+        }
+
+        private static Control BuildEntrepreneursHeader()
+        {
+            return CreateSectionHeader("avares://Declaration2024/Assets/Frame 65.png", "Предприниматели", false);
+        }
+
+        /// <summary>
+        /// Each call builds a new control tree, and an Avalonia control can have only one parent,
+        /// so one header result cannot be placed in two spots.
+        /// </summary>
+        private static Control CreateSectionHeader(string iconUri, string title, bool transparentBackground)
+        {
+            var panel = new StackPanel
+            {
+                Orientation = Orientation.Horizontal
+            };
+            // A Transparent brush, unlike the default null background, makes the panel's empty
+            // area hit-testable. Only the conditions header asks for this.
+            if (transparentBackground)
+            {
+                panel.Background = Brushes.Transparent;
+            }
+
+            // AssetLoader.Open throws if the avares URI names no packed asset, so renaming a file
+            // under Assets breaks its header.
+            panel.Children.Add(new Image
+            {
+                Source = new Bitmap(AssetLoader.Open(new Uri(iconUri))),
+                Width = 40,
+                Height = 40,
+                Margin = new Thickness(5)
+            });
+
+            var text = new TextBlock
+            {
+                Text = title,
+                VerticalAlignment = VerticalAlignment.Center,
+                Margin = new Thickness(5)
+            };
+            if (transparentBackground)
+            {
+                text.Background = Brushes.Transparent;
+            }
+            panel.Children.Add(text);
+
+            return new Border
+            {
+                Child = panel
+            };
+        }
+
+        /// <summary>
+        /// Plain Border with no background or rounding, unlike the deduction cards below.
+        /// </summary>
+        private static Control CreateDeductionsHeader()
+        {
+            return CreateHeader(new Border(), "avares://Declaration2024/Assets/Frame 86.png", 40, new Thickness(5), "Вычеты");
+        }
+
+        private static Control CreatePropertyHeader()
+        {
+            // Only the first card has a 15 left margin; the rest use 5, so adjacent cards sit 10
+            // apart.
+            return CreateHeader(CreateCard(new Thickness(15, 15, 5, 15)), "avares://Declaration2024/Assets/Component 1.png", 30, new Thickness(5), "Имущественный");
+        }
+
+        private static Control CreateSocialHeader()
+        {
+            return CreateHeader(CreateCard(new Thickness(5, 15, 5, 15)), "avares://Declaration2024/Assets/4.png", 34, new Thickness(5), "Социальные");
+        }
+
+        private static Control CreateStandardHeader()
+        {
+            // Right icon margin 0 puts this caption closer to its icon.
+            return CreateHeader(CreateCard(new Thickness(5, 15, 5, 15)), "avares://Declaration2024/Assets/Frame 159.png", 28, new Thickness(5, 5, 0, 5), "Стандартные");
+        }
+
+        private static Control CreateInvestmentHeader()
+        {
+            return CreateHeader(CreateCard(new Thickness(5, 15, 5, 15)), "avares://Declaration2024/Assets/3.png", 25, new Thickness(5), "Инвестиционные");
+        }
+
+        private static Border CreateCard(Thickness margin)
+        {
+            return new Border
+            {
+                CornerRadius = new CornerRadius(20),
+                Margin = margin,
+                Background = Brushes.White
+            };
+        }
+
+        /// <summary>
+        /// Returns the same Border it was given, now holding an icon and caption side by side; any
+        /// existing child is replaced.
+        /// </summary>
+        private static Border CreateHeader(Border border, string imageUri, double imageSize, Thickness imageMargin, string text)
+        {
+            var panel = new StackPanel { Orientation = Orientation.Horizontal };
+            // AssetLoader.Open throws if the avares URI names no embedded asset, so a renamed or
+            // missing image fails here when the header is built, not later at render time.
+            panel.Children.Add(new Image
+            {
+                Source = new Bitmap(AssetLoader.Open(new Uri(imageUri))),
+                Width = imageSize,
+                Height = imageSize,
+                Margin = imageMargin
+            });
+            panel.Children.Add(new TextBlock
+            {
+                Text = text,
+                VerticalAlignment = VerticalAlignment.Center,
+                Margin = new Thickness(5)
+            });
+            border.Child = panel;
+            return border;
+        }
+
+        MostPopularNotification? MostPopularNotification;
+
+        /// <summary>
+        /// Each template builds fresh controls on every call, because an Avalonia control can have only
+        /// one parent and so cannot be shared between headers.
+        /// </summary>
+        private static readonly FuncTemplate<Control> LongTermAssetsHeaderTemplate =
+            new(() => CreateSectionHeader("avares://Declaration2024/Assets/Frame 348.png", 30d, "Долгосрочные", true));
+
+        private static readonly FuncTemplate<Control> SecuritiesHeaderTemplate =
+            new(() => CreateSectionHeader("avares://Declaration2024/Assets/2.png", 32d, "ЦБ", true));
+
+        private static readonly FuncTemplate<Control> TaxRefundHeaderTemplate =
+            new(() => CreateSectionHeader("avares://Declaration2024/Assets/Icon File.png", 40d, "Возврат налога", false));
+
+        private static readonly FuncTemplate<Control> CertificatesHeaderTemplate =
+            new(() => CreateSectionHeader("avares://Declaration2024/Assets/Icon XML.png", 40d, "Подготовка справок", false));
+
+        /// <summary>
+        /// Only rounded headers get the white background, corner radius and outer margin; the others
+        /// are a bare Border around the same icon-and-caption row.
+        /// </summary>
+        private static Control CreateSectionHeader(string imagePath, double imageSize, string text, bool rounded)
+        {
+            var border = new Border();
+            if (rounded)
+            {
+                border.CornerRadius = new CornerRadius(20);
+                border.Margin = new Thickness(5, 15, 5, 15);
+                border.Background = new ImmutableSolidColorBrush(Colors.White);
+            }
+
+            var panel = new StackPanel
+            {
+                Orientation = Orientation.Horizontal
+            };
+
+            // The asset is opened when a template is built, not at startup, so a wrong path fails only
+            // when that header is first shown.
+            panel.Children.Add(new Image
+            {
+                Source = new Bitmap(AssetLoader.Open(new Uri(imagePath))),
+                Width = imageSize,
+                Height = imageSize,
+                Margin = new Thickness(5)
+            });
+
+            panel.Children.Add(new TextBlock
+            {
+                Text = text,
+                VerticalAlignment = VerticalAlignment.Center,
+                Margin = new Thickness(5)
+            });
+
+            border.Child = panel;
+            return border;
         }
     }
 }

@@ -5,8 +5,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using static Declaration2024.Models.CodeReference;
-using InputClasses = Declaration2024.Models.Inputs.InputClasses;
 
 namespace Declaration2024.ViewModels.DialogViewModels
 {

@@ -6,7 +6,6 @@ using Avalonia.Controls;
 using Avalonia.Interactivity;
 using ReactiveUI;
 using InputClasses;
-using Declaration2024.Editors;
 using MathFunc;
 
 namespace Declaration2024.ViewModels.DialogViewModels;

@@ -1,7 +1,5 @@
 using Avalonia.Controls;
-using Declaration2024.Container;
 using Declaration2024.input_classes;
-using Declaration2024.Resourses;
 using Declaration2024.Views.Dialogs;
 using InputClasses;
 using ReactiveUI;

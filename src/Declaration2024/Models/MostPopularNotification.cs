@@ -1,0 +1,6 @@
+namespace Declaration2024.Models
+{
+    public class MostPopularNotification
+    {
+    }
+}

@@ -1,8 +1,0 @@
-using Avalonia.Controls;
-
-namespace Declaration2024.Views
-{
-    public partial class MainWindow : Window
-    {
-    }
-}
