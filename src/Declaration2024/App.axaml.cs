@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Avalonia;
 using Avalonia.Controls;
@@ -18,6 +19,7 @@ namespace Declaration2024
     public class App : Application
     {
         private MainWindowViewModel _mainWindowViewModel;
+        private string[] _args = [];
 
         public override void Initialize()
         {
@@ -156,7 +158,7 @@ namespace Declaration2024
             windowService.SetBusinessTabView(businessView);
             windowService.SetBusinessTabViewModel(businessViewModel);
 
-            // Set before Startup is subscribed, because OnStartup reads this field when it handles
+            // Set before Opened is subscribed, because OnOpened reads this field when it handles
             // a file passed on the command line.
             _mainWindowViewModel = mainViewModel;
 
@@ -164,21 +166,24 @@ namespace Declaration2024
             if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
             {
                 desktop.MainWindow = mainWindow;
-                // Command-line arguments reach the app only through this event, so opening a saved
-                // return depends on the classic desktop lifetime.
-                desktop.Startup += OnStartup;
+                // Command-line arguments reach the app only through this lifetime, so opening a
+                // saved return depends on it. The file is opened once the window is open, because
+                // the load's error dialogs need the window as a visible owner.
+                _args = desktop.Args ?? [];
+                mainWindow.Opened += OnOpened;
             }
 
             base.OnFrameworkInitializationCompleted();
         }
 
-        private void OnStartup(object sender, ControlledApplicationLifetimeStartupEventArgs e)
+        private void OnOpened(object? sender, EventArgs e)
         {
+            ((Window)sender!).Opened -= OnOpened;
             // Only the first argument is treated as a file to open, and any further arguments are
             // ignored. With no arguments the window opens empty.
-            if (e.Args.Length != 0)
+            if (_args.Length != 0)
             {
-                string filePath = e.Args[0];
+                string filePath = _args[0];
                 // The file path comes straight from the command line and is passed as given. The
                 // load call is not awaited, so the title change below runs without waiting for it.
                 _mainWindowViewModel.DeserializeFileAndLoadAsync(filePath);
