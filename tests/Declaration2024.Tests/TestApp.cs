@@ -1,6 +1,7 @@
 using System.Reflection;
 using Avalonia;
 using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Dialogs;
 using Avalonia.Headless;
 using Declaration2024.Services;
 using Declaration2024.Views;
@@ -10,12 +11,13 @@ using Declaration2024.Views;
 namespace Declaration2024.Tests;
 
 /// <summary>
-/// The program's app builder, headless; Start joins App as Program does.
+/// The program's app builder, headless; Start joins App as Program does. File and folder pickers
+/// are Avalonia's managed ones, which a test can answer (headless has none of its own).
 /// </summary>
 public static class TestApp
 {
     public static AppBuilder BuildAvaloniaApp() =>
-        Program.BuildAvaloniaApp().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        Program.BuildAvaloniaApp().UseHeadless(new AvaloniaHeadlessPlatformOptions()).UseManagedSystemDialogs();
 
     /// <summary>
     /// Runs App's start-up under a classic desktop lifetime with args, as
