@@ -33,7 +33,7 @@ public class CalculationTests
         return s;
     }
 
-    private static XElement Export(DeclarationClass decl)
+    internal static XElement Export(DeclarationClass decl)
     {
         var sv = new SvodSum();
         sv.MakeSvodSum(decl);
