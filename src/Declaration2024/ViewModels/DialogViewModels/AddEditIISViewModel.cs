@@ -284,13 +284,14 @@ public class AddEditIISViewModel : ReactiveObject
             {
                 _window.FindControl<Control>("ContractNum")?.Focus();
             }
-            else if (validationMessage.Contains("сумм"))
-            {
-                _window.FindControl<Control>("Sum")?.Focus();
-            }
+            // Both refund messages also contain "сумм", so they are matched first.
             else if (validationMessage.Contains("упрощенном"))
             {
                 _window.FindControl<Control>("Return")?.Focus();
+            }
+            else if (validationMessage.Contains("сумм"))
+            {
+                _window.FindControl<Control>("Sum")?.Focus();
             }
         }
         else
