@@ -463,10 +463,10 @@ public class SocialDeductionsTabViewModel : ReactiveObject
                     await dialog.ShowDialog(_windowService.GetMainWindow());
                     if (!dialog.IsSkipped)
                     {
-                        // PayOut is selected first and Standart second. Changing this order
+                        // PayOut is selected first and Social second. Changing this order
                         // changes which tab ends up active.
                         _windowService.GetMainWindow().GetControl<TabItem>("TabItem_PayOut").IsSelected = true;
-                        _windowService.GetMainWindow().GetControl<TabItem>("TabItem_Standart").IsSelected = true;
+                        _windowService.GetMainWindow().GetControl<TabItem>("TabItem_Social").IsSelected = true;
                         e.Handled = true;
                         return true;
                     }

@@ -1,4 +1,6 @@
 using Avalonia.Controls;
+using Avalonia.Input;
+using Declaration2024.Utilities;
 
 namespace Declaration2024.Views.Dialogs;
 
@@ -7,5 +9,10 @@ public partial class AddEditChildEducationSumDialogWindow : Window
     public AddEditChildEducationSumDialogWindow()
     {
         InitializeComponent();
+    }
+
+    private void W_OnKeyDown_12_2(object sender, KeyEventArgs e)
+    {
+        ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 12, 2);
     }
 }
