@@ -344,6 +344,9 @@ public class DeductionTabsTests
         Dispatcher.UIThread.RunJobs();
         Assert.True(check.Result);
         Assert.True(window.GetControl<TabItem>("TabItem_Social").IsSelected);
+        var pink = Color.Parse("#ffcbc8");
+        var field = service.GetSocialDeductionsTabView().GetControl<NumericUpDown>("SimplifiedDeductSum");
+        Assert.Equal(pink, Assert.IsAssignableFrom<ISolidColorBrush>(field.Background).Color);
 
         var construction = service.GetConstructionDeductionsTabViewModel();
         construction.EnableControls = true;
@@ -354,7 +357,7 @@ public class DeductionTabsTests
         Dispatcher.UIThread.RunJobs();
         Assert.True(check.Result);
         Assert.True(window.GetControl<TabItem>("TabItem_Construction").IsSelected);
-        var field = service.GetConstructionDeductionsTabView().GetControl<NumericUpDown>("SimplifiedDeductSum");
-        Assert.Equal(Color.Parse("#ffcbc8"), Assert.IsAssignableFrom<ISolidColorBrush>(field.Background).Color);
+        field = service.GetConstructionDeductionsTabView().GetControl<NumericUpDown>("SimplifiedDeductSum");
+        Assert.Equal(pink, Assert.IsAssignableFrom<ISolidColorBrush>(field.Background).Color);
     }
 }

@@ -467,6 +467,11 @@ public class SocialDeductionsTabViewModel : ReactiveObject
                         // changes which tab ends up active.
                         _windowService.GetMainWindow().GetControl<TabItem>("TabItem_PayOut").IsSelected = true;
                         _windowService.GetMainWindow().GetControl<TabItem>("TabItem_Social").IsSelected = true;
+                        // The field the message is about is marked pink until it is edited again.
+                        if (validationMessage.StartsWith("Предоставленный в упрощенном порядке вычет"))
+                            ColorSimplifiedDeduct = new SolidColorBrush(Color.Parse("#ffcbc8"));
+                        else
+                            ColorSimplifiedReturn = new SolidColorBrush(Color.Parse("#ffcbc8"));
                         e.Handled = true;
                         return true;
                     }
