@@ -247,9 +247,9 @@ public class DeductionTabsTests
         Assert.Equal(["Анна"], standart.ChildItems);
         // No error was reported, and the opened return is the current one, as it was saved.
         Assert.Empty(window.OwnedWindows);
-        var service2 = (IService)typeof(MainWindowViewModel).GetField("_service", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!
+        var data = (IService)typeof(MainWindowViewModel).GetField("_service", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!
             .GetValue(service.GetMainWindowViewModel())!;
-        Assert.Equal(text, JsonConvert.SerializeObject(service2.GetCurrentDeclarationClass(), Formatting.Indented));
+        Assert.Equal(text, JsonConvert.SerializeObject(data.GetCurrentDeclarationClass(), Formatting.Indented));
     }
 
     [AvaloniaFact]
