@@ -463,10 +463,15 @@ public class SocialDeductionsTabViewModel : ReactiveObject
                     await dialog.ShowDialog(_windowService.GetMainWindow());
                     if (!dialog.IsSkipped)
                     {
-                        // PayOut is selected first and Standart second. Changing this order
+                        // PayOut is selected first and Social second. Changing this order
                         // changes which tab ends up active.
                         _windowService.GetMainWindow().GetControl<TabItem>("TabItem_PayOut").IsSelected = true;
-                        _windowService.GetMainWindow().GetControl<TabItem>("TabItem_Standart").IsSelected = true;
+                        _windowService.GetMainWindow().GetControl<TabItem>("TabItem_Social").IsSelected = true;
+                        // The field the message is about is marked pink until it is edited again.
+                        if (validationMessage.StartsWith("Предоставленный в упрощенном порядке вычет"))
+                            ColorSimplifiedDeduct = new SolidColorBrush(Color.Parse("#ffcbc8"));
+                        else
+                            ColorSimplifiedReturn = new SolidColorBrush(Color.Parse("#ffcbc8"));
                         e.Handled = true;
                         return true;
                     }
