@@ -173,7 +173,8 @@ public class XmlDataLoader
                        Name = x.Attribute("Name")?.Value,
                        BasicPriority = x.Attribute("BasicPriority")?.Value,
                        AdditionalPriority = x.Attribute("AdditionalPriority")?.Value,
-                       HasDeduct = bool.TryParse(x.Attribute("HasDeduct")?.Value, out var hasDeductValue) ? hasDeductValue : false
+                       HasDeduct = bool.TryParse(x.Attribute("HasDeduct")?.Value, out var hasDeductValue) ? hasDeductValue : false,
+                       Free = bool.TryParse(x.Attribute("Free")?.Value, out var freeValue) ? freeValue : false
                    }).OrderBy(c => c.AdditionalPriority).DistinctBy(c => c.Code)
               .ToList();
 

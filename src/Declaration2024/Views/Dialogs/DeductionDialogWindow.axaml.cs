@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Input;
 
 namespace Declaration2024.Views.Dialogs;
 
@@ -7,5 +8,13 @@ public partial class DeductionDialogWindow : Window
     public DeductionDialogWindow()
     {
         InitializeComponent();
+    }
+
+    /// <summary>
+    /// A double click chooses the item, as the button does.
+    /// </summary>
+    private void ListBox_DoubleTapped(object? sender, TappedEventArgs e)
+    {
+        this.FindControl<Button>("BT_Ok")?.Command?.Execute(null);
     }
 }
