@@ -180,8 +180,10 @@ namespace Declaration2024
         {
             ((Window)sender!).Opened -= OnOpened;
             // Only the first argument is treated as a file to open, and any further arguments are
-            // ignored. With no arguments the window opens empty.
-            if (_args.Length != 0)
+            // ignored. With no arguments the type of a new return is asked for.
+            if (_args.Length == 0)
+                _mainWindowViewModel.LaunchCreateNew();
+            else
             {
                 string filePath = _args[0];
                 // The file path comes straight from the command line and is passed as given. The

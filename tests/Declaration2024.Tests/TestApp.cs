@@ -4,7 +4,10 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Dialogs;
 using Avalonia.Headless;
 using Declaration2024.Services;
+using Avalonia.Threading;
 using Declaration2024.Views;
+using Declaration2024.Views.Dialogs;
+using InputClasses;
 
 [assembly: AvaloniaTestApplication(typeof(Declaration2024.Tests.TestApp))]
 
@@ -21,8 +24,8 @@ public static class TestApp
 
     /// <summary>
     /// Runs App's start-up under a classic desktop lifetime with args, as
-    /// StartWithClassicDesktopLifetime does, shows the main window and returns it with its window
-    /// service.
+    /// StartWithClassicDesktopLifetime does, shows the main window (answering the start's type
+    /// question) and returns it with its window service.
     /// </summary>
     public static (MainWindow Window, IWindowService Service) Start(params string[] args)
     {
@@ -30,6 +33,12 @@ public static class TestApp
         new App { ApplicationLifetime = lifetime }.OnFrameworkInitializationCompleted();
         var window = (MainWindow)lifetime.MainWindow!;
         window.Show();
+        // without a file the program asks for the new return's type: a resident's
+        if (args.Length == 0)
+        {
+            window.OwnedWindows.OfType<SelectNDFLView>().Single().Close(TypeDeclEnum.Simple);
+            Dispatcher.UIThread.RunJobs();
+        }
         var service = (IWindowService)typeof(MainWindow)
             .GetField("_windowService", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(window)!;
         return (window, service);
