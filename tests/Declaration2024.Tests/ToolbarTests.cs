@@ -291,7 +291,7 @@ public class ToolbarTests
     /// <summary>
     /// Answers the open file or folder picker with a folder and, to save or open, a file in it.
     /// </summary>
-    private static void Pick(Window owner, string folder, string? file = null)
+    internal static void Pick(Window owner, string folder, string? file = null)
     {
         Dispatcher.UIThread.RunJobs();
         var chooser = owner.OwnedWindows.SelectMany(w => w.GetLogicalDescendants()).OfType<ManagedFileChooser>().Single();

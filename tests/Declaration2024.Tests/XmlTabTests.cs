@@ -1,4 +1,3 @@
-using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
 using Avalonia.Controls;
@@ -6,7 +5,6 @@ using Avalonia.Headless.XUnit;
 using Avalonia.LogicalTree;
 using Avalonia.Media;
 using Avalonia.Threading;
-using Declaration2024.input_classes;
 using Declaration2024.ViewModels;
 using InputClasses;
 
@@ -30,19 +28,18 @@ public class XmlTabTests
     }
 
     /// <summary>
-    /// Writes the certificate as the tab does once a folder is picked (XmlTabModel.MakeXML hands
-    /// its SpravXML and the folder to ExportSprav) and reads the file back.
+    /// Writes the certificate through the tab's OK and the folder picker, and reads the file back.
     /// </summary>
-    private static (string Name, string Head, XElement Root) Export(XmlTabModel vm)
+    private static (string Name, string Head, XElement Root) Export(XmlTabModel vm, Window window)
     {
-        var sprav = (SpravXML)typeof(XmlTabModel).GetField("_sprav", BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(vm)!;
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        Directory.CreateDirectory(dir);
+        string dir = Directory.CreateTempSubdirectory("decl2024-").FullName;
         try
         {
-            string name = ExportSprav.MakeXML(sprav, dir);
-            string head = Encoding.ASCII.GetString(File.ReadAllBytes(dir + name + ".xml"), 0, 60);
-            return (name, head, XDocument.Load(dir + name + ".xml").Root!);
+            vm.OkCommand.Execute(null);
+            ToolbarTests.Pick(window, dir);
+            string file = Directory.GetFiles(dir).Single();
+            string head = Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 60);
+            return (Path.GetFileNameWithoutExtension(file), head, XDocument.Load(file).Root!);
         }
         finally
         {
@@ -64,7 +61,7 @@ public class XmlTabTests
     [AvaloniaFact]
     public void Each_kind_of_certificate_is_written_in_its_format_with_the_form_data()
     {
-        var (vm, _, _) = Open();
+        var (vm, window, _) = Open();
         (int Type, string Prefix, string Knd, string Sved, string Payer, string? Client, Action Fill, (string, string)[] Attrs)[] kinds =
         [
             (1, "UT_SVOPLMEDUSL", "1184043", "СведРасхУсл", "НППлатМедУсл", "Пациент",
@@ -104,7 +101,7 @@ public class XmlTabTests
             vm.DLName = "Анна";
             fill();
 
-            var (name, head, root) = Export(vm);
+            var (name, head, root) = Export(vm, window);
             Assert.Contains("encoding=\"windows-1251\"", head);
             Assert.StartsWith(prefix + "_7701_7701_" + (ip ? "500100732259_" : "7707083893773601001_"), name);
             Assert.Equal(name, (string?)root.Attribute("ИдФайл"));
