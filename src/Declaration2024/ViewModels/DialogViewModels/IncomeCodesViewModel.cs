@@ -44,6 +44,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
         }
 
         /// <summary>
+        /// type 1 lists the codes of incomes from foreign sources (Foreign="True"), for the tab of
+        /// incomes abroad.
+        /// </summary>
+        public IncomeCodesViewModel(XmlDataLoader xmlDataLoader, string resourceName, Window window, int type)
+        {
+            _xmlDataLoader = xmlDataLoader;
+            _resourceName = resourceName;
+            _window = window;
+            _filter = string.Empty;
+            IncomeList = _xmlDataLoader.LoadIncomesFromXml(_resourceName, type);
+            OkCommand = ReactiveCommand.Create(SelectItem);
+            CancelCommand = ReactiveCommand.Create(CloseDialog);
+        }
+
+        /// <summary>
         /// Список кодов доходов
         /// </summary>
         public List<IncomeXML> IncomeList { get; }
