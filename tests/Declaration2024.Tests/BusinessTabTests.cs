@@ -1,5 +1,3 @@
-using System.Reflection;
-using System.Xml.Linq;
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Threading;
@@ -25,15 +23,11 @@ public class BusinessTabTests
     private static (MainWindow Window, IWindowService Service, BusinessTabViewModel Vm, DeclarationClass Decl) Open()
     {
         var (window, service) = TestApp.Start();
-        var decl = new DeclarationClass { InspectionNumber = "7701", ContentSet = ContentTypeEnum.Business };
-        decl.PersonInfo.Fake();
+        var decl = Decl();
+        decl.ContentSet = ContentTypeEnum.Business;
         service.GetMainWindowViewModel().LoadDeclaration(decl, true);
         return (window, service, service.GetBusinessTabViewModel(), decl);
     }
-
-    private static DeclarationClass Current(MainWindowViewModel main) =>
-        ((IService)typeof(MainWindowViewModel).GetField("_service", BindingFlags.NonPublic | BindingFlags.Instance)!
-            .GetValue(main)!).GetCurrentDeclarationClass();
 
     private static void Add(BusinessTabViewModel vm, int type, decimal quarterIncome, decimal quarterExpense)
     {
@@ -47,24 +41,6 @@ public class BusinessTabTests
         }
         vm.MiscellaneousCost = quarterExpense * 4;
     }
-
-    private static XElement Export(DeclarationClass decl)
-    {
-        var sv = new SvodSum();
-        sv.MakeSvodSum(decl);
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        Directory.CreateDirectory(dir);
-        try
-        {
-            return XDocument.Load(dir + ExportXML.MakeXML_1(decl, sv, dir) + ".xml").Root!.Element("Документ")!.Element("НДФЛ3")!;
-        }
-        finally
-        {
-            Directory.Delete(dir, true);
-        }
-    }
-
-    private static string? Attr(XElement? e, string name) => (string?)e?.Attribute(name);
 
     private static T Dialog<T>(Window owner) where T : Window => Assert.IsType<T>(Assert.Single(owner.OwnedWindows));
 
@@ -84,7 +60,7 @@ public class BusinessTabTests
         // как перед просмотром и печатью (LaunchApp)
         vm.SaveBusinessIncome(vm.BusinessIncomeSelectedIndex);
 
-        var ndfl = Export(decl);
+        var ndfl = Export(decl).Element("НДФЛ3")!;
         var p3 = ndfl.Element("ДоходПредпр")!;
         Assert.Equal(("1000000.00", "200000.00", "10000"), (Attr(p3, "ДоходИт"), Attr(p3, "ВычПрофИт"), Attr(p3, "УплФактАвИт")));
         var kind = Assert.Single(p3.Elements("РасчВидДеят"));
@@ -122,8 +98,7 @@ public class BusinessTabTests
         // SaveFileAsync: текущая деятельность записывается, затем декларация сериализуется
         main.BusinessTabViewModel.SaveBusinessIncome(main.BusinessTabViewModel.BusinessIncomeSelectedIndex);
         string saved = JsonConvert.SerializeObject(decl.Business, Formatting.Indented);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, JsonConvert.SerializeObject(decl, Formatting.Indented));
+        string file = WriteDe4(decl);
 
         main.LoadDeclaration(new DeclarationClass(), false);
         Assert.Empty(vm.BusinessIncomes);

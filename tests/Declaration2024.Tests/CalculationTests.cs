@@ -1,7 +1,5 @@
 using System.Xml.Linq;
-using Declaration2024.ViewModels;
 using InputClasses;
-using LogicClasses;
 
 namespace Declaration2024.Tests;
 
@@ -11,49 +9,8 @@ namespace Declaration2024.Tests;
 /// </summary>
 public class CalculationTests
 {
-    private static DeclarationClass Decl(TypeDeclEnum type = TypeDeclEnum.Simple)
-    {
-        var decl = new DeclarationClass { DeclType = type, InspectionNumber = "7701" };
-        decl.PersonInfo.Fake();
-        return decl;
-    }
-
-    private static SourseInfo Employer(DeclarationClass decl, decimal monthSum, decimal tax, decimal sum15 = 0, decimal tax15 = 0)
-    {
-        var s = decl.SourseInfoList[decl.AddSourseInfo()];
-        s.Name = "ПАО Ромашка";
-        s.INN = "7707083893";
-        s.KPP = "773601001";
-        s.OKTMO = "45382000";
-        s.CorpIncomeTaxSum = tax;
-        s.CorpIncomeTaxSum15 = tax15;
-        for (byte m = 1; m <= 12; m++)
-            s.Income13List.Add(new Income13 { Month = m, IncomeCod = "2000", IncomeSum = monthSum });
-        if (sum15 > 0) s.Income15List.Add(new Income15 { Month = 12, IncomeCod = "2000", IncomeSum = sum15 });
-        return s;
-    }
-
-    internal static XElement Export(DeclarationClass decl)
-    {
-        var sv = new SvodSum();
-        sv.MakeSvodSum(decl);
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        Directory.CreateDirectory(dir);
-        try
-        {
-            string name = ExportXML.MakeXML_1(decl, sv, dir);
-            return XDocument.Load(dir + name + ".xml").Root!.Element("Документ")!;
-        }
-        finally
-        {
-            Directory.Delete(dir, true);
-        }
-    }
-
     private static XElement Sheet(XElement doc, string vid) =>
         doc.Element("НДФЛ3")!.Elements("НалБаза").Single(e => (string?)e.Attribute("ВидДоход") == vid);
-
-    private static string? Attr(XElement? e, string name) => (string?)e?.Attribute(name);
 
     [Fact]
     public void ResidentWithMedicalDeductionGetsRefund()

@@ -5,7 +5,6 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Input;
 using Avalonia.LogicalTree;
 using Avalonia.Threading;
-using Declaration2024.ViewModels;
 using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views.Dialogs;
 using InputClasses;
@@ -18,18 +17,6 @@ namespace Declaration2024.Tests;
 /// </summary>
 public class ConditionTabTests
 {
-    /// <summary>
-    /// Starts the program and opens decl as a loaded return, as MainWindowViewModel does for a
-    /// .de4 file.
-    /// </summary>
-    internal static (Views.MainWindow Window, Services.IWindowService Service) Open(DeclarationClass decl)
-    {
-        var (window, service) = TestApp.Start();
-        service.GetMainWindowViewModel().LoadDeclaration(decl, true);
-        Dispatcher.UIThread.RunJobs();
-        return (window, service);
-    }
-
     [AvaloniaFact]
     public void Section_switches_enable_and_disable_their_tabs()
     {
@@ -94,22 +81,19 @@ public class ConditionTabTests
 
         InspectionDialogViewModel Pick()
         {
-            vm.SelectInspectionNumberCommand.Execute(null);
-            Dispatcher.UIThread.RunJobs();
-            return (InspectionDialogViewModel)window.OwnedWindows.OfType<InspectionsDialogWindow>().Single().DataContext!;
+            Run(vm.SelectInspectionNumberCommand);
+            return (InspectionDialogViewModel)Owned<InspectionsDialogWindow>(window).DataContext!;
         }
 
         var dialog = Pick();
         dialog.SelectedItem = dialog.InspectionList.Single(x => x.StartsWith("7705 "));
-        dialog.OkCommand.Execute(null);
-        Dispatcher.UIThread.RunJobs();
+        Run(dialog.OkCommand);
         Assert.Equal("7705", decl.InspectionNumber);
         Assert.Equal("7705", vm.IncpectionNumber);
 
         dialog = Pick();
         dialog.SelectedItem = dialog.InspectionList[0];
-        dialog.CancelCommand.Execute(null);
-        Dispatcher.UIThread.RunJobs();
+        Run(dialog.CancelCommand);
         Assert.Equal("7705", decl.InspectionNumber);
     }
 }

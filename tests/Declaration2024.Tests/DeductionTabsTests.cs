@@ -1,16 +1,13 @@
 using System.Windows.Input;
-using System.Xml.Linq;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
 using Avalonia.Threading;
 using Declaration2024.Services;
-using Declaration2024.ViewModels;
 using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views;
 using InputClasses;
-using LogicClasses;
 using Newtonsoft.Json;
 
 namespace Declaration2024.Tests;
@@ -25,17 +22,8 @@ public class DeductionTabsTests
     private static (MainWindow Window, IWindowService Service, DeclarationClass Decl) Start(decimal monthWage, decimal tax)
     {
         var (window, service) = TestApp.Start();
-        var decl = new DeclarationClass { InspectionNumber = "7701" };
-        decl.PersonInfo.Fake();
-        var s = decl.SourseInfoList[decl.AddSourseInfo()];
-        s.Name = "ПАО Ромашка";
-        s.INN = "7707083893";
-        s.KPP = "773601001";
-        s.OKTMO = "45382000";
-        s.IsPrimaryWork = true;
-        s.CorpIncomeTaxSum = tax;
-        for (byte m = 1; m <= 12; m++)
-            s.Income13List.Add(new Income13 { Month = m, IncomeCod = "2000", IncomeSum = monthWage });
+        var decl = Decl();
+        Employer(decl, monthWage, tax).IsPrimaryWork = true;
         service.GetMainWindowViewModel().LoadDeclaration(decl, true);
         return (window, service, decl);
     }
@@ -43,36 +31,7 @@ public class DeductionTabsTests
     /// <summary>
     /// Runs a command that opens a dialog over the main window and returns the dialog's view model.
     /// </summary>
-    private static T Dialog<T>(Window main, ICommand open)
-    {
-        open.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-        return (T)main.OwnedWindows.Last().DataContext!;
-    }
-
-    private static void Run(ICommand command)
-    {
-        command.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    private static XElement Export(DeclarationClass decl)
-    {
-        var sv = new SvodSum();
-        sv.MakeSvodSum(decl);
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        Directory.CreateDirectory(dir);
-        try
-        {
-            return XDocument.Load(dir + ExportXML.MakeXML_1(decl, sv, dir) + ".xml").Root!.Element("Документ")!.Element("НДФЛ3")!;
-        }
-        finally
-        {
-            Directory.Delete(dir, true);
-        }
-    }
-
-    private static string? Attr(XElement? e, string name) => (string?)e?.Attribute(name);
+    private static T Dialog<T>(Window main, ICommand open) => Open<Window, T>(main, open).Model;
 
     [AvaloniaFact]
     public void Property_tab_takes_an_apartment_with_mortgage_into_appendix_7()
@@ -105,7 +64,7 @@ public class DeductionTabsTests
 
         // 1 200 000 of income takes 1 200 000 of the 2 000 000 limit; the rest and all interest
         // carry over.
-        var p7 = Export(decl).Element("ИмущНалВычНов")!;
+        var p7 = Export(decl).Element("НДФЛ3")!.Element("ИмущНалВычНов")!;
         var calc = p7.Element("РасчИмущВыч");
         Assert.Equal("1200000.00", Attr(calc, "РасхНовВычНД"));
         Assert.Equal("800000.00", Attr(calc, "ОстИВБезПроц"));
@@ -153,7 +112,7 @@ public class DeductionTabsTests
         Assert.Equal(TypePensionEnum.NPO_agreement, Assert.Single(decl.SocialDeduct.PensionPaymentsList).TypePension);
         Assert.Equal(["АО НПФ Будущее"], tab.ContractItems);
 
-        var p5 = Export(decl).Element("ВычСтандСоц")!;
+        var p5 = Export(decl).Element("НДФЛ3")!.Element("ВычСтандСоц")!;
         Assert.Equal("70000.00", Attr(p5.Element("РасчВычСоцБез219.2"), "СумОбуч"));
         var own = p5.Element("РасчВычСоц219.2");
         Assert.Equal("100000.00", Attr(own, "СумМедУсл"));
@@ -192,7 +151,7 @@ public class DeductionTabsTests
 
         // Twelve months of 1 400 for the first child; eleven ordinary months and a doubled
         // December for the second.
-        var std = Export(decl).Element("ВычСтандСоц")!.Element("РасчВычСтанд");
+        var std = Export(decl).Element("НДФЛ3")!.Element("ВычСтандСоц")!.Element("РасчВычСтанд");
         Assert.Equal("6000.00", Attr(std, "ВычСт218.1.2"));
         Assert.Equal("32200.00", Attr(std, "ВычСтРеб"));
         Assert.Equal("2800.00", Attr(std, "ВычСтРебЕд"));
@@ -247,9 +206,7 @@ public class DeductionTabsTests
         Assert.Equal(["Анна"], standart.ChildItems);
         // No error was reported, and the opened return is the current one, as it was saved.
         Assert.Empty(window.OwnedWindows);
-        var data = (IService)typeof(MainWindowViewModel).GetField("_service", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!
-            .GetValue(service.GetMainWindowViewModel())!;
-        Assert.Equal(text, JsonConvert.SerializeObject(data.GetCurrentDeclarationClass(), Formatting.Indented));
+        Assert.Equal(text, JsonConvert.SerializeObject(Current(service.GetMainWindowViewModel()), Formatting.Indented));
     }
 
     [AvaloniaFact]
@@ -340,7 +297,7 @@ public class DeductionTabsTests
         social.SimplifiedDeductSum = 10000;
         var check = social.ValidateAndHandle(null, args);
         Dispatcher.UIThread.RunJobs();
-        window.OwnedWindows.OfType<ValidateDialogWindow>().Single().Close();
+        Owned<ValidateDialogWindow>(window).Close();
         Dispatcher.UIThread.RunJobs();
         Assert.True(check.Result);
         Assert.True(window.GetControl<TabItem>("TabItem_Social").IsSelected);
@@ -353,7 +310,7 @@ public class DeductionTabsTests
         construction.SimplifiedDeductSum = 200000;
         check = construction.ValidateAndHandle(null, args);
         Dispatcher.UIThread.RunJobs();
-        window.OwnedWindows.OfType<ValidateDialogWindow>().Single().Close();
+        Owned<ValidateDialogWindow>(window).Close();
         Dispatcher.UIThread.RunJobs();
         Assert.True(check.Result);
         Assert.True(window.GetControl<TabItem>("TabItem_Construction").IsSelected);

@@ -9,7 +9,6 @@ using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views;
 using Declaration2024.Views.Dialogs;
 using InputClasses;
-using Newtonsoft.Json;
 
 namespace Declaration2024.Tests;
 
@@ -21,27 +20,9 @@ public class IncomeOutTabTests
 {
     private static (MainWindow Window, MainWindowViewModel Main, IncomeOutTabViewModel Tab, DeclarationClass Decl) Start()
     {
-        var decl = new DeclarationClass { InspectionNumber = "7701" };
-        decl.PersonInfo.Fake();
-        var (window, service) = ConditionTabTests.Open(decl);
+        var decl = Decl();
+        var (window, service) = Open(decl);
         return (window, service.GetMainWindowViewModel(), service.GetIncomeOutTabViewModel(), decl);
-    }
-
-    /// <summary>
-    /// Runs command and returns the dialog it opened over owner, with its view model.
-    /// </summary>
-    private static (TWindow Window, TModel Model) Open<TWindow, TModel>(Window owner, ICommand command) where TWindow : Window
-    {
-        command.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-        var dialog = owner.OwnedWindows.OfType<TWindow>().Last();
-        return (dialog, (TModel)dialog.DataContext!);
-    }
-
-    private static void Run(ICommand command)
-    {
-        command.Execute(null);
-        Dispatcher.UIThread.RunJobs();
     }
 
     private static void PickCountry(Window owner, ICommand command, string code)
@@ -98,7 +79,7 @@ public class IncomeOutTabTests
         Assert.Equal(("Apple Inc.", "840", "840", "840", "1010", 1000m, 91635.90m, 100m, 9222.43m),
             (c.SourseName, c.CountryCode1, c.CountryCode2, c.CurrencyCode, c.IncomeCod, c.IncomeSum, c.IncomeRoubleSum, c.TaxCurrencySum, c.TaxRoubleSum));
 
-        var row = Assert.Single(CalculationTests.Export(decl).Element("НДФЛ3")!.Element("ДоходИстИно")!.Elements("РасчДохНалИно"));
+        var row = Assert.Single(Export(decl).Element("НДФЛ3")!.Element("ДоходИстИно")!.Elements("РасчДохНалИно"));
         string?[] attrs = ["ОКСМИст", "НаимИстДох", "КодВалют", "ВидДоход", "ДатаДох", "КурсВалютДох", "ДоходИноРуб", "ДатаУплНал", "КурсВалютНал", "НалУплИноРуб", "НалЗачРФОбщ", "НалогЗачРФОбщ"];
         // 13% of 91 635.90 is 11 913; the 9 222.43 paid abroad is credited, rounded.
         Assert.Equal(["840", "APPLE INC.", "840", "01", "15.03.2024", "91.6359", "91635.90", "20.03.2024", "92.2243", "9222.43", "11913", "9222"],
@@ -129,8 +110,7 @@ public class IncomeOutTabTests
 
         // Saved as SaveFileAsync writes the file, then opened as the program opens one.
         main.IncomeOutTabViewModel.SaveIncome(decl.CurrencyIncomeList[tab.SelectedIndex]);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, JsonConvert.SerializeObject(decl, Formatting.Indented));
+        string file = WriteDe4(decl);
         try
         {
             main.LoadDeclaration(new DeclarationClass(), false);
@@ -175,10 +155,7 @@ public class IncomeOutTabTests
         // The check, as export runs it, selects the tab and the income and marks the sum.
         var check = tab.ValidateAndHandle(null, new SelectionChangedEventArgs(SelectingItemsControl.SelectionChangedEvent, Array.Empty<object>(), Array.Empty<object>()));
         Dispatcher.UIThread.RunJobs();
-        var message = window.OwnedWindows.OfType<ValidateDialogWindow>().Single();
-        Assert.Equal("Не указана сумма дохода (доход № 2)", message.FindControl<TextBlock>("TB_Message")!.Text);
-        message.Close();
-        Dispatcher.UIThread.RunJobs();
+        Assert.Equal("Не указана сумма дохода (доход № 2)", CloseMessage(window));
         Assert.True(check.Result);
         Assert.True(window.FindControl<TabItem>("TabItem_IncomeOut")!.IsSelected);
         Assert.Equal(1, tab.SelectedSourceIndex);
@@ -240,7 +217,7 @@ public class IncomeOutTabTests
         tab.KikNumber = "АБ 12345";
         tab.SaveIncome(decl.CurrencyIncomeList[0]);
         Assert.Null(tab.Validate(out _));
-        var row = CalculationTests.Export(decl).Element("НДФЛ3")!.Element("ДоходИстИно")!.Element("РасчДохНалИно")!;
+        var row = Export(decl).Element("НДФЛ3")!.Element("ДоходИстИно")!.Element("РасчДохНалИно")!;
         Assert.Equal(("05", "АБ-12345", "2", "500"), ((string?)row.Attribute("ВидДоход"), (string?)row.Attribute("НомерКИК"), (string?)row.Attribute("ПорядПрибКИК"), (string?)row.Attribute("НалИсчКИК")));
 
         // Other income: its own rate, and no controlled company.

@@ -9,7 +9,6 @@ using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views;
 using Declaration2024.Views.Dialogs;
 using InputClasses;
-using LogicClasses;
 using Newtonsoft.Json;
 
 namespace Declaration2024.Tests;
@@ -23,49 +22,31 @@ public class IncomeTabTests
     private static (MainWindow Window, MainWindowViewModel Main, IncomeTabViewModel Tab, DeclarationClass Decl) Start(TypeDeclEnum type = TypeDeclEnum.Simple)
     {
         var (window, service) = TestApp.Start();
-        var decl = new DeclarationClass { DeclType = type, InspectionNumber = "7701" };
-        decl.PersonInfo.Fake();
+        var decl = Decl(type);
         var main = (MainWindowViewModel)window.DataContext!;
         main.LoadDeclaration(decl, true);
         return (window, main, service.GetIncomeTabViewModel(), decl);
     }
 
     /// <summary>
-    /// The dialog last opened over owner, with its view model.
-    /// </summary>
-    private static (TWindow Window, TModel Model) Dialog<TWindow, TModel>(Window owner) where TWindow : Window
-    {
-        var dialog = owner.OwnedWindows.OfType<TWindow>().Last();
-        return (dialog, (TModel)dialog.DataContext!);
-    }
-
-    /// <summary>
     /// The text of the message window shown over owner.
     /// </summary>
     private static string? Message(Window owner) =>
-        owner.OwnedWindows.OfType<ValidateDialogWindow>().Single().FindControl<TextBlock>("TB_Message")!.Text;
-
-    private static void Run(System.Windows.Input.ICommand command, object? parameter = null)
-    {
-        command.Execute(parameter);
-        Dispatcher.UIThread.RunJobs();
-    }
+        Owned<ValidateDialogWindow>(owner).FindControl<TextBlock>("TB_Message")!.Text;
 
     /// <summary>
     /// Chooses code in the income code picker of the income dialog.
     /// </summary>
     private static void PickIncome(Window dialog, FlexIncomeDialogWindowViewModel flex, string code)
     {
-        Run(flex.SelectIncomeCommand);
-        var (_, codes) = Dialog<IncomeCodesWindow, IncomeCodesViewModel>(dialog);
+        var (_, codes) = Open<IncomeCodesWindow, IncomeCodesViewModel>(dialog, flex.SelectIncomeCommand);
         codes.SelectedItem = codes.IncomeList.Single(i => i.Code == code);
         Run(codes.OkCommand);
     }
 
     private static void PickDeduction(Window dialog, FlexIncomeDialogWindowViewModel flex, string code)
     {
-        Run(flex.SelectDeductionCommand);
-        var (_, deductions) = Dialog<DeductionDialogWindow, DeductionViewModel>(dialog);
+        var (_, deductions) = Open<DeductionDialogWindow, DeductionViewModel>(dialog, flex.SelectDeductionCommand);
         deductions.SelectedItem = deductions.DeductionList.Single(d => d.Code == code);
         Run(deductions.OkCommand);
     }
@@ -76,8 +57,7 @@ public class IncomeTabTests
     /// </summary>
     private static void AddIncome(MainWindow window, IncomeTabViewModel tab, string list, string code, Action<FlexIncomeDialogWindowViewModel> fill)
     {
-        Run(tab.AddIncomeCommand, list);
-        var (dialog, flex) = Dialog<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window);
+        var (dialog, flex) = Open<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window, tab.AddIncomeCommand, list);
         PickIncome(dialog, flex, code);
         fill(flex);
         Run(flex.OkCommand);
@@ -93,26 +73,6 @@ public class IncomeTabTests
         tab.OKTMO = "45382000";
     }
 
-    /// <summary>
-    /// Calculation and XML as MainWindowViewModel.UploadXML runs them; returns the document.
-    /// </summary>
-    private static XElement Export(DeclarationClass decl)
-    {
-        var sv = new SvodSum();
-        sv.MakeSvodSum(decl);
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        Directory.CreateDirectory(dir);
-        try
-        {
-            string name = ExportXML.MakeXML_1(decl, sv, dir);
-            return XDocument.Load(dir + name + ".xml").Root!.Element("Документ")!;
-        }
-        finally
-        {
-            Directory.Delete(dir, true);
-        }
-    }
-
     [AvaloniaFact]
     public void PayerWithSalaryDividendDeductionAndWithheldTaxReachesAppendix1()
     {
@@ -125,8 +85,7 @@ public class IncomeTabTests
         tab.CorpIncomeTaxSum = 31200;
         AddIncome(window, tab, "15", "1010", f => { f.Month = 6; f.IncomeSum = 50000; });
         tab.CorpIncomeTaxSum15 = 7500;
-        Run(tab.AddIncomeCommand, "1");
-        var (dialog, flex) = Dialog<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window);
+        var (dialog, flex) = Open<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window, tab.AddIncomeCommand, "1");
         PickDeduction(dialog, flex, "126");
         flex.DeductionSum = 2800;
         Run(flex.OkCommand);
@@ -161,8 +120,7 @@ public class IncomeTabTests
 
         // Editing reopens the author's income with its 20% norm, so the deduction follows the sum.
         tab.Income13Index = 0;
-        Run(tab.EditIncomeCommand, "13");
-        var (_, flex) = Dialog<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window);
+        var (_, flex) = Open<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window, tab.EditIncomeCommand, "13");
         Assert.Equal(20m, flex.AuthStav);
         flex.IncomeSum = 150000;
         Run(flex.OkCommand);
@@ -172,8 +130,7 @@ public class IncomeTabTests
 
         // Saved as SaveFileAsync writes the file, then opened as the program opens one.
         tab.SaveSourseInfo(tab.SourseInfoSelectedIndex);
-        string file = Path.GetTempFileName();
-        File.WriteAllText(file, JsonConvert.SerializeObject(decl, Formatting.Indented));
+        string file = WriteDe4(decl);
         try
         {
             main.LoadDeclaration(new DeclarationClass(), false);
@@ -200,7 +157,7 @@ public class IncomeTabTests
 
         Assert.Equal("Не указан ИНН источника выплаты (источник № 2)", tab.Validate());
         var handled = tab.ValidateAndHandle(null, new SelectionChangedEventArgs(SelectingItemsControl.SelectionChangedEvent, Array.Empty<object>(), Array.Empty<object>()));
-        window.OwnedWindows.OfType<ValidateDialogWindow>().Single().Close();
+        Owned<ValidateDialogWindow>(window).Close();
         Dispatcher.UIThread.RunJobs();
         Assert.True(handled.IsCompletedSuccessfully && handled.Result);
         Assert.Equal(1, tab.SourseInfoSelectedIndex);
@@ -217,8 +174,7 @@ public class IncomeTabTests
         Assert.Equal(string.Empty, tab.Validate());
 
         // The income dialog keeps an income without a code and says why.
-        Run(tab.AddIncomeCommand, "13");
-        var (dialog, flex) = Dialog<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window);
+        var (dialog, flex) = Open<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window, tab.AddIncomeCommand, "13");
         flex.IncomeSum = 1000;
         Run(flex.OkCommand);
         Assert.True(dialog.IsVisible);
@@ -322,8 +278,7 @@ public class IncomeTabTests
             s.IncomeOtherList.Select(i => (i.IncomeCod, i.IncomeSum, i.SubtractCod, i.SubtractSum, i.TaxRate)));
 
         // A salary, unlike securities, may not be 0.
-        Run(tab.AddIncomeCommand, "13");
-        var (dialog, flex) = Dialog<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window);
+        var (dialog, flex) = Open<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window, tab.AddIncomeCommand, "13");
         PickIncome(dialog, flex, "2000");
         Run(flex.OkCommand);
         Assert.Equal("Не введена сумма дохода", Message(dialog));

@@ -1,18 +1,14 @@
-using System.Reflection;
 using System.Windows.Input;
 using System.Xml.Linq;
 using Avalonia.Controls;
 using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
-using Avalonia.Threading;
 using Declaration2024.Services;
-using Declaration2024.ViewModels;
 using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views;
 using Declaration2024.Views.Dialogs;
 using InputClasses;
-using LogicClasses;
 using Newtonsoft.Json;
 
 namespace Declaration2024.Tests;
@@ -27,48 +23,14 @@ public class InvestRefundTabsTests
     private static (MainWindow Window, IWindowService Service, DeclarationClass Decl) Start()
     {
         var (window, service) = TestApp.Start();
-        var decl = Current(service);
+        var decl = Current(service.GetMainWindowViewModel());
         decl.InspectionNumber = "7701";
         decl.PersonInfo.Fake();
-        var s = decl.SourseInfoList[decl.AddSourseInfo()];
-        (s.Name, s.INN, s.KPP, s.OKTMO, s.CorpIncomeTaxSum) = ("ПАО Ромашка", "7707083893", "773601001", "45382000", 182000);
-        for (byte m = 1; m <= 12; m++)
-            s.Income13List.Add(new Income13 { Month = m, IncomeCod = "2000", IncomeSum = 100000 });
+        var s = Employer(decl, 100000, 182000);
         // реализация ценных бумаг: доход 500 000, расходы 300 000, налог 26 000 удержан брокером-агентом
         s.Income13List.Add(new Income13 { Month = 6, IncomeCod = "1530", IncomeSum = 500000, SubtractCod = "201", SubtractSum = 300000 });
         return (window, service, decl);
     }
-
-    // the service the program hands to every view model, as MainWindowViewModel holds it
-    private static DeclarationClass Current(IWindowService service) =>
-        ((IService)typeof(MainWindowViewModel).GetField("_service", BindingFlags.NonPublic | BindingFlags.Instance)!
-            .GetValue(service.GetMainWindowViewModel())!).GetCurrentDeclarationClass();
-
-    private static XElement Export(DeclarationClass decl)
-    {
-        var sv = new SvodSum();
-        sv.MakeSvodSum(decl);
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        Directory.CreateDirectory(dir);
-        try
-        {
-            return XDocument.Load(dir + ExportXML.MakeXML_1(decl, sv, dir) + ".xml").Root!.Element("Документ")!.Element("НДФЛ3")!;
-        }
-        finally
-        {
-            Directory.Delete(dir, true);
-        }
-    }
-
-    private static string? Attr(XElement? e, string name) => (string?)e?.Attribute(name);
-
-    private static void Run(ICommand command)
-    {
-        command.Execute(null);
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    private static T Owned<T>(Window owner) where T : Window => owner.OwnedWindows.OfType<T>().Single();
 
     /// <summary>
     /// Fills the open IIS dialog and presses "Сохранить"; the tab's command then gets the account.
@@ -80,15 +42,6 @@ public class InvestRefundTabsTests
         (vm.Name, vm.INN, vm.KPP, vm.ContractNum, vm.Sum) = (name, inn, "770201001", "ИИС-17", sum);
         vm.IISDate = new DateTime(2024, 3, 1);
         Run(vm.ValidateAndAddCommand);
-    }
-
-    private static string CloseMessage(Window owner)
-    {
-        var message = Owned<ValidateDialogWindow>(owner);
-        string text = message.FindControl<TextBlock>("TB_Message")!.Text!;
-        message.Close();
-        Dispatcher.UIThread.RunJobs();
-        return text;
     }
 
     [AvaloniaFact]
@@ -119,7 +72,7 @@ public class InvestRefundTabsTests
         Assert.Equal(("ИИС-18", 400000m, new DateTime(2024, 3, 1)), (account.ContractNumber, account.InvestmentSum, account.AccountOpenDate));
         Assert.Equal("", vm.Validate());
 
-        var ndfl = Export(decl);
+        var ndfl = Export(decl).Element("НДФЛ3")!;
         var inv = ndfl.Element("ВычСтандСоц")!.Element("РасчИнвВыч");
         Assert.Equal(("400000.00", "0.00"), (Attr(inv, "СумИнвВыч219"), Attr(inv, "ИнвВычУпр")));
         var iis = Assert.Single(ndfl.Element("ВычСоцИнв219")!.Elements("РасчСумИнвВыч"));
@@ -157,7 +110,7 @@ public class InvestRefundTabsTests
         Assert.Equal(30000, Assert.Single(decl.LongTermDeduct.LongTermAgreementsList).InvestmentSum);
         Assert.Equal(100000, Assert.Single(decl.LongTermDeduct.NewIndividualInvestmentAccountsList).InvestmentSum);
 
-        var ndfl = Export(decl);
+        var ndfl = Export(decl).Element("НДФЛ3")!;
         var sber = ndfl.Element("ВычСтандСоц")!.Element("РасчВычСбер");
         Assert.Equal(("30000.00", "100000.00"), (Attr(sber, "ВычСбер2.1.219.2"), Attr(sber, "ВычСбер3.1.219.2")));
         var contract = ndfl.Element("ВычСоцИнв219")!.Element("РасчПенсВзнос")!.Element("РасчПСВВыч")!;
@@ -177,7 +130,7 @@ public class InvestRefundTabsTests
         vm.SecuritiesSum = 50000;
 
         Assert.Equal((true, 50000m), (decl.IsPastYearSecurities, decl.PastYearSecurities.SecuritiesSum));
-        var s3 = Export(decl).Elements("НалБаза").Single(e => Attr(e, "ВидДоход") == "03").Element("РасчНалБаза");
+        var s3 = Export(decl).Element("НДФЛ3")!.Elements("НалБаза").Single(e => Attr(e, "ВидДоход") == "03").Element("РасчНалБаза");
         Assert.Equal(("350000.00", "150000.00"), (Attr(s3, "СумРасх"), Attr(s3, "НалБаза")));
         // вкладка, которую выбирает модель представления, - это вкладка с представлением убытков
         Assert.IsType<CBDeductionsTabView>(window.FindControl<TabItem>("TabItem_Cb")!.Content);
@@ -197,7 +150,7 @@ public class InvestRefundTabsTests
         (vm.BIK, vm.SelectedAccountType, vm.AccountNumber) = ("044525225", 2, "42301810000000000002");
         Assert.Equal(TypeBankAccount.deposit, decl.AccountType);
 
-        var app = Export(decl).Element("ЗаявРаспДС")!;
+        var app = Export(decl).Element("НДФЛ3")!.Element("ЗаявРаспДС")!;
         Assert.Equal("13000.00", Attr(app, "Сумма"));
         Assert.Equal(("044525225", "07", "42301810000000000002"),
             (Attr(app.Element("СвСчБанк"), "БИК"), Attr(app.Element("СвСчБанк"), "ВидСч"), Attr(app.Element("СвСчБанк"), "НомСч")));
@@ -206,7 +159,7 @@ public class InvestRefundTabsTests
         service.GetConditionTabViewModel().NumberDeclVersion = 1;
         Assert.True(vm.VisibleSum);
         vm.Sum = 5000;
-        Assert.Equal("5000.00", Attr(Export(decl).Element("ЗаявРаспДС"), "Сумма"));
+        Assert.Equal("5000.00", Attr(Export(decl).Element("НДФЛ3")!.Element("ЗаявРаспДС"), "Сумма"));
     }
 
     [AvaloniaFact]
@@ -221,8 +174,7 @@ public class InvestRefundTabsTests
         decl.PastYearSecurities.FissSum = 7000;
         (decl.BIK, decl.AccountType, decl.AccountNumber) = ("044525225", TypeBankAccount.running, "40817810000000000001");
         // файл пишется так же, как в SaveFileAsync, и открывается как из командной строки
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".de4");
-        File.WriteAllText(path, JsonConvert.SerializeObject(decl, Formatting.Indented));
+        string path = WriteDe4(decl, Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".de4"));
         var (_, fresh) = TestApp.Start();
         try
         {
@@ -242,7 +194,7 @@ public class InvestRefundTabsTests
         var bank = fresh.GetBankTabViewModel();
         Assert.Equal(("044525225", 1, "40817810000000000001"), (bank.BIK, bank.SelectedAccountType, bank.AccountNumber));
         Assert.True(fresh.GetMainWindow().FindControl<TabItem>("TabItem_ReturnPayment")!.IsEnabled);
-        var opened = Current(fresh);
+        var opened = Current(fresh.GetMainWindowViewModel());
         Assert.Equal(400000, Assert.Single(opened.InvestmentDeduct.IndividualInvestmentAccountsList).InvestmentSum);
     }
 

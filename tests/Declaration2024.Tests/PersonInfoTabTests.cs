@@ -3,7 +3,6 @@ using Avalonia.Controls.Primitives;
 using Avalonia.Headless.XUnit;
 using Avalonia.Media;
 using Avalonia.Threading;
-using Declaration2024.ViewModels;
 using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views.Dialogs;
 using InputClasses;
@@ -20,14 +19,13 @@ public class PersonInfoTabTests
     public void Declarant_document_kind_and_citizenship_reach_the_declaration_and_the_XML()
     {
         var decl = new DeclarationClass { InspectionNumber = "7701" };
-        var (window, service) = ConditionTabTests.Open(decl);
+        var (window, service) = Open(decl);
         var vm = service.GetPersonInfoTabViewModel();
 
         T Dialog<T>(System.Windows.Input.ICommand command) where T : Window
         {
-            command.Execute(null);
-            Dispatcher.UIThread.RunJobs();
-            return window.OwnedWindows.OfType<T>().Single();
+            Run(command);
+            return Owned<T>(window);
         }
 
         vm.SurName = "Сидоров";
@@ -39,14 +37,12 @@ public class PersonInfoTabTests
         // A document kind with its number, then another kind: the number of the first is dropped.
         var dul = (DULViewModel)Dialog<DULDialogWindow>(vm.SelectDocTypeCommand).DataContext!;
         dul.SelectedIndex = dul.ListDUL.IndexOf("21 Паспорт гражданина Российской Федерации");
-        dul.OkCommand.Execute(null);
-        Dispatcher.UIThread.RunJobs();
+        Run(dul.OkCommand);
         Assert.Equal("99 99 999999", vm.DocMask);
         vm.SerialNum = "45 10 123456";
         dul = (DULViewModel)Dialog<DULDialogWindow>(vm.SelectDocTypeCommand).DataContext!;
         dul.SelectedIndex = dul.ListDUL.IndexOf("07 Военный билет");
-        dul.OkCommand.Execute(null);
-        Dispatcher.UIThread.RunJobs();
+        Run(dul.OkCommand);
         Assert.Equal(("07 Военный билет", "ББ 9999999", ""), (decl.PersonInfo.DocType, vm.DocMask, decl.PersonInfo.SerialNum));
         vm.SerialNum = "АБ 1234567";
 
@@ -54,11 +50,10 @@ public class PersonInfoTabTests
         var oksm = (OKSMViewModel)Dialog<OKSMDialogWindow>(vm.SelectCountryCommand).DataContext!;
         Assert.DoesNotContain(oksm.ListOKSM, x => x.StartsWith("999"));
         oksm.SelectedItem = oksm.ListOKSM.Single(x => x.StartsWith("398 "));
-        oksm.OkCommand.Execute(null);
-        Dispatcher.UIThread.RunJobs();
+        Run(oksm.OkCommand);
         Assert.Equal(("398", "КАЗАХСТАН"), (decl.PersonInfo.CountryCodId, vm.CountryName));
 
-        var np = CalculationTests.Export(decl).Element("СвНП")!.Element("НПФЛ3")!;
+        var np = Export(decl).Element("СвНП")!.Element("НПФЛ3")!;
         Assert.Equal("+7 916 000-00-00", (string?)np.Attribute("Тлф"));
         var fio = np.Element("ФИОФЛ")!;
         Assert.Equal(("СИДОРОВ", "ПЁТР", "ИЛЬИЧ"), ((string?)fio.Attribute("Фамилия"), (string?)fio.Attribute("Имя"), (string?)fio.Attribute("Отчество")));
@@ -68,7 +63,7 @@ public class PersonInfoTabTests
 
         // With an INN the XML carries the INN in place of the document block.
         vm.INN = "500100732259";
-        np = CalculationTests.Export(decl).Element("СвНП")!.Element("НПФЛ3")!;
+        np = Export(decl).Element("СвНП")!.Element("НПФЛ3")!;
         Assert.Equal("500100732259", (string?)np.Element("ИННФЛ"));
         Assert.Null(np.Element("СведФЛ"));
     }
@@ -79,7 +74,7 @@ public class PersonInfoTabTests
         var decl = new DeclarationClass();
         decl.PersonInfo.Fake();
         decl.PersonInfo.CountryCodId = "112";
-        var (_, service) = ConditionTabTests.Open(decl);
+        var (_, service) = Open(decl);
         var vm = service.GetPersonInfoTabViewModel();
 
         Assert.Equal(("Иванов", "500100732259", "БЕЛАРУСЬ"), (vm.SurName, vm.INN, vm.CountryName));
@@ -91,7 +86,7 @@ public class PersonInfoTabTests
     {
         var decl = new DeclarationClass();
         decl.PersonInfo.Fake();
-        var (window, service) = ConditionTabTests.Open(decl);
+        var (window, service) = Open(decl);
         var vm = service.GetPersonInfoTabViewModel();
         window.FindControl<TabItem>("ConditionTab")!.IsSelected = true;
 

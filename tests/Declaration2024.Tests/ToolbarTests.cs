@@ -1,13 +1,10 @@
-using System.Reflection;
 using Avalonia.Controls;
-using Avalonia.Dialogs;
 using Avalonia.Dialogs.Internal;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
 using Avalonia.Media;
 using Avalonia.Threading;
-using Declaration2024.Services;
 using Declaration2024.ViewModels;
 using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views.Dialogs;
@@ -34,7 +31,7 @@ public class ToolbarTests
         select.GetControl<RadioButton>("RB_NeRez").IsChecked = true;
         Press(select, "Выбрать");
 
-        var declaration = Declaration(main);
+        var declaration = Current(main);
         Assert.Equal(TypeDeclEnum.NeRez, declaration.DeclType);
         Assert.Empty(declaration.SourseInfoList);
         Assert.Equal("", declaration.InspectionNumber);
@@ -60,9 +57,9 @@ public class ToolbarTests
         main.LoadDeclaration(new DeclarationClass(), false);
         main.OpenDialogLoadDeclaration.Execute(null);
         Pick(window, folder, "saved.de4");
-        Until(() => Declaration(main).InspectionNumber == "7701");
-        Assert.Equal("500100732259", Declaration(main).PersonInfo.INN);
-        Assert.Equal(100000, Declaration(main).SourseInfoList.Single().Income13List.Single().IncomeSum);
+        Until(() => Current(main).InspectionNumber == "7701");
+        Assert.Equal("500100732259", Current(main).PersonInfo.INN);
+        Assert.Equal(100000, Current(main).SourseInfoList.Single().Income13List.Single().IncomeSum);
     }
 
     [AvaloniaFact]
@@ -70,7 +67,7 @@ public class ToolbarTests
     {
         var (window, service) = TestApp.Start(WriteDe4(NewFolder()));
 
-        Assert.Equal("7701", Declaration(service.GetMainWindowViewModel()).InspectionNumber);
+        Assert.Equal("7701", Current(service.GetMainWindowViewModel()).InspectionNumber);
         Assert.Equal("7701", service.GetConditionTabViewModel().IncpectionNumber);
         Assert.Equal("return - Декларация 2024", window.Title);
     }
@@ -86,7 +83,7 @@ public class ToolbarTests
         var error = Shown<ValidateDialogWindow>(window);
         Assert.Equal("Ошибка", error.Title);
         Assert.Contains("Нарушена структура de4-файла", error.GetControl<TextBlock>("TB_Message").Text);
-        Assert.Equal("", Declaration(service.GetMainWindowViewModel()).InspectionNumber);
+        Assert.Equal("", Current(service.GetMainWindowViewModel()).InspectionNumber);
     }
 
     [AvaloniaFact]
@@ -114,10 +111,8 @@ public class ToolbarTests
 
         WithHome(home, () =>
         {
-            main.ButtonCommand.Execute(null);
-            Dispatcher.UIThread.RunJobs();
-            main.OpenPrintForm.Execute(null);
-            Dispatcher.UIThread.RunJobs();
+            Run(main.ButtonCommand);
+            Run(main.OpenPrintForm);
         });
 
         // Each run writes its own XML there; the viewer exited 0, so no error was shown.
@@ -202,8 +197,7 @@ public class ToolbarTests
         var viewModel = Assert.IsType<AboutViewModel>(about.DataContext);
         Assert.Equal("Декларация 2024", viewModel.ProgramName);
         Assert.Equal("2.0.0011", viewModel.Version);
-        viewModel.CloseCommand.Execute(null);
-        Dispatcher.UIThread.RunJobs();
+        Run(viewModel.CloseCommand);
         Assert.DoesNotContain(about, window.OwnedWindows);
     }
 
@@ -236,8 +230,7 @@ public class ToolbarTests
     /// </summary>
     private static string WriteDe4(string folder, Action<DeclarationClass>? change = null)
     {
-        var declaration = new DeclarationClass { InspectionNumber = "7701" };
-        declaration.PersonInfo.Fake();
+        var declaration = Decl();
         var source = declaration.SourseInfoList[declaration.AddSourseInfo()];
         source.Name = "ООО Ромашка";
         source.INN = "7707083893";
@@ -247,16 +240,8 @@ public class ToolbarTests
         source.Income13List.Add(new Income13 { Month = 3, IncomeCod = "2000", IncomeSum = 100000 });
         source.CorpIncomeTaxSum = 13000;
         change?.Invoke(declaration);
-        var path = Path.Combine(folder, "return.de4");
-        File.WriteAllText(path, JsonConvert.SerializeObject(declaration, Formatting.Indented));
-        return path;
+        return TestApp.WriteDe4(declaration, Path.Combine(folder, "return.de4"));
     }
-
-    private static string NewFolder() => Directory.CreateTempSubdirectory("decl2024-").FullName;
-
-    private static DeclarationClass Declaration(MainWindowViewModel main) =>
-        ((IService)typeof(MainWindowViewModel).GetField("_service", BindingFlags.NonPublic | BindingFlags.Instance)!
-            .GetValue(main)!).GetCurrentDeclarationClass();
 
     /// <summary>
     /// The profile folder, where preview and print write their XML, is HOME while action runs.
@@ -275,32 +260,10 @@ public class ToolbarTests
         }
     }
 
-    private static T Shown<T>(Window owner) where T : Window
-    {
-        Dispatcher.UIThread.RunJobs();
-        return owner.OwnedWindows.OfType<T>().Last();
-    }
-
     private static void Press(Window dialog, string content)
     {
         dialog.GetLogicalDescendants().OfType<Button>().Single(b => b.IsEffectivelyVisible && content.Equals(b.Content))
             .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    /// <summary>
-    /// Answers the open file or folder picker with a folder and, to save or open, a file in it.
-    /// </summary>
-    internal static void Pick(Window owner, string folder, string? file = null)
-    {
-        Dispatcher.UIThread.RunJobs();
-        var chooser = owner.OwnedWindows.SelectMany(w => w.GetLogicalDescendants()).OfType<ManagedFileChooser>().Single();
-        var viewModel = (ManagedFileChooserViewModel)chooser.DataContext!;
-        viewModel.Navigate(folder, file!);
-        Dispatcher.UIThread.RunJobs();
-        if (file != null)
-            viewModel.FileName = file;
-        viewModel.Ok();
         Dispatcher.UIThread.RunJobs();
     }
 

@@ -6,7 +6,6 @@ using Avalonia.LogicalTree;
 using Avalonia.Media;
 using Avalonia.Threading;
 using Declaration2024.ViewModels;
-using InputClasses;
 
 namespace Declaration2024.Tests;
 
@@ -18,9 +17,8 @@ public class XmlTabTests
 {
     private static (XmlTabModel Model, Views.MainWindow Window, Control View) Open()
     {
-        var decl = new DeclarationClass { InspectionNumber = "7701" };
-        decl.PersonInfo.Fake();
-        var (window, service) = ConditionTabTests.Open(decl);
+        var decl = Decl();
+        var (window, service) = TestApp.Open(decl);
         service.GetConditionTabViewModel().IsXMLSprav = true;
         window.FindControl<TabItem>("TabItem_XML")!.IsSelected = true;
         Dispatcher.UIThread.RunJobs();
@@ -32,11 +30,11 @@ public class XmlTabTests
     /// </summary>
     private static (string Name, string Head, XElement Root) Export(XmlTabModel vm, Window window)
     {
-        string dir = Directory.CreateTempSubdirectory("decl2024-").FullName;
+        string dir = NewFolder();
         try
         {
             vm.OkCommand.Execute(null);
-            ToolbarTests.Pick(window, dir);
+            Pick(window, dir);
             string file = Directory.GetFiles(dir).Single();
             string head = Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 60);
             return (Path.GetFileNameWithoutExtension(file), head, XDocument.Load(file).Root!);
@@ -141,8 +139,7 @@ public class XmlTabTests
 
         bool Refused()
         {
-            vm.OkCommand.Execute(null);
-            Dispatcher.UIThread.RunJobs();
+            Run(vm.OkCommand);
             var dialogs = window.OwnedWindows.OfType<ValidateDialogWindow>().ToList();
             foreach (var dialog in dialogs)
                 dialog.Close();
