@@ -7,7 +7,7 @@ namespace Declaration2024
     public class Program
     {
         /// <summary>
-        /// The arguments reach App.OnStartup through the classic desktop lifetime.
+        /// The arguments reach App.OnFrameworkInitializationCompleted as the classic desktop lifetime's Args.
         /// </summary>
         [STAThread]
         public static void Main(string[] args) => BuildAvaloniaApp().StartWithClassicDesktopLifetime(args);

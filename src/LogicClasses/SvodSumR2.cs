@@ -137,7 +137,7 @@ namespace LogicClasses
             + Math.Max(0, j.Doh_81_itog - j.Rash_82_itog) - JInv(j));
 
         public void FormSvodSumR2_First_1(SvodSum sv) => First(sv, 1, sv.svodSumPril2.Osv_V1);
-        public void FormSvodSumR2_First_2(SvodSum sv) => First(sv, 2, sv.svodSumPril4.N110_to_2);
+        public void FormSvodSumR2_First_2(SvodSum sv) => First(sv, 2, sv.svodSumPril4.N110_to_2 + sv.svodSumPril4.S80);
 
         /// <summary>
         /// Securities, derivatives, the IIS and the partnership: the investment deductions go to
@@ -188,7 +188,7 @@ namespace LogicClasses
         public void FormSvodSumR2_First_16(SvodSum sv) => First(sv, 16);
         public void FormSvodSumR2_First_17(SvodSum sv) => First(sv, 17, sv.svodSumPril4.N20_to_17);
         public void FormSvodSumR2_First_18(SvodSum sv) => First(sv, 18, 0, sv.svodSumPril6.N160_to_18);
-        public void FormSvodSumR2_First_19(SvodSum sv) => First(sv, 19, sv.svodSumPril4.N110_to_19);
+        public void FormSvodSumR2_First_19(SvodSum sv) => First(sv, 19, sv.svodSumPril4.N110_to_19 + sv.svodSumPril4.S60);
         public void FormSvodSumR2_First_20(SvodSum sv) => First(sv, 20);
         public void FormSvodSumR2_First_21(SvodSum sv) => First(sv, 21);
         public void FormSvodSumR2_First_22(SvodSum sv) => First(sv, 22);

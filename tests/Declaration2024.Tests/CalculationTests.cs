@@ -83,6 +83,25 @@ public class CalculationTests
     }
 
     [Fact]
+    public void PrizeAndLotteryExemptionsOf4000LowerTheirKindsBase()
+    {
+        var decl = Decl();
+        var s = decl.SourseInfoList[decl.AddSourseInfo()];
+        (s.Name, s.INN, s.OKTMO) = ("ИП Иванов", "500100732259", "45382000");
+        s.IncomeOtherList.Add(new IncomeOther { IncomeCod = "2740", IncomeSum = 50000, SubtractCod = "505", SubtractSum = 4000, TaxRate = 35, HoldSum = 16100 });
+        s.Income13List.Add(new Income13 { IncomeCod = "3011", IncomeSum = 100000, SubtractCod = "511", SubtractSum = 4000 });
+        s.CorpIncomeTaxSum = 12480;
+
+        var doc = Export(decl);
+        foreach (var (vid, baza, nal) in new[] { ("19", "46000.00", "16100"), ("02", "96000.00", "12480") })
+        {
+            var sheet = Sheet(doc, vid);
+            Assert.Equal(("4000.00", baza), (Attr(sheet.Element("РасчНалБаза"), "СумДохНеНал"), Attr(sheet.Element("РасчНалБаза"), "НалБаза")));
+            Assert.Equal((nal, "0"), (Attr(sheet.Element("РасчНалПУ"), "Исчисл"), Attr(sheet.Element("РасчНалПУ"), "ПодлУпл")));
+        }
+    }
+
+    [Fact]
     public void NextYearReturnWithBusinessOnlyUsesTheScaleOf2025()
     {
         var decl = Decl(TypeDeclEnum.NextYear);
