@@ -271,7 +271,8 @@ namespace Declaration2024.ViewModels
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             // The path and the name are joined directly, so path must already end with a directory
             // separator. Formatting.None writes the document with no indentation or line breaks.
-            var xml = new XmlTextWriter(path + file1 + ".xml", Encoding.GetEncoding("windows-1251"))
+            // The writer is disposed on every way out, so a failed export leaves no file open.
+            using var xml = new XmlTextWriter(path + file1 + ".xml", Encoding.GetEncoding("windows-1251"))
             {
                 Formatting = Formatting.None
             };

@@ -7,7 +7,7 @@ namespace Declaration2024.ViewModels;
 /// <summary>
 /// Minimal change-notification base class that other view models can use instead of ReactiveObject.
 /// </summary>
-public class ViewModelBase
+public class ViewModelBase : INotifyPropertyChanged
 {
     /// <summary>
     /// PropertyChanged event handler declaration.
