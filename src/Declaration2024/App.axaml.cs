@@ -186,11 +186,11 @@ namespace Declaration2024
             else
             {
                 string filePath = _args[0];
-                // The file path comes straight from the command line and is passed as given. The
-                // load call is not awaited, so the title change below runs without waiting for it.
-                _mainWindowViewModel.DeserializeFileAndLoadAsync(filePath);
+                // The file path comes straight from the command line and is passed as given. A
+                // file that fails to load leaves the title as it was.
                 // The title is the bare file name, so "/home/u/return.xml" becomes "return".
-                _mainWindowViewModel.ChangeTitle(Path.GetFileNameWithoutExtension(filePath));
+                if (_mainWindowViewModel.DeserializeFileAndLoadAsync(filePath))
+                    _mainWindowViewModel.ChangeTitle(Path.GetFileNameWithoutExtension(filePath));
             }
         }
     }

@@ -95,5 +95,9 @@ public class ConditionTabTests
         dialog.SelectedItem = dialog.InspectionList[0];
         Run(dialog.CancelCommand);
         Assert.Equal("7705", decl.InspectionNumber);
+
+        // Typed codes keep only their digits, on the screen and in the declaration.
+        (vm.IncpectionNumber, vm.OKTMO) = ("77 01", "4538-2000");
+        Assert.Equal(("7701", "45382000"), (decl.InspectionNumber, decl.PersonInfo.OKTMO));
     }
 }

@@ -1,4 +1,5 @@
 using Avalonia.Controls;
+using Avalonia.Dialogs;
 using Avalonia.Dialogs.Internal;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
@@ -10,6 +11,7 @@ using Declaration2024.ViewModels.DialogViewModels;
 using Declaration2024.Views.Dialogs;
 using InputClasses;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Declaration2024.Tests;
 
@@ -24,6 +26,13 @@ public class ToolbarTests
     {
         var (window, service) = TestApp.Start(WriteDe4(NewFolder()));
         var main = service.GetMainWindowViewModel();
+
+        // "Да" and then a cancelled save keeps the return, and no type is asked for.
+        main.CreateCommand.Execute(null);
+        Press(Shown<ValidateDialogWindow>(window), "Да");
+        CancelPicker(window);
+        Assert.Empty(window.OwnedWindows);
+        Assert.Equal("7701", Current(main).InspectionNumber);
 
         main.CreateCommand.Execute(null);
         Press(Shown<ValidateDialogWindow>(window), "Нет");
@@ -60,6 +69,59 @@ public class ToolbarTests
         Until(() => Current(main).InspectionNumber == "7701");
         Assert.Equal("500100732259", Current(main).PersonInfo.INN);
         Assert.Equal(100000, Current(main).SourseInfoList.Single().Income13List.Single().IncomeSum);
+
+        // A broken file leaves the title with the return still open.
+        File.WriteAllText(Path.Combine(folder, "broken.de4"), "{");
+        main.OpenDialogLoadDeclaration.Execute(null);
+        Pick(window, folder, "broken.de4");
+        Assert.Contains("Нарушена структура de4-файла", CloseMessage(window));
+        Assert.Equal("saved - Декларация 2024", window.Title);
+    }
+
+    [AvaloniaFact]
+    public void Opening_another_return_writes_nothing_into_the_one_held_before()
+    {
+        var held = Decl();
+        held.Fake();
+        held.IsPastYearSecurities = held.IsConstructionDeducts = held.IsSocialDeducts = held.IsStandartDeducts = true;
+        held.IsLongTermDeducts = held.IsInvestmentDeducts = true;
+        held.PastYearSecurities.FissSum = 7000;
+        held.ConstructionDeduct.ConstructionObjectsList.Add(new ConstructionObject
+        {
+            ObjectName = TypeBuyObjectEnum.Flat, ObjectNumber = "77:01:1", RegRightDate = new DateTime(2023, 3, 15), PriceSum = 3000000
+        });
+        (held.ConstructionDeduct.TotalSum, held.ConstructionDeduct.LastYearsSum) = (2000000, 400000);
+        held.SocialDeduct.MedicalSum = 5000;
+        held.SocialDeduct.ChildEducation.Add(new ChildEducationInfo { Name = "Петр", RFSum = 50000 });
+        (held.StandartDeduct.Deduct218, held.StandartDeduct.S020Sum) = (Deduct218.Is104, 500);
+        held.StandartDeduct.ChildInfoList.Add(new ChildInfo { Name = "Анна" });
+        held.LongTermDeduct.LongTermAgreementsList.Add(new LongTermAgreement { Name = "АО НПФ", InvestmentSum = 36000 });
+        held.InvestmentDeduct.P1SecuritiesSum = 20000;
+        (held.BIK, held.AccountType, held.AccountNumber) = ("044525225", TypeBankAccount.running, "40817810000000000001");
+        var (_, service) = TestApp.Open(held);
+        // ContentSet is rebuilt from the condition boxes (SaveContentSet) and is not compared.
+        string Held()
+        {
+            var json = JObject.FromObject(held);
+            json.Remove("ContentSet");
+            return json.ToString();
+        }
+        string text = Held();
+
+        // The next return holds a flat whose total is still to be counted.
+        var next = Decl();
+        next.PersonInfo.SurName = "Петров";
+        next.IsConstructionDeducts = true;
+        next.ConstructionDeduct.ConstructionObjectsList.Add(new ConstructionObject
+        {
+            ObjectName = TypeBuyObjectEnum.Flat, ObjectNumber = "77:01:2", RegRightDate = new DateTime(2024, 3, 15), PriceSum = 1000000
+        });
+        service.GetMainWindowViewModel().DeserializeFileAndLoadAsync(TestApp.WriteDe4(next));
+
+        Assert.Equal(text, Held());
+        var opened = Current(service.GetMainWindowViewModel());
+        Assert.Equal(1000000, opened.ConstructionDeduct.TotalSum);
+        Assert.Null(service.GetConstructionDeductionsTabViewModel().LastYearsSum);
     }
 
     [AvaloniaFact]
@@ -211,6 +273,12 @@ public class ToolbarTests
         Press(Shown<ValidateDialogWindow>(window), "Отмена");
         Assert.True(window.IsVisible);
 
+        // "Да" and then a cancelled save keeps the window open.
+        window.Close();
+        Press(Shown<ValidateDialogWindow>(window), "Да");
+        CancelPicker(window);
+        Assert.True(window.IsVisible);
+
         window.Close();
         Press(Shown<ValidateDialogWindow>(window), "Да");
         Pick(window, folder, "on_exit.de4");
@@ -258,6 +326,14 @@ public class ToolbarTests
         {
             Environment.SetEnvironmentVariable("HOME", old);
         }
+    }
+
+    private static void CancelPicker(Window owner)
+    {
+        Dispatcher.UIThread.RunJobs();
+        var chooser = owner.OwnedWindows.SelectMany(w => w.GetLogicalDescendants()).OfType<ManagedFileChooser>().Single();
+        ((ManagedFileChooserViewModel)chooser.DataContext!).Cancel();
+        Dispatcher.UIThread.RunJobs();
     }
 
     private static void Press(Window dialog, string content)

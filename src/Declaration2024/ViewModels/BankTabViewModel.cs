@@ -153,12 +153,12 @@ namespace Declaration2024.ViewModels
         }
 
         /// <summary>
-        /// Fills the tab from a saved declaration. The property setters write each value into the
-        /// declaration held at that moment, and only afterwards does _declaration switch to the
-        /// loaded object.
+        /// Fills the tab from a saved declaration. _declaration switches to the loaded object
+        /// first, so the property setters write each value back into it.
         /// </summary>
         public void LoadToView(DeclarationClass declarationClass)
         {
+            _declaration = declarationClass;
             BIK = declarationClass.BIK;
             AccountNumber = declarationClass.AccountNumber;
 
@@ -177,8 +177,6 @@ namespace Declaration2024.ViewModels
             }
 
             Sum = declarationClass.ReturnSum;
-            
-            _declaration = declarationClass;
         }
         
         public async Task<bool> ValidateAndHandle(object? sender, SelectionChangedEventArgs e)

@@ -69,12 +69,12 @@ namespace Declaration2024.ViewModels
             _declaration = _service.GetCurrentDeclarationClass();
         }
         /// <summary>
-        /// Fields are filled while _declaration still points at the object taken in the
-        /// constructor, so these writes land there and not on the declaration being loaded; the
-        /// swap happens last.
+        /// The tab is pointed at the loaded declaration first, so the setters below write into it
+        /// and not into the declaration held before.
         /// </summary>
         public void LoadToView(InputClasses.DeclarationClass declaration)
         {
+            _declaration = declaration;
             EnableControls = declaration.IsPastYearSecurities;
             // With the section off, the sums are not copied; EnableControls = false has already
             // cleared them.
@@ -84,8 +84,6 @@ namespace Declaration2024.ViewModels
                 FissSum = declaration.PastYearSecurities.FissSum;
                 InvestmentPartnershipSum = declaration.PastYearSecurities.InvestmentPartnershipSum;
             }
-
-            _declaration = declaration;
         }
         /// <summary>
         /// Returns an empty string, so ValidateAndHandle never shows a dialog for this tab.

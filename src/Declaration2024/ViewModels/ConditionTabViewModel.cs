@@ -103,6 +103,8 @@ namespace Declaration2024.ViewModels
         }
         public void LoadToView(InputClasses.DeclarationClass declarationClass)
         {
+            // The declaration is taken first, so the setters below write into the one being loaded.
+            _declaration = declarationClass;
             // While _isInLoad is set, the business, foreign and Russian-income switches may be
             // turned off even when data exists.
             _isInLoad = true;
@@ -144,9 +146,6 @@ namespace Declaration2024.ViewModels
 
             
 
-            // The declaration is fetched again only after all fields are set, so the writes above
-            // went to the previous reference.
-            _declaration = _service.GetCurrentDeclarationClass();
             _isInLoad = false;
             
         }
@@ -340,8 +339,7 @@ namespace Declaration2024.ViewModels
             }
         }
         /// <summary>
-        /// The displayed value keeps digits only, but the declaration gets the raw input; for
-        /// example "77 01" shows "7701" and stores "77 01".
+        /// Only digits are kept, both shown and stored; for example "77 01" becomes "7701".
         /// </summary>
         public string IncpectionNumber
         {
@@ -352,7 +350,7 @@ namespace Declaration2024.ViewModels
             set
             {
                 this.RaiseAndSetIfChanged(ref _incpectionNumber, Regex.Replace(value, "[^0-9]", ""));
-                _service.GetCurrentDeclarationClass()!.InspectionNumber = value;
+                _service.GetCurrentDeclarationClass()!.InspectionNumber = _incpectionNumber;
             }
         }
 
@@ -375,8 +373,8 @@ namespace Declaration2024.ViewModels
             }
         }
         /// <summary>
-        /// Digits are kept for display only, as for the inspection number; setting a value also
-        /// clears the red highlight.
+        /// Only digits are kept, as for the inspection number; setting a value also clears the red
+        /// highlight.
         /// </summary>
         public string OKTMO
         {
@@ -387,7 +385,7 @@ namespace Declaration2024.ViewModels
             set
             {
                 this.RaiseAndSetIfChanged(ref _OKTMO, Regex.Replace(value, "[^0-9]", ""));
-                _service.GetCurrentDeclarationClass()!.PersonInfo.OKTMO = value;
+                _service.GetCurrentDeclarationClass()!.PersonInfo.OKTMO = _OKTMO;
                 ColorOKTMO = Brushes.White;
             }
         }

@@ -63,6 +63,9 @@ namespace Declaration2024.ViewModels
 
         public void LoadToView(DeclarationClass declaration)
         {
+            // The declaration is assigned first, so the setters below write into the one being
+            // loaded.
+            _declaration = declaration;
             // While _inLoad is set, ClearAll only clears the display list and leaves the stored
             // objects and sums alone.
             _inLoad = true;
@@ -86,10 +89,14 @@ namespace Declaration2024.ViewModels
                 CountSum();
                 EnableAdd = CanAdd();
             }
+            else
+            {
+                // ClearAll skipped the sums during the load, so a switched-off section drops
+                // those left from the previous declaration here.
+                Clear2();
+                Clear3();
+            }
             _inLoad = false;
-            // The declaration is assigned last, so the setters above write into the previously
-            // held declaration.
-            _declaration = declaration;
         }
 
         public bool EnableControls
@@ -307,21 +314,21 @@ namespace Declaration2024.ViewModels
         {
             // Classifies the existing objects into a combined state, and returns false only when
             // that state reaches 5, which disables adding. 1 means a priced object with both dates
-            // after 2014 was seen, 2 means an object with interest was seen, 3 means both, 4 means
-            // an object with a date before 2014 was seen, and 5 means a pre-2014 object coexists
-            // with any other counted object. The same loop is repeated in AddConstructionItem and
-            // EditConstructionItem, so a change here has to be mirrored there.
+            // in 2014 or later was seen, 2 means an object with interest was seen, 3 means both,
+            // 4 means an object with a date before 2014 was seen, and 5 means a pre-2014 object
+            // coexists with any other counted object. The same loop is repeated in
+            // AddConstructionItem and EditConstructionItem, so a change here has to be mirrored
+            // there.
             int flag = 0;
             foreach(var o in _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList)
             {
                 if (o.PriceSum > 0)
                 {
-                    // Years must be strictly after 2014 here, while the pre-2014 test below uses
-                    // ">= 2014". An object dated in 2014 therefore neither sets state 1 nor counts
-                    // as pre-2014.
-                    if (o.ActDate.Year > 2014)
+                    // Years from 2014 on count here, as in the pre-2014 test below and in
+                    // CountSum.
+                    if (o.ActDate.Year >= 2014)
                     {
-                        if (o.RegRightDate.Year > 2014)
+                        if (o.RegRightDate.Year >= 2014)
                         {
                             if (flag == 0)
                             {
@@ -393,9 +400,9 @@ namespace Declaration2024.ViewModels
             {
                 if (o.PriceSum > 0)
                 {
-                    if (o.ActDate.Year > 2014)
+                    if (o.ActDate.Year >= 2014)
                     {
-                        if (o.RegRightDate.Year > 2014)
+                        if (o.RegRightDate.Year >= 2014)
                         {
                             if (flag == 0)
                             {
@@ -490,9 +497,9 @@ namespace Declaration2024.ViewModels
                     var o = _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList[i];
                     if (o.PriceSum > 0)
                     {
-                        if (o.ActDate.Year > 2014)
+                        if (o.ActDate.Year >= 2014)
                         {
-                            if (o.RegRightDate.Year > 2014)
+                            if (o.RegRightDate.Year >= 2014)
                             {
                                 if (flag == 0)
                                 {

@@ -64,6 +64,8 @@ public class InvestDeductionsTabViewModel : ReactiveObject
     /// </summary>
     public void LoadToView(InputClasses.DeclarationClass declaration)
     {
+        // Assigned first, so the property setters write into the loaded declaration.
+        this._declaration = declaration;
         // Setting EnableIIS to false runs ClearInv, which wipes the account list, so a declaration
         // without investment deducts loads with an empty list.
         EnableIIS = declaration.IsInvestmentDeducts;
@@ -98,9 +100,6 @@ public class InvestDeductionsTabViewModel : ReactiveObject
                 }
             }
         }
-        // Assigned last, so during loading the property setters write into the previously held
-        // declaration.
-        this._declaration = declaration;
     }
     
     /// <summary>

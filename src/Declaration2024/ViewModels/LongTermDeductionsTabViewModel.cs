@@ -69,6 +69,8 @@ public class LongTermDeductionsTabViewModel : ReactiveObject
 
     public void LoadToView(InputClasses.DeclarationClass declaration)
     {
+        // Set first, so EnableControls below writes the flag into the loaded declaration.
+        this._declaration = declaration;
         // When the flag is false ClearControls empties both lists, so nothing is loaded.
         EnableControls = declaration.IsLongTermDeducts;
         if (EnableControls)
@@ -87,10 +89,6 @@ public class LongTermDeductionsTabViewModel : ReactiveObject
                 LongTermItems.Add(longTermAgreement.Name);
             }
         }
-
-        // Set after loading, so EnableControls above writes the flag into the previously held
-        // declaration.
-        this._declaration = declaration;
     }
     
     /// <summary>

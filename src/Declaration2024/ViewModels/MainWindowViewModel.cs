@@ -155,7 +155,9 @@ namespace Declaration2024.ViewModels
                 string[] printers = await GetAvailablePrintersAsync();
                 var printWindow = new PrintWindow(printers);
                 string? selectedPrinter = await printWindow.ShowDialog<string?>(_WindowService.GetMainWindow());
-                await PrintFilesLinuxAsync(selectedPrinter, tifFiles);
+                // A cancelled dialog returns null, and nothing is printed.
+                if (selectedPrinter != null)
+                    await PrintFilesLinuxAsync(selectedPrinter, tifFiles);
             }
             else if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
@@ -352,9 +354,9 @@ namespace Declaration2024.ViewModels
         }
         /// <summary>
         /// Saves the current declaration as indented JSON in a .de4 file. File.Create overwrites an
-        /// existing file.
+        /// existing file. Returns true only when the file was written.
         /// </summary>
-        public async Task SaveFileAsync()
+        public async Task<bool> SaveFileAsync()
         {
             DeclarationClass declaration = _service.GetCurrentDeclarationClass();
             MainWindow mainWindow = _WindowService.GetMainWindow();
@@ -391,6 +393,7 @@ namespace Declaration2024.ViewModels
                             await fileStream.FlushAsync();
                         }
                         ChangeTitle(Path.GetFileNameWithoutExtension(result));
+                        return true;
                     }
                     catch
                     {
@@ -410,11 +413,13 @@ namespace Declaration2024.ViewModels
                 };
                 await message.ShowDialog(mainWindow);
             }
+            return false;
         }
 
         /// <summary>
         /// If the dialog is cancelled, result is null or empty and indexing it throws. The empty
-        /// catch then ends the method without loading and without changing the title.
+        /// catch then ends the method without loading and without changing the title. A file that
+        /// fails to load leaves the title as it was.
         /// </summary>
         private async Task GetFilePathAndLoad()
         {
@@ -426,9 +431,8 @@ namespace Declaration2024.ViewModels
                 MainWindow mainWindow = _WindowService.GetMainWindow();
                 var result = (await mainWindow.StorageProvider.OpenFilePickerAsync(loadDlg)).Select(file => file.TryGetLocalPath()).ToArray();
 
-                DeserializeFileAndLoadAsync(result[0]);
-
-                ChangeTitle(Path.GetFileNameWithoutExtension(result[0]));
+                if (DeserializeFileAndLoadAsync(result[0]))
+                    ChangeTitle(Path.GetFileNameWithoutExtension(result[0]));
             }
             catch
             {
@@ -438,9 +442,9 @@ namespace Declaration2024.ViewModels
 
         /// <summary>
         /// Runs synchronously despite its name. Any read or JSON error shows a "structure broken"
-        /// dialog, and the current declaration is left as it was.
+        /// dialog, leaves the current declaration as it was and returns false.
         /// </summary>
-        public void DeserializeFileAndLoadAsync(string filepath)
+        public bool DeserializeFileAndLoadAsync(string filepath)
         {
             try
             {
@@ -452,6 +456,7 @@ namespace Declaration2024.ViewModels
 
                     LoadDeclaration(declaration, true);
                 }
+                return true;
             }
             catch
             {
@@ -462,6 +467,7 @@ namespace Declaration2024.ViewModels
                 };
                 validation.GetControl<Button>("Button1").Content = "Закрыть";
                 validation.ShowDialog(_WindowService.GetMainWindow());
+                return false;
             }
         }
 
@@ -644,8 +650,8 @@ namespace Declaration2024.ViewModels
 
         /// <summary>
         /// Offers to save, then asks for a return type and resets every tab to an empty
-        /// declaration. Cancel in the save prompt stops the whole operation, and "No" goes on
-        /// without saving.
+        /// declaration. Cancel in the save prompt, or in the save dialog after "Yes", stops the
+        /// whole operation, and "No" goes on without saving.
         /// </summary>
         public async void CreateNew()
         {
@@ -662,7 +668,9 @@ namespace Declaration2024.ViewModels
                 switch (messageWindow.Result)
                 {
                     case ValidateDialogWindow.ResultEnum.Yes:
-                        await SaveFileAsync();
+                        // A save that was cancelled or failed stops the operation too.
+                        if (!await SaveFileAsync())
+                            return;
                         break;
                     case ValidateDialogWindow.ResultEnum.Cancel:
                         return;

@@ -197,12 +197,13 @@ namespace Declaration2024.ViewModels
         }
 
         /// <summary>
-        /// As on the other tabs, the setters write into the declaration held so far, and only then
-        /// does _declaration switch to the loaded one. The country name and the number mask are
-        /// looked up again from the reference files.
+        /// As on the other tabs, _declaration switches to the loaded one first, so the setters
+        /// write into it. The country name and the number mask are looked up again from the
+        /// reference files.
         /// </summary>
         public void LoadToView(DeclarationClass declaration)
         {
+            _declaration = declaration;
             var person = declaration.PersonInfo;
             SurName = person.SurName ?? string.Empty;
             Name = person.Name ?? string.Empty;
@@ -217,7 +218,6 @@ namespace Declaration2024.ViewModels
             DocMask = DocType.Length < 2 ? string.Empty
                 : new XmlDataLoader().LoadDULFromXML(DULResource).FirstOrDefault(x => x.StartsWith(DocType.Substring(0, 2) + " "))?.Split('$')[1] ?? string.Empty;
             SerialNum = person.SerialNum ?? string.Empty;
-            _declaration = declaration;
         }
 
         /// <summary>

@@ -306,14 +306,17 @@ public class SocialDeductionsTabViewModel : ReactiveObject
     }
 
     /// <summary>
-    /// ClearAll runs first, while _childSum and _contract still refer to the previous declaration's
-    /// lists. It empties those lists, not the incoming ones.
+    /// The tab is pointed at the incoming declaration and its lists first, so the setters below
+    /// write into it and not into the previous one. Only the shown lists are emptied beforehand;
+    /// the sums and lists of the declaration are read, not cleared.
     /// </summary>
     public void LoadToView(DeclarationClass declaration)
     {
-        ClearAll();
-        // Setting EnableControls here writes IsSocialDeducts into the old _declaration, which is
-        // only replaced at the end of this method.
+        _declaration = declaration;
+        _childSum = declaration.SocialDeduct.ChildEducation;
+        _contract = declaration.SocialDeduct.PensionPaymentsList;
+        ChildItems.Clear();
+        ContractItems.Clear();
         EnableControls = declaration.IsSocialDeducts;
 
         if (EnableControls)
@@ -379,8 +382,6 @@ public class SocialDeductionsTabViewModel : ReactiveObject
             _childSum.Clear();
             _contract.Clear();
         }
-
-        _declaration = declaration;
     }
 
     public string ValidateSocial()
@@ -388,8 +389,8 @@ public class SocialDeductionsTabViewModel : ReactiveObject
         if (EnableControls)
         {
             decimal sumContractsOther = 0;
-            // This reads the service's current declaration, not _declaration. After LoadToView the
-            // two may hold different objects.
+            // This reads the service's current declaration, which LoadToView also gives to
+            // _declaration.
             var declaration = _service.GetCurrentDeclarationClass();
             var socialDeduct = declaration.SocialDeduct;
             foreach (var contract in socialDeduct.PensionPaymentsList)

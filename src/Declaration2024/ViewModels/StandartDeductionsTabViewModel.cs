@@ -173,13 +173,16 @@ namespace Declaration2024.ViewModels
         }
 
         /// <summary>
-        /// Fills the tab from a declaration. ClearAll runs first so that nothing from the previous
-        /// state stays behind. `_declaration` is reassigned only at the end, so the setters called
-        /// before that write to the previous reference.
+        /// Fills the tab from a declaration. `_declaration` and `_child` are pointed at it first,
+        /// so the setters write into it; only the shown list is emptied beforehand, and the stored
+        /// type is read before EnableControls sets IsNone.
         /// </summary>
         public void LoadToView(InputClasses.DeclarationClass declaration)
         {
-            ClearAll();
+            _declaration = declaration;
+            _child = declaration.StandartDeduct.ChildInfoList;
+            var deduct218 = declaration.StandartDeduct.Deduct218;
+            ChildItems.Clear();
             // Setting EnableControls to true also sets IsNone. The switch below then replaces that
             // default with the stored type.
             EnableControls = declaration.IsStandartDeducts;
@@ -200,7 +203,7 @@ namespace Declaration2024.ViewModels
                 {
                     ChildItems.Add(child.Name);
                 }
-                switch (declaration.StandartDeduct.Deduct218)
+                switch (deduct218)
                 {
                     case InputClasses.Deduct218.None: IsNone = true; break;
                     case InputClasses.Deduct218.Is104: Is104 = true; break;
@@ -291,8 +294,6 @@ namespace Declaration2024.ViewModels
                 _child = declaration.StandartDeduct.ChildInfoList;
                 _child.Clear();
             }
-
-            _declaration = declaration;
         }
 
 

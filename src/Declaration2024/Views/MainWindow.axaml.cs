@@ -251,8 +251,9 @@ namespace Declaration2024.Views
                 if (validationDialog.Result == ValidateDialogWindow.ResultEnum.Yes)
                 {
                     // Saving is awaited first, so the window stays open until SaveFileAsync
-                    // completes.
-                    await _windowService.GetMainWindowViewModel().SaveFileAsync();
+                    // completes; a save that was cancelled or failed keeps it open.
+                    if (!await _windowService.GetMainWindowViewModel().SaveFileAsync())
+                        return;
                     // Set before Close() so that the Closing event raised again by Close() skips
                     // the dialog and lets the window shut.
                     Close_Accepted = true;
