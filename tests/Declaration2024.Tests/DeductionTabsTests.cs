@@ -251,6 +251,12 @@ public class DeductionTabsTests
         var construction = service.GetConstructionDeductionsTabViewModel();
         construction.EnableControls = true;
         var obj = Dialog<AddEditConstructionDialogModel>(window, construction.AddConstructionItemCommand);
+        // A share named under a shared-construction contract keeps its name when the contract is
+        // changed to a purchase.
+        obj.IsInvest = true;
+        obj.SelectedObjectName = (int)TypeBuyObjectEnum.PartOfHFR;
+        obj.IsKP = true;
+        Assert.Equal((int)TypeBuyObjectEnum.PartOfHFR, obj.SelectedObjectName);
         obj.SelectedObjectName = (int)TypeBuyObjectEnum.House;
         Assert.Equal("Введите способ приобретения дома", obj.ValidateFields());
         obj.SelectedHousePurchase = (int)TypeHousePurchaseEnum.Buy;

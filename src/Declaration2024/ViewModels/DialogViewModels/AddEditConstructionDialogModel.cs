@@ -372,6 +372,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 {
                     co.ItemsSource = ComboBoxObjectNameItems1;
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems1);
+                    // The full list holds every index of the investment list, so the saved one fits.
+                    co.SelectedIndex = s;
                 }                                
             }
         }
