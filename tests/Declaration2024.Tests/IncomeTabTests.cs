@@ -277,6 +277,29 @@ public class IncomeTabTests
         Assert.Equal([("2620", 3000m, "599", 3000m, (ushort)0), ("4800", 1000m, "620", 0m, (ushort)9)],
             s.IncomeOtherList.Select(i => (i.IncomeCod, i.IncomeSum, i.SubtractCod, i.SubtractSum, i.TaxRate)));
 
+        // A new income code drops the free tie and the rate of the codes chosen before it; a free
+        // code chosen after the sum takes the whole sum.
+        AddIncome(window, tab, "13", "2799", f =>
+        {
+            var d = window.OwnedWindows.OfType<FlexIncomeDialogWindow>().Last();
+            f.IncomeSum = 10000;
+            PickIncome(d, f, "2201");
+            PickDeduction(d, f, "405");
+            PickIncome(d, f, "2000");
+            f.IncomeSum = 50000;
+        });
+        AddIncome(window, tab, "13", "2000", f => { f.IncomeSum = 4000; PickIncome(window.OwnedWindows.OfType<FlexIncomeDialogWindow>().Last(), f, "2799"); });
+        Assert.Equal(4000m, s.Income13List[4].SubtractSum);
+        tab.Income13Index = 4;
+        var (edit, free) = Open<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window, tab.EditIncomeCommand, "13");
+        PickIncome(edit, free, "2010");
+        PickDeduction(edit, free, "403");
+        free.DeductionSum = 1000;
+        free.IncomeSum = 30000;
+        Run(free.OkCommand);
+        Assert.Equal([("2000", 50000m, "", 0m), ("2010", 30000m, "403", 1000m)],
+            s.Income13List.Skip(3).Select(i => (i.IncomeCod, i.IncomeSum, i.SubtractCod, i.SubtractSum)));
+
         // A salary, unlike securities, may not be 0.
         var (dialog, flex) = Open<FlexIncomeDialogWindow, FlexIncomeDialogWindowViewModel>(window, tab.AddIncomeCommand, "13");
         PickIncome(dialog, flex, "2000");

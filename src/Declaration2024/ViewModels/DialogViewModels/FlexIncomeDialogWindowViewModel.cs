@@ -518,12 +518,14 @@ namespace Declaration2024.ViewModels.DialogViewModels
             var result = await incomeCodesWindow.ShowDialog<IncomeXML?>(_window);
 
             // Cancelling the picker leaves everything unchanged. A new code resets the deduction,
-            // because deduction codes depend on the income code.
+            // its rate and the free tie, because deduction codes depend on the income code.
             if (result != null)
             {
                 IncomeCode = result.Code;
                 DeductionCode = string.Empty;
                 DeductionSum = null;
+                AuthStav = null;
+                _free = false;
                 EnableDeduction = false;
                 IsDeductionButtonEnabled = IncomeCode != string.Empty && IncomeConst.HasDeductCodes.Contains(IncomeCode);
                 MonthEnable = true;
@@ -540,12 +542,13 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 }
 
                 IsTaxRate = (filter == "30" || filter == "") && result.Code == "4800";
-                // A free income gets code 599, so its deduction follows the income through the
-                // IncomeSum setter.
+                // A free income gets code 599, so its deduction equals the income already entered
+                // and follows it through the IncomeSum setter.
                 if (result.Free)
                 {
                     DeductionCode = "599";
                     _free = true;
+                    DeductionSum = IncomeSum;
                 }
             }
         }
