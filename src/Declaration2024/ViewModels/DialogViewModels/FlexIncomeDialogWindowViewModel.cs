@@ -539,6 +539,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 else
                 {
                     IsIncomeSumEnabled = true;
+                    // Leaving a property sale turns its mode off, which clears the prices.
+                    if (IsAfter2016) IsAfter2016 = false;
                 }
 
                 IsTaxRate = (filter == "30" || filter == "") && result.Code == "4800";
