@@ -1,3 +1,8 @@
+using System.Globalization;
+using Avalonia.Controls;
+using Avalonia.Headless;
+using Avalonia.Headless.XUnit;
+using Declaration2024.Controls;
 using MathFunc;
 
 namespace Declaration2024.Tests;
@@ -48,5 +53,18 @@ public class BasicChecksTests
     public void CheckERN(string ern, int expected)
     {
         Assert.Equal(expected, BasicChecks.CheckERN(ern));
+    }
+
+    [AvaloniaFact]
+    public void DecimalTextBoxTakesANumberTypedKeyByKeyAndNoLetters()
+    {
+        var box = new DecimalTextBox();
+        var window = new Window { Content = box };
+        window.Show();
+        box.Focus();
+        string separator = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+        foreach (var text in new[] { "1", "a", separator, "5", "б" })
+            window.KeyTextInput(text);
+        Assert.Equal("1" + separator + "5", box.Text);
     }
 }
