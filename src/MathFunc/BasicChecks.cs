@@ -11,9 +11,8 @@ namespace MathFunc
             if (value == null) return 1;
             value = value.Trim();
             if (value.Length == 0) return 1;
-            // Int64.TryParse accepts a leading sign, so "-" passes here and then throws in the
-            // digit Int32.Parse calls below.
-            if (!Int64.TryParse(value, out _)) return 7;
+            // NumberStyles.None takes digits only, so a leading sign also gives 7.
+            if (!Int64.TryParse(value, System.Globalization.NumberStyles.None, null, out _)) return 7;
             if (mode == CheckInnTypeEnum.Both || mode == CheckInnTypeEnum.UInn || mode == CheckInnTypeEnum.FInn)
             {
                 string _value;
@@ -129,7 +128,7 @@ namespace MathFunc
                 (value.Substring(11, 1) != "-")) return 4;
             value = value.Replace("-", "");
             if (value.Length != 12) return 2;
-            if (!Int64.TryParse(value, out _)) return 4;
+            if (!Int64.TryParse(value, System.Globalization.NumberStyles.None, null, out _)) return 4;
             string _value = value.Substring(0, 10);
             int sum = 0;
             for (int i = 0; i < 10; i++)

@@ -15,6 +15,8 @@ public class BasicChecksTests
     [InlineData("7707083893", CheckInnTypeEnum.FInn, 4)]
     [InlineData("12345", CheckInnTypeEnum.Both, 2)]
     [InlineData("77070838AB", CheckInnTypeEnum.Both, 7)]
+    [InlineData("+707083893", CheckInnTypeEnum.Both, 7)]
+    [InlineData("-00100732259", CheckInnTypeEnum.FInn, 7)]
     [InlineData("  ", CheckInnTypeEnum.Both, 1)]
     public void CheckINN(string inn, CheckInnTypeEnum mode, int expected)
     {
@@ -44,6 +46,7 @@ public class BasicChecksTests
     [InlineData("123-456-789-070", 0)]
     [InlineData("123-456-789-071", 3)]
     [InlineData("123 456 789 070", 4)]
+    [InlineData("+23-456-789-070", 4)]
     [InlineData("123-456-789-07", 2)]
     public void CheckERN(string ern, int expected)
     {
