@@ -102,6 +102,17 @@ public class CalculationTests
     }
 
     [Fact]
+    public void ForeignIncomeOnTheInvestmentAccountCountsInRoubles()
+    {
+        var decl = Decl();
+        var c = decl.CurrencyIncomeList[decl.AddCurrency()];
+        (c.IncomeCod, c.CurrencyCode, c.IncomeSum, c.IncomeRoubleSum, c.SubtractCod, c.SubtractSum) = ("1544", "840", 1000, 90000, "225", 60000);
+
+        var p8 = Assert.Single(Export(decl).Element("НДФЛ3")!.Elements("ДохОперЦБ"));
+        Assert.Equal(("07", "90000.00", "60000.00"), (Attr(p8, "ВидОпер"), Attr(p8, "ДохСовОпер"), Attr(p8, "РасхРеалЦБ")));
+    }
+
+    [Fact]
     public void NextYearReturnWithBusinessOnlyUsesTheScaleOf2025()
     {
         var decl = Decl(TypeDeclEnum.NextYear);
