@@ -6,8 +6,7 @@ namespace LogicClasses;
 
 /// <summary>
 /// Totals annex 4 deductions from entered income records and splits company-withheld tax between
-/// the N0_to_1 and N0_to_9 buckets. Every sum is rebuilt by MakeList, but N0_to_1 and N0_to_9 are
-/// not cleared by Reset.
+/// the N0_to_1 and N0_to_9 buckets. Every sum is rebuilt by MakeList.
 /// </summary>
 public class SvodSumPril4
 {
@@ -39,11 +38,11 @@ public class SvodSumPril4
     public decimal S120 { get; set; }
 
     /// <summary>
-    /// Clears the totals MakeList rebuilds. N0_to_1 and N0_to_9 are left as they are, so repeated
-    /// MakeList calls add to them.
+    /// Clears the totals MakeList rebuilds.
     /// </summary>
     private void Reset()
     {
+        N0_to_1 = 0; N0_to_9 = 0;
         S10 = 0; S20 = 0; N20_to_10 = 0; N20_to_17 = 0; S30 = 0;
         S40 = 0; S50 = 0; S60 = 0; S70 = 0; S80 = 0; S90 = 0;
         S100 = 0; S110 = 0; N110_to_2 = 0; N110_to_10 = 0; N110_to_14 = 0;

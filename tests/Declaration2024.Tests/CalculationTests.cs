@@ -113,6 +113,24 @@ public class CalculationTests
     }
 
     [Fact]
+    public void CalculatingAgainOnTheSameSumsStartsFromZero()
+    {
+        var decl = Decl();
+        var s = decl.SourseInfoList[decl.AddSourseInfo()];
+        (s.Name, s.INN, s.KPP, s.OKTMO, s.CorpIncomeTaxSum) = ("ПАО Ромашка", "7707083893", "773601001", "45382000", 13000);
+        s.Income13List.Add(new Income13 { Month = 6, IncomeCod = "1010", IncomeSum = 100000 });
+        decl.SocialDeduct.CharitySum = 10000;
+        var sv = new LogicClasses.SvodSum();
+
+        sv.MakeSvodSum(decl);
+        sv.MakeSvodSum(decl);
+        Assert.Equal((13000, 10000), (sv.svodSumPril4.N0_to_1, sv.svodSumPril5.S90_25));
+        decl.DeclType = TypeDeclEnum.NeRez;
+        sv.MakeSvodSum(decl);
+        Assert.Equal(0, sv.svodSumPril5.S90_25);
+    }
+
+    [Fact]
     public void NextYearReturnWithBusinessOnlyUsesTheScaleOf2025()
     {
         var decl = Decl(TypeDeclEnum.NextYear);
