@@ -2,18 +2,20 @@ using System;
 
 namespace InputClasses
 {
+    // One bit each. A number saved with the earlier values 1, 10, 100, 1000, 10000 still gives
+    // the same Inquiry, Foreign, Business and Account bits.
     [Flags]
     public enum ContentTypeEnum
     {
         None = 0,
         Inquiry = 1,
-        Foreign = 10,
-        Business = 100,
-        Deduction = 1000,
-        Account = 10000,
+        Foreign = 2,
+        Business = 4,
+        Deduction = 8,
+        Account = 16,
         /// <summary>
-        /// Equals Deduction | Inquiry (1000 | 1), so HasFlag is true for both.
+        /// Equals Deduction | Inquiry (8 | 1), so HasFlag is true for both.
         /// </summary>
-        Start_Simple = 1001,
+        Start_Simple = 9,
     }
 }
