@@ -314,7 +314,7 @@ public class XmlDataLoader
 
             if (closestRateAndQuantity != null)
             {
-                return $"{closestRateAndQuantity.Quantity} {closestRateAndQuantity.Rate} {closestRateAndQuantity.Date}";
+                return $"{closestRateAndQuantity.Quantity} {closestRateAndQuantity.Rate} {closestRateAndQuantity.Date:dd.MM.yyyy}";
             }
         }
 

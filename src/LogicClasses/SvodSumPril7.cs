@@ -52,10 +52,9 @@ namespace LogicClasses
         }
         public void MakeList(ConstructionDeduct cd, ObservableCollection<SourseInfo> RFSourses, SvodSum sv)
         {
-            // With no objects, the method returns before Reset, so values from an earlier call are
-            // kept.
-            if (cd.ConstructionObjectsQuantity <= 0) return;
+            // With no objects, the method returns after Reset, so every line is zero.
             Reset();
+            if (cd.ConstructionObjectsQuantity <= 0) return;
 
             // The cap multiplier is in millions. It defaults to 2 and drops to 1 only when the
             // relevant date is before 2008.
