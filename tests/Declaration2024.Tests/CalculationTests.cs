@@ -102,6 +102,35 @@ public class CalculationTests
     }
 
     [Fact]
+    public void ForeignIncomeOnTheInvestmentAccountCountsInRoubles()
+    {
+        var decl = Decl();
+        var c = decl.CurrencyIncomeList[decl.AddCurrency()];
+        (c.IncomeCod, c.CurrencyCode, c.IncomeSum, c.IncomeRoubleSum, c.SubtractCod, c.SubtractSum) = ("1544", "840", 1000, 90000, "225", 60000);
+
+        var p8 = Assert.Single(Export(decl).Element("НДФЛ3")!.Elements("ДохОперЦБ"));
+        Assert.Equal(("07", "90000.00", "60000.00"), (Attr(p8, "ВидОпер"), Attr(p8, "ДохСовОпер"), Attr(p8, "РасхРеалЦБ")));
+    }
+
+    [Fact]
+    public void CalculatingAgainOnTheSameSumsStartsFromZero()
+    {
+        var decl = Decl();
+        var s = decl.SourseInfoList[decl.AddSourseInfo()];
+        (s.Name, s.INN, s.KPP, s.OKTMO, s.CorpIncomeTaxSum) = ("ПАО Ромашка", "7707083893", "773601001", "45382000", 13000);
+        s.Income13List.Add(new Income13 { Month = 6, IncomeCod = "1010", IncomeSum = 100000 });
+        decl.SocialDeduct.CharitySum = 10000;
+        var sv = new LogicClasses.SvodSum();
+
+        sv.MakeSvodSum(decl);
+        sv.MakeSvodSum(decl);
+        Assert.Equal((13000, 10000), (sv.svodSumPril4.N0_to_1, sv.svodSumPril5.S90_25));
+        decl.DeclType = TypeDeclEnum.NeRez;
+        sv.MakeSvodSum(decl);
+        Assert.Equal(0, sv.svodSumPril5.S90_25);
+    }
+
+    [Fact]
     public void NextYearReturnWithBusinessOnlyUsesTheScaleOf2025()
     {
         var decl = Decl(TypeDeclEnum.NextYear);
