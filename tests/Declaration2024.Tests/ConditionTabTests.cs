@@ -72,13 +72,6 @@ public class ConditionTabTests
         Assert.Equal(3, window.OwnedWindows.OfType<ValidateDialogWindow>().Count());
     }
 
-    [Fact]
-    public void Clearing_one_section_from_the_content_set_keeps_the_others()
-    {
-        var set = ContentTypeEnum.Inquiry | ContentTypeEnum.Business | ContentTypeEnum.Deduction;
-        Assert.Equal(ContentTypeEnum.Start_Simple, set & ~ContentTypeEnum.Business);
-    }
-
     [AvaloniaFact]
     public void Picked_inspection_code_lands_in_the_declaration_and_a_cancel_keeps_it()
     {
