@@ -308,7 +308,8 @@ public class SocialDeductionsTabViewModel : ReactiveObject
     /// <summary>
     /// The tab is pointed at the incoming declaration and its lists first, so the setters below
     /// write into it and not into the previous one. Only the shown lists are emptied beforehand;
-    /// the sums and lists of the declaration are read, not cleared.
+    /// the sums and lists of the declaration are read, not cleared, unless the section is off,
+    /// when EnableControls = false clears them.
     /// </summary>
     public void LoadToView(DeclarationClass declaration)
     {
@@ -349,8 +350,6 @@ public class SocialDeductionsTabViewModel : ReactiveObject
             SimplifiedReturnSum = declaration.SocialDeduct.SimplifiedReturnSum == 0
                 ? null
                 : declaration.SocialDeduct.SimplifiedReturnSum;
-            _childSum = declaration.SocialDeduct.ChildEducation;
-            _contract = declaration.SocialDeduct.PensionPaymentsList;
 
             // ContractItems must stay index-aligned with _contract. Edit and delete use the same
             // index for both collections.
@@ -372,15 +371,6 @@ public class SocialDeductionsTabViewModel : ReactiveObject
             {
                 ChildItems.Add(child.Name);
             }
-        }
-        else
-        {
-            // When deductions are off, the incoming declaration's lists are emptied, so any stored
-            // children and contracts are dropped.
-            _childSum = declaration.SocialDeduct.ChildEducation;
-            _contract = declaration.SocialDeduct.PensionPaymentsList;
-            _childSum.Clear();
-            _contract.Clear();
         }
     }
 

@@ -175,7 +175,8 @@ namespace Declaration2024.ViewModels
         /// <summary>
         /// Fills the tab from a declaration. `_declaration` and `_child` are pointed at it first,
         /// so the setters write into it; only the shown list is emptied beforehand, and the stored
-        /// type is read before EnableControls sets IsNone.
+        /// type is read before EnableControls sets IsNone. With the section off, EnableControls =
+        /// false clears the sums and the child list.
         /// </summary>
         public void LoadToView(InputClasses.DeclarationClass declaration)
         {
@@ -196,9 +197,8 @@ namespace Declaration2024.ViewModels
                 S040Sum = declaration.StandartDeduct.S040Sum == 0 ? null : declaration.StandartDeduct.S040Sum;
                 S050Sum = declaration.StandartDeduct.S050Sum == 0 ? null : declaration.StandartDeduct.S050Sum;
                 S060Sum = declaration.StandartDeduct.S060Sum == 0 ? null : declaration.StandartDeduct.S060Sum;
-                // The view now works on this declaration's list. Its names are copied into
-                // ChildItems in the same order to keep the indices aligned.
-                _child = declaration.StandartDeduct.ChildInfoList;
+                // The list's names are copied into ChildItems in the same order to keep the indices
+                // aligned.
                 foreach (InputClasses.ChildInfo child in _child)
                 {
                     ChildItems.Add(child.Name);
@@ -287,12 +287,6 @@ namespace Declaration2024.ViewModels
                         }
                         break;
                 }
-            }
-            else
-            {
-                // When standard deductions are off, the declaration's child list is emptied.
-                _child = declaration.StandartDeduct.ChildInfoList;
-                _child.Clear();
             }
         }
 
