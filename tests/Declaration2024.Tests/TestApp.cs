@@ -190,4 +190,17 @@ public static class TestApp
         viewModel.Ok();
         Dispatcher.UIThread.RunJobs();
     }
+
+    /// <summary>
+    /// Runs the dispatcher's jobs until done holds, as awaited file work and pickers finish off the UI thread.
+    /// </summary>
+    internal static void Until(Func<bool> done)
+    {
+        for (var i = 0; i < 200 && !done(); i++)
+        {
+            Thread.Sleep(10);
+            Dispatcher.UIThread.RunJobs();
+        }
+        Assert.True(done());
+    }
 }

@@ -74,6 +74,7 @@ public class ToolbarTests
         File.WriteAllText(Path.Combine(folder, "broken.de4"), "{");
         main.OpenDialogLoadDeclaration.Execute(null);
         Pick(window, folder, "broken.de4");
+        Until(() => window.OwnedWindows.OfType<ValidateDialogWindow>().Any());
         Assert.Contains("Нарушена структура de4-файла", CloseMessage(window));
         Assert.Equal("saved - Декларация 2024", window.Title);
     }
@@ -156,6 +157,7 @@ public class ToolbarTests
 
         service.GetMainWindowViewModel().MakeXML.Execute(null);
         Pick(window, folder);
+        Until(() => window.OwnedWindows.OfType<ValidateDialogWindow>().Any());
 
         var xml = Directory.GetFiles(folder, "NO_NDFL3_7701_7701_500100732259_*.xml").Single();
         var report = Shown<ValidateDialogWindow>(window);
@@ -341,18 +343,5 @@ public class ToolbarTests
         dialog.GetLogicalDescendants().OfType<Button>().Single(b => b.IsEffectivelyVisible && content.Equals(b.Content))
             .RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
         Dispatcher.UIThread.RunJobs();
-    }
-
-    /// <summary>
-    /// Runs the dispatcher's jobs until done holds, as awaited file writes finish off the UI thread.
-    /// </summary>
-    private static void Until(Func<bool> done)
-    {
-        for (var i = 0; i < 200 && !done(); i++)
-        {
-            Thread.Sleep(10);
-            Dispatcher.UIThread.RunJobs();
-        }
-        Assert.True(done());
     }
 }

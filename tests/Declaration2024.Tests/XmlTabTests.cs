@@ -35,6 +35,7 @@ public class XmlTabTests
         {
             vm.OkCommand.Execute(null);
             Pick(window, dir);
+            Until(() => Directory.GetFiles(dir).Length > 0);
             string file = Directory.GetFiles(dir).Single();
             string head = Encoding.ASCII.GetString(File.ReadAllBytes(file), 0, 60);
             return (Path.GetFileNameWithoutExtension(file), head, XDocument.Load(file).Root!);
