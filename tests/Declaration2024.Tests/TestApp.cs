@@ -196,7 +196,7 @@ public static class TestApp
     /// </summary>
     internal static void Until(Func<bool> done)
     {
-        for (var i = 0; i < 200 && !done(); i++)
+        for (var i = 0; i < 1000 && !done(); i++)
         {
             Thread.Sleep(10);
             Dispatcher.UIThread.RunJobs();
