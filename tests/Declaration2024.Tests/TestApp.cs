@@ -180,15 +180,23 @@ public static class TestApp
     /// </summary>
     internal static void Pick(Window owner, string folder, string? file = null)
     {
-        Dispatcher.UIThread.RunJobs();
-        var chooser = owner.OwnedWindows.SelectMany(w => w.GetLogicalDescendants()).OfType<ManagedFileChooser>().Single();
-        var viewModel = (ManagedFileChooserViewModel)chooser.DataContext!;
+        var viewModel = Chooser(owner);
         viewModel.Navigate(folder, file!);
         Dispatcher.UIThread.RunJobs();
         if (file != null)
             viewModel.FileName = file;
         viewModel.Ok();
         Dispatcher.UIThread.RunJobs();
+    }
+
+    /// <summary>
+    /// The view model of the only file or folder picker open over owner, once the dispatcher's jobs have run.
+    /// </summary>
+    internal static ManagedFileChooserViewModel Chooser(Window owner)
+    {
+        Dispatcher.UIThread.RunJobs();
+        var chooser = owner.OwnedWindows.SelectMany(w => w.GetLogicalDescendants()).OfType<ManagedFileChooser>().Single();
+        return (ManagedFileChooserViewModel)chooser.DataContext!;
     }
 
     /// <summary>

@@ -1,6 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Dialogs;
-using Avalonia.Dialogs.Internal;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.LogicalTree;
@@ -332,9 +330,7 @@ public class ToolbarTests
 
     private static void CancelPicker(Window owner)
     {
-        Dispatcher.UIThread.RunJobs();
-        var chooser = owner.OwnedWindows.SelectMany(w => w.GetLogicalDescendants()).OfType<ManagedFileChooser>().Single();
-        ((ManagedFileChooserViewModel)chooser.DataContext!).Cancel();
+        Chooser(owner).Cancel();
         Dispatcher.UIThread.RunJobs();
     }
 
