@@ -10,11 +10,11 @@ namespace Declaration2024.Services
         /// <summary>
         /// Holds one shared return; every caller that reads it gets the same object, not a copy.
         /// </summary>
-        private InputClasses.DeclarationClass act;
+        private DeclarationClass _declaration;
 
         public Service(DeclarationClass declarationClass)
         {
-            act = declarationClass;
+            _declaration = declarationClass;
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace Declaration2024.Services
         {
             // Replaces the reference only; objects already taken from GetCurrentDeclarationClass
             // keep pointing to the previous return.
-            act = declaration;
+            _declaration = declaration;
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace Declaration2024.Services
         /// <returns>объект класса <see cref="InputClasses.DeclarationClass"/></returns>
         public InputClasses.DeclarationClass GetCurrentDeclarationClass()
         {
-            return act;
+            return _declaration;
         }
     }
 }
