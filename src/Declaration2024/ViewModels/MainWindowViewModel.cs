@@ -38,12 +38,12 @@ namespace Declaration2024.ViewModels
 
         private bool _isTabItemEnabled;
         private IService _service;
-        private readonly IWindowService _WindowService;
+        private readonly IWindowService _windowService;
         private bool _isLaunch;
         public bool IsLoaded;
-        public MainWindowViewModel(IService service, IWindowService WindowService)
+        public MainWindowViewModel(IService service, IWindowService windowService)
         {
-            _WindowService = WindowService;
+            _windowService = windowService;
             _service = service;
 
             IsTabItemEnabled = true;
@@ -140,7 +140,7 @@ namespace Declaration2024.ViewModels
                 message.ValidationMessage = "Файл " + FileName + " со Справкой отсутствует по пути " + fp + ", либо Справка недоступна ввиду отсутствия пакета для работы с файлами .chm ";
                 message.Title = "Ошибка";
                 message.GetControl<Button>("Button1").Content = "Закрыть";
-                message.ShowDialog(_WindowService.GetMainWindow());
+                message.ShowDialog(_windowService.GetMainWindow());
             }
         }
 
@@ -154,7 +154,7 @@ namespace Declaration2024.ViewModels
             {
                 string[] printers = await GetAvailablePrintersAsync();
                 var printWindow = new PrintWindow(printers);
-                string? selectedPrinter = await printWindow.ShowDialog<string?>(_WindowService.GetMainWindow());
+                string? selectedPrinter = await printWindow.ShowDialog<string?>(_windowService.GetMainWindow());
                 // A cancelled dialog returns null, and nothing is printed.
                 if (selectedPrinter != null)
                     await PrintFilesLinuxAsync(selectedPrinter, tifFiles);
@@ -212,7 +212,7 @@ namespace Declaration2024.ViewModels
             try
             {
                 var printWindow = new PrintWindow();
-                string? selectedPrinter = await printWindow.ShowDialog<string?>(_WindowService.GetMainWindow());
+                string? selectedPrinter = await printWindow.ShowDialog<string?>(_windowService.GetMainWindow());
                 if (!string.IsNullOrEmpty(selectedPrinter))
                 {
                     var printSettings = new PrinterSettings
@@ -296,7 +296,7 @@ namespace Declaration2024.ViewModels
 
         private async void OpenPrint()
         {
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             if (!await mainWindow.FullValidating(mainWindow.Sender, mainWindow.E))
             {
                 await mainWindow.ShowWarning();
@@ -310,7 +310,7 @@ namespace Declaration2024.ViewModels
         /// </summary>
         private async void OpenPreWatching()
         {
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             if (!await mainWindow.FullValidating(mainWindow.Sender, mainWindow.E))
             {
                 await mainWindow.ShowWarning();
@@ -326,7 +326,7 @@ namespace Declaration2024.ViewModels
         public async void LaunchCreateNew()
         {
             _isLaunch = true;
-            while (!_WindowService.GetMainWindow().IsVisible)
+            while (!_windowService.GetMainWindow().IsVisible)
             {
                 await Task.Delay(10);
             }
@@ -345,12 +345,12 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public void ChangeTitle(string filename)
         {
-            _WindowService.GetMainWindow().Title = filename + " - Декларация 2024";
+            _windowService.GetMainWindow().Title = filename + " - Декларация 2024";
         }
 
         public void ClearTitle()
         {
-            _WindowService.GetMainWindow().Title = "Декларация 2024";
+            _windowService.GetMainWindow().Title = "Декларация 2024";
         }
         /// <summary>
         /// Saves the current declaration as indented JSON in a .de4 file. File.Create overwrites an
@@ -359,7 +359,7 @@ namespace Declaration2024.ViewModels
         public async Task<bool> SaveFileAsync()
         {
             DeclarationClass declaration = _service.GetCurrentDeclarationClass();
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             try
             {
                 // Before serializing, the entry being edited on the currency, income-source and
@@ -428,7 +428,7 @@ namespace Declaration2024.ViewModels
                 var loadDlg = new FilePickerOpenOptions();
                 loadDlg.FileTypeFilter = new List<FilePickerFileType>() { new FilePickerFileType("Declaration Files (*.de4)") { Patterns = new List<string>() { "*.de4" } } };
 
-                MainWindow mainWindow = _WindowService.GetMainWindow();
+                MainWindow mainWindow = _windowService.GetMainWindow();
                 var result = (await mainWindow.StorageProvider.OpenFilePickerAsync(loadDlg)).Select(file => file.TryGetLocalPath()).ToArray();
 
                 if (DeserializeFileAndLoadAsync(result[0]))
@@ -466,7 +466,7 @@ namespace Declaration2024.ViewModels
                     Title = "Ошибка"
                 };
                 validation.GetControl<Button>("Button1").Content = "Закрыть";
-                validation.ShowDialog(_WindowService.GetMainWindow());
+                validation.ShowDialog(_windowService.GetMainWindow());
                 return false;
             }
         }
@@ -500,7 +500,7 @@ namespace Declaration2024.ViewModels
                 if (declaration.CurrencyIncomeList.Count != 0)
                 {
                     IncomeOutTabViewModel.EnableControls = true;
-                    _WindowService.GetConditionTabView().FindControl<CheckBox>("Check_ForeignCurrency").IsChecked = true;
+                    _windowService.GetConditionTabView().FindControl<CheckBox>("Check_ForeignCurrency").IsChecked = true;
                 }
                 SocialDeductionsTabViewModel.LoadToView(declaration);
                 StandartDeductionsTabViewModel.LoadToView(declaration);
@@ -524,7 +524,7 @@ namespace Declaration2024.ViewModels
                     Title = "Ошибка"
                 };
                 message.GetControl<Button>("Button1").Content = "Закрыть";
-                message.ShowDialog(_WindowService.GetMainWindow());
+                message.ShowDialog(_windowService.GetMainWindow());
                 IsLoaded = false;
             }
         }
@@ -536,7 +536,7 @@ namespace Declaration2024.ViewModels
         {
             var window = new AboutWindow();
             window.DataContext = new AboutViewModel(window);
-            window.ShowDialog<string?>(_WindowService.GetMainWindow());
+            window.ShowDialog<string?>(_windowService.GetMainWindow());
             return Task.CompletedTask;
         }
 
@@ -546,7 +546,7 @@ namespace Declaration2024.ViewModels
         /// </summary>
         private async Task UploadXML()
         {
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             if (!await mainWindow.FullValidating(mainWindow.Sender, mainWindow.E))
             {
                 await mainWindow.ShowWarning();
@@ -554,7 +554,7 @@ namespace Declaration2024.ViewModels
                 SvodSum _svSum = new SvodSum();
                 _svSum.MakeSvodSum(declaration);
 
-                var storageProvider = _WindowService.GetMainWindow().StorageProvider;
+                var storageProvider = _windowService.GetMainWindow().StorageProvider;
                 var folder = new FolderPickerOpenOptions()
                 {
                     Title = "Folder file",
@@ -580,7 +580,7 @@ namespace Declaration2024.ViewModels
                             Title = "Сохранение XML"
                         };
                         validation.GetControl<Button>("Button1").Content = "Закрыть";
-                        await validation.ShowDialog(_WindowService.GetMainWindow());
+                        await validation.ShowDialog(_windowService.GetMainWindow());
                     }
                     catch
                     {
@@ -590,7 +590,7 @@ namespace Declaration2024.ViewModels
                             Title = "Сохранение XML"
                         };
                         validation.GetControl<Button>("Button1").Content = "Закрыть";
-                        await validation.ShowDialog(_WindowService.GetMainWindow());
+                        await validation.ShowDialog(_windowService.GetMainWindow());
 
                     }
                 }
@@ -604,7 +604,7 @@ namespace Declaration2024.ViewModels
         public void SaveContentSet(DeclarationClass declaration)
         {
             declaration.ContentSet = ContentTypeEnum.None;
-            ConditionTabViewModel conditionTabViewModel = _WindowService.GetConditionTabViewModel();
+            ConditionTabViewModel conditionTabViewModel = _windowService.GetConditionTabViewModel();
             if (conditionTabViewModel.IsPhysicalFace)
             {
                 declaration.ContentSet |= ContentTypeEnum.Inquiry;
@@ -632,7 +632,7 @@ namespace Declaration2024.ViewModels
         /// </summary>
         private void LoadContentSet(DeclarationClass declaration)
         {
-            ConditionTabViewModel conditionTabViewModel = _WindowService.GetConditionTabViewModel();
+            ConditionTabViewModel conditionTabViewModel = _windowService.GetConditionTabViewModel();
             conditionTabViewModel.IsInLoad = true;
 
             // Each checkbox mirrors one bit of ContentSet. For example, Inquiry|Business checks
@@ -664,7 +664,7 @@ namespace Declaration2024.ViewModels
                 };
                 messageWindow.SP_Validate.IsVisible = false;
                 messageWindow.SP_Message.IsVisible = true;
-                await messageWindow.ShowDialog<bool?>(_WindowService.GetMainWindow());
+                await messageWindow.ShowDialog<bool?>(_windowService.GetMainWindow());
                 switch (messageWindow.Result)
                 {
                     case ValidateDialogWindow.ResultEnum.Yes:
@@ -680,14 +680,14 @@ namespace Declaration2024.ViewModels
             }
             // ChangeDeclType runs before the business and income tabs are cleared. It replaces the
             // declaration first, so the clears work on the new one.
-            TypeDeclEnum type = await new SelectNDFLView(_service).ShowDialog<TypeDeclEnum>(_WindowService.GetMainWindow());
+            TypeDeclEnum type = await new SelectNDFLView(_service).ShowDialog<TypeDeclEnum>(_windowService.GetMainWindow());
             ChangeDeclType(type, false);
             ClearTitle();
 
 
             BusinessTabViewModel.ClearIncomes();
             BusinessTabViewModel.ClearOther();
-            _WindowService.GetIncomeTabViewModel().ClearPage(true);
+            _windowService.GetIncomeTabViewModel().ClearPage(true);
         }
 
 
@@ -707,8 +707,8 @@ namespace Declaration2024.ViewModels
                 // a type set before it would be lost.
                 _service.GetCurrentDeclarationClass().DeclType = value;
             }
-            _WindowService.GetIncomeTab().FindControl<TabControl>("IncomesTabControl").SelectedIndex = 0;
-            var mw = _WindowService.GetMainWindow();
+            _windowService.GetIncomeTab().FindControl<TabControl>("IncomesTabControl").SelectedIndex = 0;
+            var mw = _windowService.GetMainWindow();
             mw.FindControl<TabControl>("MenuTab").SelectedIndex = 0;
             if (value == TypeDeclEnum.Simple)
             {
@@ -789,7 +789,7 @@ namespace Declaration2024.ViewModels
                     Directory.CreateDirectory(Path.Combine(localAppData, "temp"));
                 }
                 string _file_name_xml = ExportXML.MakeXML_1(_service.GetCurrentDeclarationClass(), _svSum, Path.Combine(localAppData, "temp") + Path.DirectorySeparatorChar);
-                _WindowService.GetMainWindow().IsEnabled = false;
+                _windowService.GetMainWindow().IsEnabled = false;
                 // MakeXML_1 returns the name without its extension, so ".xml" is added here. For a
                 // returned name "X", the helper gets <profile>/temp/X.xml.
                 string _file_name_pdf417 = Path.Combine(localAppData, "temp", _file_name_xml + ".xml");
@@ -803,11 +803,11 @@ namespace Declaration2024.ViewModels
                     Title = "Ошибка"
                 };
                 message.GetControl<Button>("Button1").Content = "Закрыть";
-                await message.ShowDialog(_WindowService.GetMainWindow());
+                await message.ShowDialog(_windowService.GetMainWindow());
             }
             finally
             {
-                _WindowService.GetMainWindow().IsEnabled = true;
+                _windowService.GetMainWindow().IsEnabled = true;
             }
         }
 
