@@ -96,37 +96,37 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public void OpenHelp()
         {
-            var fp = "";
-            var FileName = @"Decl2024.chm";
+            var helpFolder = "";
+            var fileName = @"Decl2024.chm";
             try
             {
 
                 var moduleFileName = Process.GetCurrentProcess().MainModule?.FileName;
                 if (moduleFileName != null)
                 {
-                    fp = Path.GetDirectoryName(moduleFileName);
+                    helpFolder = Path.GetDirectoryName(moduleFileName);
                 }
 
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {
-                    if (string.IsNullOrWhiteSpace(fp))
+                    if (string.IsNullOrWhiteSpace(helpFolder))
                     {
-                        Process.Start(new ProcessStartInfo { FileName = FileName, UseShellExecute = true });
+                        Process.Start(new ProcessStartInfo { FileName = fileName, UseShellExecute = true });
                     }
                     else
                     {
-                        Process.Start(new ProcessStartInfo { FileName = FileName, WorkingDirectory = fp, UseShellExecute = true });
+                        Process.Start(new ProcessStartInfo { FileName = fileName, WorkingDirectory = helpFolder, UseShellExecute = true });
                     }
                 }
                 else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                 {
-                    if (string.IsNullOrWhiteSpace(fp))
+                    if (string.IsNullOrWhiteSpace(helpFolder))
                     {
-                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = FileName, UseShellExecute = false });
+                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = fileName, UseShellExecute = false });
                     }
                     else
                     {
-                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = FileName, WorkingDirectory = fp, UseShellExecute = false });
+                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = fileName, WorkingDirectory = helpFolder, UseShellExecute = false });
                     }
                 }
                 else
@@ -137,7 +137,7 @@ namespace Declaration2024.ViewModels
             catch (Exception)
             {
                 var message = new ValidateDialogWindow();
-                message.ValidationMessage = "Файл " + FileName + " со Справкой отсутствует по пути " + fp + ", либо Справка недоступна ввиду отсутствия пакета для работы с файлами .chm ";
+                message.ValidationMessage = "Файл " + fileName + " со Справкой отсутствует по пути " + helpFolder + ", либо Справка недоступна ввиду отсутствия пакета для работы с файлами .chm ";
                 message.Title = "Ошибка";
                 message.GetControl<Button>("Button1").Content = "Закрыть";
                 message.ShowDialog(_windowService.GetMainWindow());
@@ -551,8 +551,8 @@ namespace Declaration2024.ViewModels
             {
                 await mainWindow.ShowWarning();
                 DeclarationClass declaration = _service.GetCurrentDeclarationClass();
-                SvodSum _svSum = new SvodSum();
-                _svSum.MakeSvodSum(declaration);
+                SvodSum svodSum = new SvodSum();
+                svodSum.MakeSvodSum(declaration);
 
                 var storageProvider = _windowService.GetMainWindow().StorageProvider;
                 var folder = new FolderPickerOpenOptions()
@@ -563,20 +563,20 @@ namespace Declaration2024.ViewModels
                 var result = await storageProvider.OpenFolderPickerAsync(folder);
                 if (result != null && result.Count > 0)
                 {
-                    string _path = result[0].Path.LocalPath;
+                    string folderPath = result[0].Path.LocalPath;
                     // MakeXML_1 receives a folder prefix that file names are appended to, so it
                     // must end with a separator. For example, "/home/u/docs" becomes
                     // "/home/u/docs/".
-                    if (!_path.EndsWith(Path.DirectorySeparatorChar))
+                    if (!folderPath.EndsWith(Path.DirectorySeparatorChar))
                     {
-                        _path += Path.DirectorySeparatorChar;
+                        folderPath += Path.DirectorySeparatorChar;
                     }
                     try
                     {
-                        string _file_name = ExportXML.MakeXML_1(declaration, _svSum, _path);
+                        string fileName = ExportXML.MakeXML_1(declaration, svodSum, folderPath);
                         var validation = new ValidateDialogWindow
                         {
-                            ValidationMessage = "Создан файл " + _path + _file_name + ".xml",
+                            ValidationMessage = "Создан файл " + folderPath + fileName + ".xml",
                             Title = "Сохранение XML"
                         };
                         validation.GetControl<Button>("Button1").Content = "Закрыть";
@@ -586,7 +586,7 @@ namespace Declaration2024.ViewModels
                     {
                         var validation = new ValidateDialogWindow
                         {
-                            ValidationMessage = "Не удалось создать файл по указанному пути " + _path + ". Попробуйте выбрать другой каталог.",
+                            ValidationMessage = "Не удалось создать файл по указанному пути " + folderPath + ". Попробуйте выбрать другой каталог.",
                             Title = "Сохранение XML"
                         };
                         validation.GetControl<Button>("Button1").Content = "Закрыть";
@@ -779,21 +779,21 @@ namespace Declaration2024.ViewModels
 
             try
             {
-                SvodSum _svSum = new SvodSum();
+                SvodSum svodSum = new SvodSum();
                 DeclarationClass declaration = _service.GetCurrentDeclarationClass();
-                _svSum.MakeSvodSum(declaration);
-                string? localAppData = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                svodSum.MakeSvodSum(declaration);
+                string? userProfile = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 
-                if (!Directory.Exists(Path.Combine(localAppData, "temp")))
+                if (!Directory.Exists(Path.Combine(userProfile, "temp")))
                 {
-                    Directory.CreateDirectory(Path.Combine(localAppData, "temp"));
+                    Directory.CreateDirectory(Path.Combine(userProfile, "temp"));
                 }
-                string _file_name_xml = ExportXML.MakeXML_1(_service.GetCurrentDeclarationClass(), _svSum, Path.Combine(localAppData, "temp") + Path.DirectorySeparatorChar);
+                string xmlName = ExportXML.MakeXML_1(_service.GetCurrentDeclarationClass(), svodSum, Path.Combine(userProfile, "temp") + Path.DirectorySeparatorChar);
                 _windowService.GetMainWindow().IsEnabled = false;
                 // MakeXML_1 returns the name without its extension, so ".xml" is added here. For a
                 // returned name "X", the helper gets <profile>/temp/X.xml.
-                string _file_name_pdf417 = Path.Combine(localAppData, "temp", _file_name_xml + ".xml");
-                ViewFile(_file_name_pdf417, type);
+                string xmlPath = Path.Combine(userProfile, "temp", xmlName + ".xml");
+                ViewFile(xmlPath, type);
             }
             catch (Exception ex)
             {
@@ -822,17 +822,17 @@ namespace Declaration2024.ViewModels
                 throw new FileNotFoundException("Отсутствует файл данных или доступ к нему " + filePath);
             }
 
-            string? PrintNdAppPath;
+            string? printNdAppPath;
             // The helper's I/O encoding is UTF-16 on Windows and UTF-8 on Linux. The same choice
             // is passed to the helper as "/output-encoding:utf-16" or "/output-encoding:utf-8".
             Encoding encoding = Encoding.Unicode;
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
-                PrintNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App.exe";
+                printNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App.exe";
             }
             else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
             {
-                PrintNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App";
+                printNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App";
                 encoding = Encoding.UTF8;
             }
             else
@@ -840,15 +840,15 @@ namespace Declaration2024.ViewModels
                 throw new NotSupportedException("Операционная система не поддерживается.#3");
             }
 
-            if (!File.Exists(PrintNdAppPath))
+            if (!File.Exists(printNdAppPath))
             {
-                throw new FileNotFoundException("Отсутствует программа просмотра или доступ к ней " + PrintNdAppPath);
+                throw new FileNotFoundException("Отсутствует программа просмотра или доступ к ней " + printNdAppPath);
             }
 
             var processInformation = new ProcessStartInfo
             {
                 ErrorDialog = true,
-                FileName = PrintNdAppPath,
+                FileName = printNdAppPath,
                 UseShellExecute = false,
                 CreateNoWindow = false,
                 WindowStyle = ProcessWindowStyle.Normal,
