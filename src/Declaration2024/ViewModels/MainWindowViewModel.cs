@@ -862,8 +862,7 @@ namespace Declaration2024.ViewModels
             processInformation.ArgumentList.Add(filePath);
             processInformation.ArgumentList.Add(type);
             processInformation.ArgumentList.Add("/output-encoding:" + encoding.WebName);
-            var process = new Process() { StartInfo = processInformation };
-            using (var program = process)
+            using (var program = new Process() { StartInfo = processInformation })
             {
                 program.Start();
                 program.WaitForExit();
@@ -871,7 +870,7 @@ namespace Declaration2024.ViewModels
                 {
                     // On failure, the first stderr line is read and dropped. The second line
                     // becomes the exception message, and the rest is drained.
-                    string? output_1 = program.StandardError.ReadLine();
+                    program.StandardError.ReadLine();
                     string? output = program.StandardError.ReadLine();
                     program.StandardError.ReadToEnd();
                     throw new Exception(output);
