@@ -5,7 +5,7 @@ namespace Declaration2024.Tests;
 
 /// <summary>
 /// Расчет и XML декларации так, как их вызывает MainWindowViewModel.UploadXML: MakeSvodSum, затем
-/// MakeXML_1 в папку, и чтение записанного файла.
+/// MakeXML в папку, и чтение записанного файла.
 /// </summary>
 public class CalculationTests
 {

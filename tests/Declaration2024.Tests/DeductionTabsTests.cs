@@ -15,7 +15,7 @@ namespace Declaration2024.Tests;
 /// <summary>
 /// Вкладки имущественного, социальных и стандартных вычетов с их диалогами: программа запускается
 /// как в Program, декларация открывается через LoadDeclaration, вкладки заполняются через свои
-/// модели и диалоги, а XML строится так же, как при выгрузке (MakeSvodSum, затем MakeXML_1).
+/// модели и диалоги, а XML строится так же, как при выгрузке (MakeSvodSum, затем MakeXML).
 /// </summary>
 public class DeductionTabsTests
 {

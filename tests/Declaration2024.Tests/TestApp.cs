@@ -94,7 +94,7 @@ public static class TestApp
     }
 
     /// <summary>
-    /// Calculation and XML as MainWindowViewModel.UploadXML runs them: MakeSvodSum, then MakeXML_1
+    /// Calculation and XML as MainWindowViewModel.UploadXML runs them: MakeSvodSum, then MakeXML
     /// into a folder; returns the written file's element Документ.
     /// </summary>
     internal static XElement Export(DeclarationClass decl)
@@ -104,7 +104,7 @@ public static class TestApp
         string dir = NewFolder() + Path.DirectorySeparatorChar;
         try
         {
-            return XDocument.Load(dir + ExportXML.MakeXML_1(decl, sv, dir) + ".xml").Root!.Element("Документ")!;
+            return XDocument.Load(dir + ExportXML.MakeXML(decl, sv, dir) + ".xml").Root!.Element("Документ")!;
         }
         finally
         {

@@ -242,7 +242,7 @@ namespace Declaration2024.ViewModels
         /// <param name="sv"></param>
         /// <param name="path"></param>
         /// <returns></returns>
-        public static string MakeXML_1(DeclarationClass decl, SvodSum sv, string path)
+        public static string MakeXML(DeclarationClass decl, SvodSum sv, string path)
         {
             // The inspection code appears twice in the file name. A worked shape is
             // NO_NDFL3_XXXX_XXXX_<INN or twelve zeros>_<yyyyMMdd>_<guid>.

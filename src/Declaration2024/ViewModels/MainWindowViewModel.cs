@@ -542,7 +542,7 @@ namespace Declaration2024.ViewModels
 
         /// <summary>
         /// Exports the XML to a user-chosen folder under the same validation rule as preview. The
-        /// totals are computed before export because MakeXML_1 takes them as input.
+        /// totals are computed before export because ExportXML.MakeXML takes them as input.
         /// </summary>
         private async Task UploadXML()
         {
@@ -564,8 +564,8 @@ namespace Declaration2024.ViewModels
                 if (result != null && result.Count > 0)
                 {
                     string folderPath = result[0].Path.LocalPath;
-                    // MakeXML_1 receives a folder prefix that file names are appended to, so it
-                    // must end with a separator. For example, "/home/u/docs" becomes
+                    // ExportXML.MakeXML receives a folder prefix that file names are appended to,
+                    // so it must end with a separator. For example, "/home/u/docs" becomes
                     // "/home/u/docs/".
                     if (!folderPath.EndsWith(Path.DirectorySeparatorChar))
                     {
@@ -573,7 +573,7 @@ namespace Declaration2024.ViewModels
                     }
                     try
                     {
-                        string fileName = ExportXML.MakeXML_1(declaration, svodSum, folderPath);
+                        string fileName = ExportXML.MakeXML(declaration, svodSum, folderPath);
                         var validation = new ValidateDialogWindow
                         {
                             ValidationMessage = "Создан файл " + folderPath + fileName + ".xml",
@@ -788,10 +788,10 @@ namespace Declaration2024.ViewModels
                 {
                     Directory.CreateDirectory(Path.Combine(userProfile, "temp"));
                 }
-                string xmlName = ExportXML.MakeXML_1(_service.GetCurrentDeclarationClass(), svodSum, Path.Combine(userProfile, "temp") + Path.DirectorySeparatorChar);
+                string xmlName = ExportXML.MakeXML(_service.GetCurrentDeclarationClass(), svodSum, Path.Combine(userProfile, "temp") + Path.DirectorySeparatorChar);
                 _windowService.GetMainWindow().IsEnabled = false;
-                // MakeXML_1 returns the name without its extension, so ".xml" is added here. For a
-                // returned name "X", the helper gets <profile>/temp/X.xml.
+                // ExportXML.MakeXML returns the name without its extension, so ".xml" is added
+                // here. For a returned name "X", the helper gets <profile>/temp/X.xml.
                 string xmlPath = Path.Combine(userProfile, "temp", xmlName + ".xml");
                 ViewFile(xmlPath, type);
             }
