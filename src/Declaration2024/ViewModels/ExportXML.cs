@@ -15,14 +15,14 @@ namespace Declaration2024.ViewModels
         /// <summary>
         /// Замена ,на . в числе
         /// </summary>
-        /// <param name="str1"></param>
+        /// <param name="value"></param>
         /// <returns></returns>
-        public static string SemToDot(string str1)
+        public static string SemToDot(string value)
         {
             // Some cultures format decimals with a comma, and the output format needs a dot. Only
             // commas are replaced, so "1234,5" becomes "1234.5" and any other characters pass
             // through.
-            return str1.Replace(",", ".");
+            return value.Replace(",", ".");
         }
 
         /// <summary>
@@ -48,15 +48,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK12(decimal sum)
         {
-            decimal b = 9999999999.99M;
-            decimal a = sum;
+            decimal max = 9999999999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -66,15 +66,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK10(decimal sum)
         {
-            decimal b = 99999999.99M;
-            decimal a = sum;
+            decimal max = 99999999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -84,15 +84,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK9(decimal sum)
         {
-            decimal b = 9999999.99M;
-            decimal a = sum;
+            decimal max = 9999999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -102,15 +102,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK8(decimal sum)
         {
-            decimal b = 999999.99M;
-            decimal a = sum;
+            decimal max = 999999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -120,15 +120,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK7(decimal sum)
         {
-            decimal b = 99999.99M;
-            decimal a = sum;
+            decimal max = 99999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -138,15 +138,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK6(decimal sum)
         {
-            decimal b = 9999.99M;
-            decimal a = sum;
+            decimal max = 9999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -156,15 +156,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK15(decimal sum)
         {
-            decimal b = 9999999999999.99M;
-            decimal a = sum;
+            decimal max = 9999999999999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -174,15 +174,15 @@ namespace Declaration2024.ViewModels
         /// <returns></returns>
         private static string CTS_RK(decimal sum)
         {
-            decimal b = 999999999999.99M;
-            decimal a = sum;
+            decimal max = 999999999999.99M;
+            decimal value = sum;
 
-            if (a > b)
+            if (value > max)
             {
-                a = b;
+                value = max;
             }
 
-            return a.ToString("F2").Replace(",", ".");
+            return value.ToString("F2").Replace(",", ".");
         }
 
         /// <summary>
@@ -195,11 +195,11 @@ namespace Declaration2024.ViewModels
             // The rounding happens before the cap, so a value such as 999999999999.6 is rounded up
             // first and then clamped back to the cap.
             var res = Math.Round(sum, 0, MidpointRounding.AwayFromZero);
-            decimal b = 999999999999.0M;
+            decimal max = 999999999999.0M;
 
-            if (res > b)
+            if (res > max)
             {
-                res = b;
+                res = max;
             }
 
             return res.ToString("F0");
@@ -246,25 +246,25 @@ namespace Declaration2024.ViewModels
         {
             // The inspection code appears twice in the file name. A worked shape is
             // NO_NDFL3_XXXX_XXXX_<INN or twelve zeros>_<yyyyMMdd>_<guid>.
-            string file1 = "NO_NDFL3_" + decl.InspectionNumber + "_" + decl.InspectionNumber;
+            string fileName = "NO_NDFL3_" + decl.InspectionNumber + "_" + decl.InspectionNumber;
 
             if (String.IsNullOrWhiteSpace(decl.PersonInfo.INN))
             {
                 // Twelve zeros keep the INN position of the name filled when no INN is given.
-                file1 += "_000000000000_";
+                fileName += "_000000000000_";
             }
             else
             {
-                file1 += "_" + decl.PersonInfo.INN + "_";
+                fileName += "_" + decl.PersonInfo.INN + "_";
             }
             string strCountry;
             var guid = Guid.NewGuid();
             // The date comes from the local clock. The new GUID makes every export name unique,
             // even for repeated exports on the same day.
-            file1 += DateTime.Now.ToString("yyyyMMdd") + "_" + guid.ToString("D");
+            fileName += DateTime.Now.ToString("yyyyMMdd") + "_" + guid.ToString("D");
             // Upper-casing also turns the hex letters of the GUID into capitals. The same string
             // is reused below as the ИдФайл attribute, so the name and the attribute always match.
-            file1 = file1.ToUpper();
+            fileName = fileName.ToUpper();
 
             // On .NET 8, windows-1251 is only available after the code-pages provider is
             // registered. Without this call, GetEncoding on the next line throws.
@@ -272,13 +272,13 @@ namespace Declaration2024.ViewModels
             // The path and the name are joined directly, so path must already end with a directory
             // separator. Formatting.None writes the document with no indentation or line breaks.
             // The writer is disposed on every way out, so a failed export leaves no file open.
-            using var xml = new XmlTextWriter(path + file1 + ".xml", Encoding.GetEncoding("windows-1251"))
+            using var xml = new XmlTextWriter(path + fileName + ".xml", Encoding.GetEncoding("windows-1251"))
             {
                 Formatting = Formatting.None
             };
             xml.WriteStartDocument();
             xml.WriteStartElement("Файл");
-            xml.WriteAttributeString("ИдФайл", file1);
+            xml.WriteAttributeString("ИдФайл", fileName);
             xml.WriteAttributeString("ВерсПрог", "2.0.0011");
             xml.WriteAttributeString("ВерсФорм", "5.19");
 
@@ -380,20 +380,20 @@ namespace Declaration2024.ViewModels
 
             // подписант
             xml.WriteStartElement("Подписант");
-            // strCountry is reused here to hold the signer flag. Only the Personal type gives "1",
-            // and any other type gives "2".
+            // Only the Personal type gives the signer flag "1", and any other type gives "2".
+            string signerFlag;
             if (decl.DeclGrantingType == DeclGrantingTypeEnum.Personal)
             {
-                strCountry = "1";
+                signerFlag = "1";
             }
             else
             {
-                strCountry = "2";
+                signerFlag = "2";
             }
-            xml.WriteAttributeString("ПрПодп", strCountry);
+            xml.WriteAttributeString("ПрПодп", signerFlag);
             // Representative details are written only for signer flag "2". The representative's
             // surname, name and document must then be non-null.
-            if (strCountry == "2")
+            if (signerFlag == "2")
             {
                 xml.WriteStartElement("ФИО");
                 xml.WriteAttributeString("Фамилия", decl.RepresentativeSurName.ToUpper().Trim());
@@ -731,14 +731,14 @@ namespace Declaration2024.ViewModels
                 xml.WriteEndElement();
                 xml.WriteEndElement();
             }
-            // Iter counts the НалБаза sections written below. A zero count triggers the fallback
-            // section.
-            int Iter = 0;
+            // sectionCount counts the НалБаза sections written below. A zero count triggers the
+            // fallback section.
+            int sectionCount = 0;
 
             // не основные ставки
             if (sv.svodSumR2_1.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_1;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -775,7 +775,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_2.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_2;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -810,7 +810,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_3.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_3;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -845,7 +845,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_4.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_4;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -880,7 +880,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_5.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_5;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -915,7 +915,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_6.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_6;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -950,7 +950,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_7.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_7;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -985,7 +985,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_8.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_8;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1020,7 +1020,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_9.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_9;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1055,7 +1055,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_10.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_10;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1090,7 +1090,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_11.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_11;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1125,7 +1125,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_12.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_12;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1160,7 +1160,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_13.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_13;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1195,7 +1195,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_14.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_14;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1230,7 +1230,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_15.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_15;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1265,7 +1265,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_16.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_16;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1300,7 +1300,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_17.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_17;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1335,7 +1335,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_18.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_18;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1370,7 +1370,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_19.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_19;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1405,7 +1405,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_20.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_20;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1440,7 +1440,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_21.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_21;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1475,7 +1475,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_22.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_22;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1510,7 +1510,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_23.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_23;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1545,7 +1545,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_24.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_24;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1580,7 +1580,7 @@ namespace Declaration2024.ViewModels
 
             if (sv.svodSumR2_25.N1 > 0)
             {
-                Iter++;
+                sectionCount++;
                 var res = sv.svodSumR2_25;
                 xml.WriteStartElement("НалБаза");
                 xml.WriteAttributeString("ВидДоход", res.VidDoh);
@@ -1615,9 +1615,9 @@ namespace Declaration2024.ViewModels
             // When no section was written, exactly one НалБаза is still emitted. It takes its
             // income code from the declaration type and its sums from svodSumR2_10, whose N1 is
             // not positive at this point.
-            if (Iter == 0)
+            if (sectionCount == 0)
             {
-                string ttttStr;
+                string incomeCode;
                 // The codes are "07" for Simple with business or for NextYear, "20" for NeRez, and
                 // "10" otherwise.
                 switch (decl.DeclType)
@@ -1625,26 +1625,26 @@ namespace Declaration2024.ViewModels
                     case TypeDeclEnum.Simple:
                         if (decl.Business.BusinessQuantity > 0)
                         {
-                            ttttStr = "07";
+                            incomeCode = "07";
                         }
                         else
                         {
-                            ttttStr = "10";
+                            incomeCode = "10";
                         }
                         break;
                     case TypeDeclEnum.NeRez:
-                        ttttStr = "20";
+                        incomeCode = "20";
                         break;
                     case TypeDeclEnum.NextYear:
-                        ttttStr = "07";
+                        incomeCode = "07";
                         break;
                     default:
-                        ttttStr = "10";
+                        incomeCode = "10";
                         break;
                 }
                 var res = sv.svodSumR2_10;
                 xml.WriteStartElement("НалБаза");
-                xml.WriteAttributeString("ВидДоход", ttttStr);
+                xml.WriteAttributeString("ВидДоход", incomeCode);
 
                 xml.WriteStartElement("РасчНалБаза");
                 xml.WriteAttributeString("СумДох", CTS_RK(res.N1));
@@ -2571,7 +2571,7 @@ namespace Declaration2024.ViewModels
             xml.Close();
 
             // Only the generated name is returned, without the folder or the ".xml" extension.
-            return file1;
+            return fileName;
         }
     }
 }
