@@ -97,21 +97,21 @@ namespace Declaration2024.ViewModels
 
             // The inspection code stands for both the recipient and the final recipient; the
             // sender is the provider: an organisation's INN and KPP, an entrepreneur's INN.
-            string file1 = kind.Prefix + "_" + sprav.Soun + "_" + sprav.Soun + "_" + sprav.INN;
+            string fileName = kind.Prefix + "_" + sprav.Soun + "_" + sprav.Soun + "_" + sprav.INN;
             if (sprav.IsUL)
             {
-                file1 += sprav.KPP;
+                fileName += sprav.KPP;
             }
-            file1 += "_" + DateTime.Now.ToString("yyyyMMdd") + "_" + Guid.NewGuid().ToString("D");
-            file1 = file1.ToUpper();
+            fileName += "_" + DateTime.Now.ToString("yyyyMMdd") + "_" + Guid.NewGuid().ToString("D");
+            fileName = fileName.ToUpper();
 
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-            using (var xml = new XmlTextWriter(folderPath + file1 + ".xml", Encoding.GetEncoding("windows-1251")))
+            using (var xml = new XmlTextWriter(folderPath + fileName + ".xml", Encoding.GetEncoding("windows-1251")))
             {
                 xml.Formatting = Formatting.None;
                 xml.WriteStartDocument();
                 xml.WriteStartElement("Файл");
-                xml.WriteAttributeString("ИдФайл", file1);
+                xml.WriteAttributeString("ИдФайл", fileName);
                 xml.WriteAttributeString("ВерсПрог", "2.0.0011");
                 xml.WriteAttributeString("ВерсФорм", "5.01");
 
@@ -220,7 +220,7 @@ namespace Declaration2024.ViewModels
                 xml.Flush();
             }
 
-            return file1;
+            return fileName;
         }
     }
 }
