@@ -188,13 +188,13 @@ namespace Declaration2024.ViewModels
             if (validationMessage != null)
             {
                 var dialog = new ValidateDialogWindow { ValidationMessage = validationMessage };
-                await dialog.ShowDialog((Window)_windowService.GetMainWindow());
+                await dialog.ShowDialog(_windowService.GetMainWindow());
 
                 // When the user skips the dialog, the method returns false and the tab change goes
                 // ahead despite the invalid data.
                 if (!dialog.IsSkipped)
                 {
-                    var tabItem = ((Control)_windowService.GetMainWindow()).GetControl<TabItem>("TabItem_ReturnPayment");
+                    var tabItem = _windowService.GetMainWindow().GetControl<TabItem>("TabItem_ReturnPayment");
                     tabItem.IsSelected = true;
 
                     // Only the first keyword found decides which field turns pink, so a message
