@@ -43,7 +43,7 @@ namespace Declaration2024.ViewModels
         private IBrush _colorFirstName = Brushes.White;
         private IBrush _colorPatronymic = Brushes.White;
         private IBrush _colorDocument = Brushes.White;
-        private string _OKTMO;
+        private string _oktmo;
 
 
         private InputClasses.DeclarationClass _declaration;
@@ -99,7 +99,7 @@ namespace Declaration2024.ViewModels
             _representativeSurName = string.Empty;
             _representativePatronymic = string.Empty;
             _representativeDoc = string.Empty;
-            _OKTMO = string.Empty;
+            _oktmo = string.Empty;
         }
         public void LoadToView(InputClasses.DeclarationClass declarationClass)
         {
@@ -380,12 +380,12 @@ namespace Declaration2024.ViewModels
         {
             get
             {
-                return _OKTMO;
+                return _oktmo;
             }
             set
             {
-                this.RaiseAndSetIfChanged(ref _OKTMO, Regex.Replace(value, "[^0-9]", ""));
-                _service.GetCurrentDeclarationClass()!.PersonInfo.OKTMO = _OKTMO;
+                this.RaiseAndSetIfChanged(ref _oktmo, Regex.Replace(value, "[^0-9]", ""));
+                _service.GetCurrentDeclarationClass()!.PersonInfo.OKTMO = _oktmo;
                 ColorOKTMO = Brushes.White;
             }
         }
