@@ -429,7 +429,6 @@ namespace Declaration2024.ViewModels
                 string? validationMessage = WindowValidations.ValidateConditionTabFields(_declaration, IsPersonally);
                 if (validationMessage != null)
                 {
-                    _windowService.GetConditionTabView();
                     var dialog = new ValidateDialogWindow
                     {
                         ValidationMessage = validationMessage
