@@ -319,7 +319,7 @@ namespace Declaration2024.ViewModels
             // coexists with any other counted object. The same loop is repeated in
             // AddConstructionItem and EditConstructionItem, so a change here has to be mirrored
             // there.
-            int flag = 0;
+            int state = 0;
             foreach(var o in _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList)
             {
                 if (o.PriceSum > 0)
@@ -330,17 +330,17 @@ namespace Declaration2024.ViewModels
                     {
                         if (o.RegRightDate.Year >= 2014)
                         {
-                            if (flag == 0)
+                            if (state == 0)
                             {
-                                flag = 1;
+                                state = 1;
                             }
-                            else if (flag == 2)
+                            else if (state == 2)
                             {
-                                flag = 3;
+                                state = 3;
                             }
-                            else if (flag == 4)
+                            else if (state == 4)
                             {
-                                flag = 5;
+                                state = 5;
                                 break;
                             }
                         }
@@ -354,17 +354,17 @@ namespace Declaration2024.ViewModels
                 {
                     
                     
-                    if (flag == 0)
+                    if (state == 0)
                     {
-                        flag = 2;
+                        state = 2;
                     }
-                    else if (flag == 1)
+                    else if (state == 1)
                     {
-                        flag = 3;
+                        state = 3;
                     }
-                    else if (flag == 4)
+                    else if (state == 4)
                     {
-                        flag = 5;
+                        state = 5;
                         break;
                     }
                 }
@@ -376,26 +376,26 @@ namespace Declaration2024.ViewModels
                 {
                     continue;
                 }
-                if (flag == 0)
+                if (state == 0)
                 {
-                    flag = 4;
+                    state = 4;
                 }
                 else
                 {
-                    flag = 5;
+                    state = 5;
                     break;
                 }
             }
 
             // An empty list gives state 0, so adding is allowed.
-            return flag != 5;
+            return state != 5;
         }
 
         private async void AddConstructionItem()
         {
             // Same classification as CanAdd. The resulting state is passed to the dialog so that
             // it can restrict what may be entered for the new object.
-            int flag = 0;
+            int state = 0;
             foreach (var o in _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList)
             {
                 if (o.PriceSum > 0)
@@ -404,17 +404,17 @@ namespace Declaration2024.ViewModels
                     {
                         if (o.RegRightDate.Year >= 2014)
                         {
-                            if (flag == 0)
+                            if (state == 0)
                             {
-                                flag = 1;
+                                state = 1;
                             }
-                            else if (flag == 2)
+                            else if (state == 2)
                             {
-                                flag = 3;
+                                state = 3;
                             }
-                            else if (flag == 4)
+                            else if (state == 4)
                             {
-                                flag = 5;
+                                state = 5;
                                 break;
                             }
                         }
@@ -425,17 +425,17 @@ namespace Declaration2024.ViewModels
                 {
 
 
-                    if (flag == 0)
+                    if (state == 0)
                     {
-                        flag = 2;
+                        state = 2;
                     }
-                    else if (flag == 1)
+                    else if (state == 1)
                     {
-                        flag = 3;
+                        state = 3;
                     }
-                    else if (flag == 4)
+                    else if (state == 4)
                     {
-                        flag = 5;
+                        state = 5;
                         break;
                     }
                 }
@@ -444,27 +444,27 @@ namespace Declaration2024.ViewModels
                 {
                     continue;
                 }
-                if (flag == 0)
+                if (state == 0)
                 {
-                    flag = 4;
+                    state = 4;
                 }
                 else
                 {
-                    flag = 5;
+                    state = 5;
                     break;
                 }
             }
 
             // State 5 means the list already blocks a new object, so the dialog is not opened at
             // all.
-            if (flag == 5)
+            if (state == 5)
             {
                 return;
             }
                     
 
             var dialog = new AddEditConstructionDialogWindow();
-            dialog.DataContext = new AddEditConstructionDialogModel(dialog, IsPensioner, flag);
+            dialog.DataContext = new AddEditConstructionDialogModel(dialog, IsPensioner, state);
             var obj = await dialog.ShowDialog<ConstructionObject?>(_mainWindow);
             if (obj != null)
             {
@@ -485,7 +485,7 @@ namespace Declaration2024.ViewModels
         {
             if (SelectedConstructionItem != null && SelectedConstructionIndex < ConstructionItems.Count)
             {
-                int flag = 0;
+                int state = 0;
                 for(int i = 0; i < _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList.Count; i++)
                 {
                     // The object being edited is left out of the classification, so its own dates
@@ -501,17 +501,17 @@ namespace Declaration2024.ViewModels
                         {
                             if (o.RegRightDate.Year >= 2014)
                             {
-                                if (flag == 0)
+                                if (state == 0)
                                 {
-                                    flag = 1;
+                                    state = 1;
                                 }
-                                else if (flag == 2)
+                                else if (state == 2)
                                 {
-                                    flag = 3;
+                                    state = 3;
                                 }
-                                else if (flag == 4)
+                                else if (state == 4)
                                 {
-                                    flag = 5;
+                                    state = 5;
                                     break;
                                 }
                             }
@@ -522,17 +522,17 @@ namespace Declaration2024.ViewModels
                     {
 
 
-                        if (flag == 0)
+                        if (state == 0)
                         {
-                            flag = 2;
+                            state = 2;
                         }
-                        else if (flag == 1)
+                        else if (state == 1)
                         {
-                            flag = 3;
+                            state = 3;
                         }
-                        else if (flag == 4)
+                        else if (state == 4)
                         {
-                            flag = 5;
+                            state = 5;
                             break;
                         }
                     }
@@ -541,18 +541,18 @@ namespace Declaration2024.ViewModels
                     {
                         continue;
                     }
-                    if (flag == 0)
+                    if (state == 0)
                     {
-                        flag = 4;
+                        state = 4;
                     }
                     else
                     {
-                        flag = 5;
+                        state = 5;
                         break;
                     }
                 }
 
-                if (flag == 5)
+                if (state == 5)
                 {
                     return;
                 }
@@ -561,7 +561,7 @@ namespace Declaration2024.ViewModels
                 // The index is captured before the await, because the selection can change while
                 // the dialog is open.
                 int index = _selectedConstructionIndex;
-                dialog.DataContext = new AddEditConstructionDialogModel(dialog, _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList[SelectedConstructionIndex], IsPensioner, flag);
+                dialog.DataContext = new AddEditConstructionDialogModel(dialog, _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList[SelectedConstructionIndex], IsPensioner, state);
                 var obj = await dialog.ShowDialog<ConstructionObject?>(_mainWindow);
                 if (obj != null)
                 {
