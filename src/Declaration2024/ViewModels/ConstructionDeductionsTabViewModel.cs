@@ -613,7 +613,7 @@ namespace Declaration2024.ViewModels
             // Running allowance shared by all objects dated 2014 or later. Each such object takes
             // from it in list order. Example: prices of 1,500,000 and then 800,000 are shown as
             // 1,500,000 and 500,000, and the allowance drops to 0.
-            decimal filter = 2000000;
+            decimal allowance = 2000000;
 
             if (_service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList.Count == 0)
             {
@@ -674,10 +674,10 @@ namespace Declaration2024.ViewModels
                             leftOneHalf = true;
                         }
                     }
-                    decimal leftFilter = 1000000;
+                    decimal limit = 1000000;
                     if(leftOneHalf == false)
                     {
-                        leftFilter *= 2;
+                        limit *= 2;
                     }
 
                     // The limit is scaled by the share only when both parts are non-zero, which
@@ -685,17 +685,17 @@ namespace Declaration2024.ViewModels
                     // gives 1,000,000.00.
                     if(obj.ShareDenominator != 0 && obj.ShareNumerator != 0)
                     {
-                        leftFilter = Math.Round((decimal)leftFilter * (decimal)obj.ShareNumerator / (decimal)obj.ShareDenominator, 2, MidpointRounding.AwayFromZero);
+                        limit = Math.Round(limit * (decimal)obj.ShareNumerator / (decimal)obj.ShareDenominator, 2, MidpointRounding.AwayFromZero);
                     }
                     // PrintPriceSum is written back to the object itself, so the capped figure
                     // persists with the declaration.
-                    obj.PrintPriceSum = obj.PriceSum > leftFilter ? leftFilter : obj.PriceSum;
+                    obj.PrintPriceSum = obj.PriceSum > limit ? limit : obj.PriceSum;
                 }
                 else
                 {
                     obj.PrintPriceSum = obj.PriceSum > 2000000 ? 2000000 : obj.PriceSum;
-                    obj.PrintPriceSum = obj.PrintPriceSum > filter ? filter : obj.PrintPriceSum;
-                    filter = filter - obj.PrintPriceSum > 0 ? filter - obj.PrintPriceSum : 0;
+                    obj.PrintPriceSum = obj.PrintPriceSum > allowance ? allowance : obj.PrintPriceSum;
+                    allowance = allowance - obj.PrintPriceSum > 0 ? allowance - obj.PrintPriceSum : 0;
 
                 }
                 TotalSum += obj.PrintPriceSum;
