@@ -787,14 +787,14 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public string ShowWarning()
         {
-            decimal CreditSumTotal = new decimal(0);
+            decimal creditSumTotal = new decimal(0);
 
             foreach (var obj in _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList)
             {
-                CreditSumTotal += obj.CreditSum;
+                creditSumTotal += obj.CreditSum;
             }
 
-            if(CreditSumTotal > 3000000)
+            if(creditSumTotal > 3000000)
             {
 
                 return "Сумма имущественного вычета в части процентов не может превышать 3 миллиона рублей по кредитным договорам (договорам займа), заключенным после 01.01.2014";
@@ -811,7 +811,6 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public async Task<bool> ValidateAndHandle(object? sender, SelectionChangedEventArgs e)
         {
-            var constructionDeductionsTabView = _windowService.GetConstructionDeductionsTabView();
             var mainWindow = _windowService.GetMainWindow();
             var validationMessage = ValidateFields();
             if (validationMessage != null)
@@ -827,10 +826,10 @@ namespace Declaration2024.ViewModels
 
                     // The PayOut tab is selected first and then this tab, so that the change of
                     // selection takes effect.
-                    var PayOutTab = mainWindow.GetControl<TabItem>("TabItem_PayOut");
-                    PayOutTab.IsSelected = true;
-                    var ConstructionTab = mainWindow.GetControl<TabItem>("TabItem_Construction");
-                    ConstructionTab.IsSelected = true;
+                    var payOutTab = mainWindow.GetControl<TabItem>("TabItem_PayOut");
+                    payOutTab.IsSelected = true;
+                    var constructionTab = mainWindow.GetControl<TabItem>("TabItem_Construction");
+                    constructionTab.IsSelected = true;
 
 
 
