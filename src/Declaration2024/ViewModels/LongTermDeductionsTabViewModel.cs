@@ -20,7 +20,7 @@ public class LongTermDeductionsTabViewModel : ReactiveObject
     private readonly Services.IService _service;
     private InputClasses.DeclarationClass _declaration;
 
-    private bool _enableContrils;
+    private bool _enableControls;
     
     private ObservableCollection<string> _iISNItems;   
     private string _selectedIISNItem;
@@ -180,7 +180,7 @@ public class LongTermDeductionsTabViewModel : ReactiveObject
     #region Свойства
     public bool EnableControls
     {
-        get => _enableContrils;
+        get => _enableControls;
         set
         {
             // Disabling discards both lists in the declaration and the view before the flag
@@ -189,7 +189,7 @@ public class LongTermDeductionsTabViewModel : ReactiveObject
             {
                 ClearControls();
             }
-            this.RaiseAndSetIfChanged(ref _enableContrils, value);
+            this.RaiseAndSetIfChanged(ref _enableControls, value);
             _declaration.IsLongTermDeducts = value;
         }
     }
