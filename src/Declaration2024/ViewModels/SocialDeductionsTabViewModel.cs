@@ -353,9 +353,9 @@ public class SocialDeductionsTabViewModel : ReactiveObject
 
             // ContractItems must stay index-aligned with _contract. Edit and delete use the same
             // index for both collections.
-            foreach (var contrac in _contract)
+            foreach (var contract in _contract)
             {
-                if (contrac.TypePension == TypePensionEnum.SVNP_additional)
+                if (contract.TypePension == TypePensionEnum.SVNP_additional)
                 {
                     // Contributions of this type are listed under a fixed caption instead of their
                     // Name. Add and edit use the same caption.
@@ -363,7 +363,7 @@ public class SocialDeductionsTabViewModel : ReactiveObject
                 }
                 else
                 {
-                    ContractItems.Add(contrac.Name);
+                    ContractItems.Add(contract.Name);
                 }
             }
 
