@@ -37,18 +37,18 @@ namespace Declaration2024.ViewModels
         private bool _isNone;
         private bool _isDif;
         private bool _isVisibleDif;
-        private int _Jan;
-        private int _Feb;
-        private int _Mar;
-        private int _Apr;
-        private int _May;
-        private int _Jun;
-        private int _Jul;
-        private int _Aug;
-        private int _Sep;
-        private int _Oct;
-        private int _Nov;
-        private int _Dec;
+        private int _jan;
+        private int _feb;
+        private int _mar;
+        private int _apr;
+        private int _may;
+        private int _jun;
+        private int _jul;
+        private int _aug;
+        private int _sep;
+        private int _oct;
+        private int _nov;
+        private int _dec;
         private List<InputClasses.ChildInfo> _child;
         private ObservableCollection<string> _childItems;
         private string? _selectedChildItem;
@@ -374,110 +374,110 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public int Jan
         {
-            get => _Jan;
+            get => _jan;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Jan, value);
+                this.RaiseAndSetIfChanged(ref _jan, value);
                 SelectJan(value);
             }
         }
         public int Feb
         {
-            get => _Feb;
+            get => _feb;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Feb, value);
+                this.RaiseAndSetIfChanged(ref _feb, value);
                 SelectFeb(value);
             }
         }
         public int Mar
         {
-            get => _Mar;
+            get => _mar;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Mar, value);
+                this.RaiseAndSetIfChanged(ref _mar, value);
                 SelectMar(value);
             }
         }
         public int Apr
         {
-            get => _Apr;
+            get => _apr;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Apr, value);
+                this.RaiseAndSetIfChanged(ref _apr, value);
                 SelectApr(value);
             }
         }
         
         public int May
         {
-            get => _May;
+            get => _may;
             set
             {
-                this.RaiseAndSetIfChanged(ref _May, value);
+                this.RaiseAndSetIfChanged(ref _may, value);
                 SelectMay(value);
             }
         }
         public int Jun
         {
-            get => _Jun;
+            get => _jun;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Jun, value);
+                this.RaiseAndSetIfChanged(ref _jun, value);
                 SelectJun(value);
             }
         }
         public int Jul
         {
-            get => _Jul;
+            get => _jul;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Jul, value);
+                this.RaiseAndSetIfChanged(ref _jul, value);
                 SelectJul(value);
             }
         }
         public int Aug
         {
-            get => _Aug;
+            get => _aug;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Aug, value);
+                this.RaiseAndSetIfChanged(ref _aug, value);
                 SelectAug(value);
             }
         }
         public int Sep
         {
-            get => _Sep;
+            get => _sep;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Sep, value);
+                this.RaiseAndSetIfChanged(ref _sep, value);
                 SelectSep(value);
             }
         }
         public int Oct
         {
-            get => _Oct;
+            get => _oct;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Oct, value);
+                this.RaiseAndSetIfChanged(ref _oct, value);
                 SelectOct(value);
             }
         }
         public int Nov
         {
-            get => _Nov;
+            get => _nov;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Nov, value);
+                this.RaiseAndSetIfChanged(ref _nov, value);
                 SelectNov(value);
             }
         }
         public int Dec
         {
-            get => _Dec;
+            get => _dec;
             set
             {
-                this.RaiseAndSetIfChanged(ref _Dec, value);
+                this.RaiseAndSetIfChanged(ref _dec, value);
                 SelectDec(value);
             }
         }
