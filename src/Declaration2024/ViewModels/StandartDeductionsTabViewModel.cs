@@ -482,140 +482,139 @@ namespace Declaration2024.ViewModels
             }
         }
         /// <summary>
-        /// Writes to the declaration returned by the service, not to the `_declaration` field,
-        /// because the local variable hides the field. An index outside 0..2 leaves the stored
-        /// value unchanged.
+        /// Writes to the declaration returned by the service, not to the `_declaration` field. An
+        /// index outside 0..2 leaves the stored value unchanged.
         /// </summary>
         private void SelectJan(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Jan = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Jan = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Jan = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Jan = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Jan = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Jan = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectFeb(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Feb = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Feb = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Feb = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Feb = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Feb = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Feb = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectMar(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Mar = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Mar = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Mar = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Mar = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Mar = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Mar = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectApr(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Apr = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Apr = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Apr = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Apr = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Apr = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Apr = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectMay(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.May = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.May = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.May = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.May = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.May = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.May = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectJun(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Jun = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Jun = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Jun = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Jun = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Jun = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Jun = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectJul(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Jul = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Jul = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Jul = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Jul = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Jul = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Jul = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectAug(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Aug = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Aug = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Aug = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Aug = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Aug = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Aug = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectSep(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Sep = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Sep = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Sep = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Sep = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Sep = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Sep = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectOct(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Oct = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Oct = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Oct = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Oct = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Oct = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Oct = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectNov(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Nov = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Nov = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Nov = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Nov = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Nov = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Nov = InputClasses.Deduct218.Is105; break;
             }
         }
         private void SelectDec(int selectedIndex)
         {
-            var _declaration = _service.GetCurrentDeclarationClass();
+            var declaration = _service.GetCurrentDeclarationClass();
             switch (selectedIndex)
             {
 
-                case 0: _declaration.StandartDeduct.Dec = InputClasses.Deduct218.None; break;
-                case 1: _declaration.StandartDeduct.Dec = InputClasses.Deduct218.Is104; break;
-                case 2: _declaration.StandartDeduct.Dec = InputClasses.Deduct218.Is105; break;
+                case 0: declaration.StandartDeduct.Dec = InputClasses.Deduct218.None; break;
+                case 1: declaration.StandartDeduct.Dec = InputClasses.Deduct218.Is104; break;
+                case 2: declaration.StandartDeduct.Dec = InputClasses.Deduct218.Is105; break;
             }
         }
 
