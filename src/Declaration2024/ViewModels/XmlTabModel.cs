@@ -69,8 +69,8 @@ namespace Declaration2024.ViewModels
         private string _agrName;
         private ushort? _agrType;
 
-        private string _INN;
-        private string _KPP;
+        private string _inn;
+        private string _kpp;
 
         private IBrush _colorNum = Brushes.White;
         private IBrush _colorINN = Brushes.White;
@@ -152,8 +152,8 @@ namespace Declaration2024.ViewModels
             // nonzero types.
             SelectedType = 0;
             _uLName = string.Empty;
-            _INN = string.Empty;
-            _KPP = string.Empty;
+            _inn = string.Empty;
+            _kpp = string.Empty;
             _dLName = string.Empty;
             _dLSurName = string.Empty;
             _dLPatronymic = string.Empty;
@@ -833,10 +833,10 @@ namespace Declaration2024.ViewModels
 
         public string? INN
         {
-            get => _INN;
+            get => _inn;
             set
             {
-                this.RaiseAndSetIfChanged(ref _INN, value);
+                this.RaiseAndSetIfChanged(ref _inn, value);
                 _sprav.INN = value;
                 ColorINN = Brushes.White;
             }
@@ -844,10 +844,10 @@ namespace Declaration2024.ViewModels
 
         public string? KPP
         {
-            get => _KPP;
+            get => _kpp;
             set
             {
-                this.RaiseAndSetIfChanged(ref _KPP, value);
+                this.RaiseAndSetIfChanged(ref _kpp, value);
                 _sprav.KPP = value;
                 ColorKPP = Brushes.White;
             }
