@@ -1027,43 +1027,43 @@ namespace Declaration2024.ViewModels
         /// </summary>
         private async void SelectDULNP ()// Отрывает окно выбора документа и добавляет на вкладку выбранное
         {
-            var selectedPara = NPCodeDoc;
+            var previousCode = NPCodeDoc;
 
             var loader = new XmlDataLoader();
             var dialog = new DULDialogWindow ();
              dialog.DataContext = new DULViewModel(loader, "Declaration2024.Res.SpDUL.xml", dialog);
-            var Data = await dialog.ShowDialog<string>(_windowService.GetMainWindow());
+            var result = await dialog.ShowDialog<string>(_windowService.GetMainWindow());
  
-            if (Data != null)
+            if (result != null)
             {
-                NPCodeDoc = Data.Split('$')[0].Substring(0, 2);
-                NPWater = Data.Split('$')[1];
+                NPCodeDoc = result.Split('$')[0].Substring(0, 2);
+                NPWater = result.Split('$')[1];
                 ColorNPINN = Brushes.White;
             }
             
             // The series and number belong to the previous document type, so they are dropped
             // whenever the code changes.
-            if (selectedPara != NPCodeDoc) NPSerNumDoc = string.Empty;
+            if (previousCode != NPCodeDoc) NPSerNumDoc = string.Empty;
         }
 
         private async void SelectDULClient ()// Отрывает окно выбора документа и добавляет на вкладку выбранное
         {
-            var selectedPara = ClientCodeDoc;
+            var previousCode = ClientCodeDoc;
 
             var loader = new XmlDataLoader();
             var dialog = new DULDialogWindow ();
 
              dialog.DataContext = new DULViewModel(loader, "Declaration2024.Res.SpDUL.xml", dialog);
-            var Data = await dialog.ShowDialog<string>(_windowService.GetMainWindow());
+            var result = await dialog.ShowDialog<string>(_windowService.GetMainWindow());
             
-            if (Data != null)
+            if (result != null)
             {
-                ClientCodeDoc = Data.Split('$')[0].Substring(0, 2);
-                ClientWater = Data.Split('$')[1];
+                ClientCodeDoc = result.Split('$')[0].Substring(0, 2);
+                ClientWater = result.Split('$')[1];
                 ColorClientINN = Brushes.White;
             }
 
-            if (selectedPara != ClientCodeDoc) ClientSerNumDoc = string.Empty;
+            if (previousCode != ClientCodeDoc) ClientSerNumDoc = string.Empty;
         }
 
 
@@ -1153,11 +1153,11 @@ namespace Declaration2024.ViewModels
             var loader = new XmlDataLoader();
             var dialog = new InspectionsDialogWindow();
             dialog.DataContext = new InspectionDialogViewModel(loader, AppDomain.CurrentDomain.BaseDirectory + "xml/InspectionNumbers.xml", dialog);
-            var Data = await dialog.ShowDialog<string>(_windowService.GetMainWindow());
-            if (Data != null)
+            var result = await dialog.ShowDialog<string>(_windowService.GetMainWindow());
+            if (result != null)
             {
                 // Only the first whitespace-separated token is kept, so "7701 Name" gives "7701".
-                Soun =  Data.Split()[0];
+                Soun =  result.Split()[0];
                 _sprav.Soun = Soun;
             }
             
@@ -1174,7 +1174,7 @@ namespace Declaration2024.ViewModels
             if (string.IsNullOrWhiteSpace(Num))
                 return "Не введен Номер справки";
 
-            var tmp = 0;
+            var innCheck = 0;
 
             if (IsUL)
             {
@@ -1182,8 +1182,8 @@ namespace Declaration2024.ViewModels
                     return "Не введено Наименование ЮЛ";
                 // For an organisation, CheckINN result 1 means the INN is missing, 3 means it is
                 // not 10 characters long and 5 means it is invalid. Any other result is accepted.
-                tmp = BasicChecks.CheckINN(INN, CheckInnTypeEnum.UInn);
-                switch (tmp)
+                innCheck = BasicChecks.CheckINN(INN, CheckInnTypeEnum.UInn);
+                switch (innCheck)
                 {
                     case 1:
                         return "Введите ИНН";
@@ -1204,8 +1204,8 @@ namespace Declaration2024.ViewModels
                 if (string.IsNullOrWhiteSpace(IPName))
                     return "Не введено Имя ИП";
                 
-                tmp = BasicChecks.CheckINN(INN, CheckInnTypeEnum.FInn);
-                switch (tmp)
+                innCheck = BasicChecks.CheckINN(INN, CheckInnTypeEnum.FInn);
+                switch (innCheck)
                 {
                     case 1:
                         return "Введите ИНН ИП";
@@ -1224,8 +1224,8 @@ namespace Declaration2024.ViewModels
                 return "Не введено Имя налогоплательщика";
             // Result 1 (missing) is not rejected here, so the taxpayer's INN may be left empty. In
             // that case the next rule requires an identity document instead.
-            tmp = BasicChecks.CheckINN(NPINN, CheckInnTypeEnum.FInn);
-            switch (tmp)
+            innCheck = BasicChecks.CheckINN(NPINN, CheckInnTypeEnum.FInn);
+            switch (innCheck)
             {
                 case 4:
                     return "Длина ИНН налогоплательщика должна быть равна 12 символам";
@@ -1281,8 +1281,8 @@ namespace Declaration2024.ViewModels
                     return "Не введена Фамилия лица, в чью пользу произведена оплата услуг";
                 if (string.IsNullOrWhiteSpace(ClientName))
                     return "Не введено Имя лица, в чью пользу произведена оплата услуг";
-                tmp = BasicChecks.CheckINN(ClientINN, CheckInnTypeEnum.FInn);
-                switch (tmp)
+                innCheck = BasicChecks.CheckINN(ClientINN, CheckInnTypeEnum.FInn);
+                switch (innCheck)
                 {
                     case 4:
                         return "Длина ИНН ФЛ должна быть равна 12 символам";
