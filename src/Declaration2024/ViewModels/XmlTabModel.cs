@@ -183,7 +183,7 @@ namespace Declaration2024.ViewModels
                 if (await Validate())
                 {
                     var mainWindow = _windowService.GetMainWindow();
-                    var folders = await ((TopLevel) _windowService.GetMainWindow()).StorageProvider
+                    var folders = await mainWindow.StorageProvider
                         .OpenFolderPickerAsync(new FolderPickerOpenOptions
                         {
                             Title = "Folder file"
