@@ -134,7 +134,7 @@ namespace Declaration2024
             windowService.SetMainWindowViewModel(mainViewModel);
             windowService.SetIncomeOutTab(incomeOutView);
             windowService.SetIncomeOutTabViewModel(incomeOutViewModel);
-            windowService.SetConditionTab(conditionView);
+            windowService.SetConditionTabView(conditionView);
             windowService.SetConditionTabViewModel(conditionViewModel);
             windowService.SetPersonInfoTab(personInfoView);
             windowService.SetPersonInfoTabViewModel(personInfoViewModel);

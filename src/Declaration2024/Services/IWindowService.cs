@@ -24,10 +24,7 @@ public interface IWindowService
     IncomeOutTabViewModel GetIncomeOutTabViewModel();
     void SetIncomeOutTabViewModel(IncomeOutTabViewModel incomeOutTabViewModel);
 
-    /// <summary>
-    /// The setter and getter names differ here, but both take and return ConditionTabView.
-    /// </summary>
-    void SetConditionTab(ConditionTabView conditionTabView);
+    void SetConditionTabView(ConditionTabView conditionTabView);
     ConditionTabView GetConditionTabView();
     
     void SetPersonInfoTab(PersonInfoTab personInfoTab);

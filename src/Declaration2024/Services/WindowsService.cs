@@ -164,10 +164,8 @@ namespace Declaration2024.Services
         /// Сеттер для объекта <see cref="ConditionTabView"/>
         /// </summary>
         /// <param name="conditionTabView">интерфейс представления <see cref="ConditionTabView"/></param>
-        public void SetConditionTab(ConditionTabView conditionTabView)
+        public void SetConditionTabView(ConditionTabView conditionTabView)
         {
-            // The getter for this field is GetConditionTabView, not GetConditionTab, so the names
-            // do not pair up.
             _conditionTabView = conditionTabView;
         }
 
