@@ -173,7 +173,7 @@ public class ToolbarTests
 
         WithHome(home, () =>
         {
-            Run(main.ButtonCommand);
+            Run(main.PreviewCommand);
             Run(main.OpenPrintForm);
         });
 
@@ -193,7 +193,7 @@ public class ToolbarTests
 
         WithHome(home, () =>
         {
-            service.GetMainWindowViewModel().ButtonCommand.Execute(null);
+            service.GetMainWindowViewModel().PreviewCommand.Execute(null);
             var error = Shown<ValidateDialogWindow>(window);
             Assert.Contains("ОКТМО", error.GetControl<TextBlock>("TB_Message").Text);
             Press(error, "Исправить");

@@ -54,7 +54,7 @@ namespace Declaration2024.ViewModels
                                                                        GetFilePathAndLoad);
             MakeXML = ReactiveCommand.CreateFromTask(
                                                      UploadXML);
-            ButtonCommand = ReactiveCommand.Create(
+            PreviewCommand = ReactiveCommand.Create(
                                                    OpenPreWatching);
             CreateCommand = ReactiveCommand.Create(() => CreateNew());
             OpenPrintForm = ReactiveCommand.Create(() => OpenPrint());
@@ -75,7 +75,7 @@ namespace Declaration2024.ViewModels
         public XmlTabModel XmlTabModel { get; set; }
         public PersonInfoTabViewModel PersonInfoTabViewModel { get; set; }
         public BusinessTabViewModel BusinessTabViewModel { get; set; }
-        public ICommand ButtonCommand { get; }
+        public ICommand PreviewCommand { get; }
         public ICommand CreateCommand { get; }
         public ICommand OpenDialogSaveDeclaration { get; }
         public ICommand OpenDialogLoadDeclaration { get; }
