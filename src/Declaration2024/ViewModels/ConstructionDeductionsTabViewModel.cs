@@ -319,7 +319,7 @@ namespace Declaration2024.ViewModels
             // coexists with any other counted object. The same loop is repeated in
             // AddConstructionItem and EditConstructionItem, so a change here has to be mirrored
             // there.
-            int flag = 0;
+            int state = 0;
             foreach(var o in _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList)
             {
                 if (o.PriceSum > 0)
@@ -330,17 +330,17 @@ namespace Declaration2024.ViewModels
                     {
                         if (o.RegRightDate.Year >= 2014)
                         {
-                            if (flag == 0)
+                            if (state == 0)
                             {
-                                flag = 1;
+                                state = 1;
                             }
-                            else if (flag == 2)
+                            else if (state == 2)
                             {
-                                flag = 3;
+                                state = 3;
                             }
-                            else if (flag == 4)
+                            else if (state == 4)
                             {
-                                flag = 5;
+                                state = 5;
                                 break;
                             }
                         }
@@ -354,17 +354,17 @@ namespace Declaration2024.ViewModels
                 {
                     
                     
-                    if (flag == 0)
+                    if (state == 0)
                     {
-                        flag = 2;
+                        state = 2;
                     }
-                    else if (flag == 1)
+                    else if (state == 1)
                     {
-                        flag = 3;
+                        state = 3;
                     }
-                    else if (flag == 4)
+                    else if (state == 4)
                     {
-                        flag = 5;
+                        state = 5;
                         break;
                     }
                 }
@@ -376,26 +376,26 @@ namespace Declaration2024.ViewModels
                 {
                     continue;
                 }
-                if (flag == 0)
+                if (state == 0)
                 {
-                    flag = 4;
+                    state = 4;
                 }
                 else
                 {
-                    flag = 5;
+                    state = 5;
                     break;
                 }
             }
 
             // An empty list gives state 0, so adding is allowed.
-            return flag != 5;
+            return state != 5;
         }
 
         private async void AddConstructionItem()
         {
             // Same classification as CanAdd. The resulting state is passed to the dialog so that
             // it can restrict what may be entered for the new object.
-            int flag = 0;
+            int state = 0;
             foreach (var o in _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList)
             {
                 if (o.PriceSum > 0)
@@ -404,17 +404,17 @@ namespace Declaration2024.ViewModels
                     {
                         if (o.RegRightDate.Year >= 2014)
                         {
-                            if (flag == 0)
+                            if (state == 0)
                             {
-                                flag = 1;
+                                state = 1;
                             }
-                            else if (flag == 2)
+                            else if (state == 2)
                             {
-                                flag = 3;
+                                state = 3;
                             }
-                            else if (flag == 4)
+                            else if (state == 4)
                             {
-                                flag = 5;
+                                state = 5;
                                 break;
                             }
                         }
@@ -425,17 +425,17 @@ namespace Declaration2024.ViewModels
                 {
 
 
-                    if (flag == 0)
+                    if (state == 0)
                     {
-                        flag = 2;
+                        state = 2;
                     }
-                    else if (flag == 1)
+                    else if (state == 1)
                     {
-                        flag = 3;
+                        state = 3;
                     }
-                    else if (flag == 4)
+                    else if (state == 4)
                     {
-                        flag = 5;
+                        state = 5;
                         break;
                     }
                 }
@@ -444,27 +444,27 @@ namespace Declaration2024.ViewModels
                 {
                     continue;
                 }
-                if (flag == 0)
+                if (state == 0)
                 {
-                    flag = 4;
+                    state = 4;
                 }
                 else
                 {
-                    flag = 5;
+                    state = 5;
                     break;
                 }
             }
 
             // State 5 means the list already blocks a new object, so the dialog is not opened at
             // all.
-            if (flag == 5)
+            if (state == 5)
             {
                 return;
             }
                     
 
             var dialog = new AddEditConstructionDialogWindow();
-            dialog.DataContext = new AddEditConstructionDialogModel(dialog, IsPensioner, flag);
+            dialog.DataContext = new AddEditConstructionDialogModel(dialog, IsPensioner, state);
             var obj = await dialog.ShowDialog<ConstructionObject?>(_mainWindow);
             if (obj != null)
             {
@@ -485,7 +485,7 @@ namespace Declaration2024.ViewModels
         {
             if (SelectedConstructionItem != null && SelectedConstructionIndex < ConstructionItems.Count)
             {
-                int flag = 0;
+                int state = 0;
                 for(int i = 0; i < _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList.Count; i++)
                 {
                     // The object being edited is left out of the classification, so its own dates
@@ -501,17 +501,17 @@ namespace Declaration2024.ViewModels
                         {
                             if (o.RegRightDate.Year >= 2014)
                             {
-                                if (flag == 0)
+                                if (state == 0)
                                 {
-                                    flag = 1;
+                                    state = 1;
                                 }
-                                else if (flag == 2)
+                                else if (state == 2)
                                 {
-                                    flag = 3;
+                                    state = 3;
                                 }
-                                else if (flag == 4)
+                                else if (state == 4)
                                 {
-                                    flag = 5;
+                                    state = 5;
                                     break;
                                 }
                             }
@@ -522,17 +522,17 @@ namespace Declaration2024.ViewModels
                     {
 
 
-                        if (flag == 0)
+                        if (state == 0)
                         {
-                            flag = 2;
+                            state = 2;
                         }
-                        else if (flag == 1)
+                        else if (state == 1)
                         {
-                            flag = 3;
+                            state = 3;
                         }
-                        else if (flag == 4)
+                        else if (state == 4)
                         {
-                            flag = 5;
+                            state = 5;
                             break;
                         }
                     }
@@ -541,18 +541,18 @@ namespace Declaration2024.ViewModels
                     {
                         continue;
                     }
-                    if (flag == 0)
+                    if (state == 0)
                     {
-                        flag = 4;
+                        state = 4;
                     }
                     else
                     {
-                        flag = 5;
+                        state = 5;
                         break;
                     }
                 }
 
-                if (flag == 5)
+                if (state == 5)
                 {
                     return;
                 }
@@ -561,7 +561,7 @@ namespace Declaration2024.ViewModels
                 // The index is captured before the await, because the selection can change while
                 // the dialog is open.
                 int index = _selectedConstructionIndex;
-                dialog.DataContext = new AddEditConstructionDialogModel(dialog, _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList[SelectedConstructionIndex], IsPensioner, flag);
+                dialog.DataContext = new AddEditConstructionDialogModel(dialog, _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList[SelectedConstructionIndex], IsPensioner, state);
                 var obj = await dialog.ShowDialog<ConstructionObject?>(_mainWindow);
                 if (obj != null)
                 {
@@ -613,7 +613,7 @@ namespace Declaration2024.ViewModels
             // Running allowance shared by all objects dated 2014 or later. Each such object takes
             // from it in list order. Example: prices of 1,500,000 and then 800,000 are shown as
             // 1,500,000 and 500,000, and the allowance drops to 0.
-            decimal filter = 2000000;
+            decimal allowance = 2000000;
 
             if (_service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList.Count == 0)
             {
@@ -674,10 +674,10 @@ namespace Declaration2024.ViewModels
                             leftOneHalf = true;
                         }
                     }
-                    decimal leftFilter = 1000000;
+                    decimal limit = 1000000;
                     if(leftOneHalf == false)
                     {
-                        leftFilter *= 2;
+                        limit *= 2;
                     }
 
                     // The limit is scaled by the share only when both parts are non-zero, which
@@ -685,17 +685,17 @@ namespace Declaration2024.ViewModels
                     // gives 1,000,000.00.
                     if(obj.ShareDenominator != 0 && obj.ShareNumerator != 0)
                     {
-                        leftFilter = Math.Round((decimal)leftFilter * (decimal)obj.ShareNumerator / (decimal)obj.ShareDenominator, 2, MidpointRounding.AwayFromZero);
+                        limit = Math.Round(limit * (decimal)obj.ShareNumerator / (decimal)obj.ShareDenominator, 2, MidpointRounding.AwayFromZero);
                     }
                     // PrintPriceSum is written back to the object itself, so the capped figure
                     // persists with the declaration.
-                    obj.PrintPriceSum = obj.PriceSum > leftFilter ? leftFilter : obj.PriceSum;
+                    obj.PrintPriceSum = obj.PriceSum > limit ? limit : obj.PriceSum;
                 }
                 else
                 {
                     obj.PrintPriceSum = obj.PriceSum > 2000000 ? 2000000 : obj.PriceSum;
-                    obj.PrintPriceSum = obj.PrintPriceSum > filter ? filter : obj.PrintPriceSum;
-                    filter = filter - obj.PrintPriceSum > 0 ? filter - obj.PrintPriceSum : 0;
+                    obj.PrintPriceSum = obj.PrintPriceSum > allowance ? allowance : obj.PrintPriceSum;
+                    allowance = allowance - obj.PrintPriceSum > 0 ? allowance - obj.PrintPriceSum : 0;
 
                 }
                 TotalSum += obj.PrintPriceSum;
@@ -787,14 +787,14 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public string ShowWarning()
         {
-            decimal CreditSumTotal = new decimal(0);
+            decimal creditSumTotal = new decimal(0);
 
             foreach (var obj in _service.GetCurrentDeclarationClass().ConstructionDeduct.ConstructionObjectsList)
             {
-                CreditSumTotal += obj.CreditSum;
+                creditSumTotal += obj.CreditSum;
             }
 
-            if(CreditSumTotal > 3000000)
+            if(creditSumTotal > 3000000)
             {
 
                 return "Сумма имущественного вычета в части процентов не может превышать 3 миллиона рублей по кредитным договорам (договорам займа), заключенным после 01.01.2014";
@@ -811,7 +811,6 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public async Task<bool> ValidateAndHandle(object? sender, SelectionChangedEventArgs e)
         {
-            var constructionDeductionsTabView = _windowService.GetConstructionDeductionsTabView();
             var mainWindow = _windowService.GetMainWindow();
             var validationMessage = ValidateFields();
             if (validationMessage != null)
@@ -827,10 +826,10 @@ namespace Declaration2024.ViewModels
 
                     // The PayOut tab is selected first and then this tab, so that the change of
                     // selection takes effect.
-                    var PayOutTab = mainWindow.GetControl<TabItem>("TabItem_PayOut");
-                    PayOutTab.IsSelected = true;
-                    var ConstructionTab = mainWindow.GetControl<TabItem>("TabItem_Construction");
-                    ConstructionTab.IsSelected = true;
+                    var payOutTab = mainWindow.GetControl<TabItem>("TabItem_PayOut");
+                    payOutTab.IsSelected = true;
+                    var constructionTab = mainWindow.GetControl<TabItem>("TabItem_Construction");
+                    constructionTab.IsSelected = true;
 
 
 

@@ -38,12 +38,12 @@ namespace Declaration2024.ViewModels
 
         private bool _isTabItemEnabled;
         private IService _service;
-        private readonly IWindowService _WindowService;
+        private readonly IWindowService _windowService;
         private bool _isLaunch;
         public bool IsLoaded;
-        public MainWindowViewModel(IService service, IWindowService WindowService)
+        public MainWindowViewModel(IService service, IWindowService windowService)
         {
-            _WindowService = WindowService;
+            _windowService = windowService;
             _service = service;
 
             IsTabItemEnabled = true;
@@ -54,7 +54,7 @@ namespace Declaration2024.ViewModels
                                                                        GetFilePathAndLoad);
             MakeXML = ReactiveCommand.CreateFromTask(
                                                      UploadXML);
-            ButtonCommand = ReactiveCommand.Create(
+            PreviewCommand = ReactiveCommand.Create(
                                                    OpenPreWatching);
             CreateCommand = ReactiveCommand.Create(() => CreateNew());
             OpenPrintForm = ReactiveCommand.Create(() => OpenPrint());
@@ -75,7 +75,7 @@ namespace Declaration2024.ViewModels
         public XmlTabModel XmlTabModel { get; set; }
         public PersonInfoTabViewModel PersonInfoTabViewModel { get; set; }
         public BusinessTabViewModel BusinessTabViewModel { get; set; }
-        public ICommand ButtonCommand { get; }
+        public ICommand PreviewCommand { get; }
         public ICommand CreateCommand { get; }
         public ICommand OpenDialogSaveDeclaration { get; }
         public ICommand OpenDialogLoadDeclaration { get; }
@@ -96,37 +96,37 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public void OpenHelp()
         {
-            var fp = "";
-            var FileName = @"Decl2024.chm";
+            var helpFolder = "";
+            var fileName = @"Decl2024.chm";
             try
             {
 
                 var moduleFileName = Process.GetCurrentProcess().MainModule?.FileName;
                 if (moduleFileName != null)
                 {
-                    fp = Path.GetDirectoryName(moduleFileName);
+                    helpFolder = Path.GetDirectoryName(moduleFileName);
                 }
 
                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {
-                    if (string.IsNullOrWhiteSpace(fp))
+                    if (string.IsNullOrWhiteSpace(helpFolder))
                     {
-                        Process.Start(new ProcessStartInfo { FileName = FileName, UseShellExecute = true });
+                        Process.Start(new ProcessStartInfo { FileName = fileName, UseShellExecute = true });
                     }
                     else
                     {
-                        Process.Start(new ProcessStartInfo { FileName = FileName, WorkingDirectory = fp, UseShellExecute = true });
+                        Process.Start(new ProcessStartInfo { FileName = fileName, WorkingDirectory = helpFolder, UseShellExecute = true });
                     }
                 }
                 else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                 {
-                    if (string.IsNullOrWhiteSpace(fp))
+                    if (string.IsNullOrWhiteSpace(helpFolder))
                     {
-                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = FileName, UseShellExecute = false });
+                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = fileName, UseShellExecute = false });
                     }
                     else
                     {
-                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = FileName, WorkingDirectory = fp, UseShellExecute = false });
+                        Process.Start(new ProcessStartInfo { FileName = "xchm", Arguments = fileName, WorkingDirectory = helpFolder, UseShellExecute = false });
                     }
                 }
                 else
@@ -137,10 +137,10 @@ namespace Declaration2024.ViewModels
             catch (Exception)
             {
                 var message = new ValidateDialogWindow();
-                message.ValidationMessage = "Файл " + FileName + " со Справкой отсутствует по пути " + fp + ", либо Справка недоступна ввиду отсутствия пакета для работы с файлами .chm ";
+                message.ValidationMessage = "Файл " + fileName + " со Справкой отсутствует по пути " + helpFolder + ", либо Справка недоступна ввиду отсутствия пакета для работы с файлами .chm ";
                 message.Title = "Ошибка";
                 message.GetControl<Button>("Button1").Content = "Закрыть";
-                message.ShowDialog(_WindowService.GetMainWindow());
+                message.ShowDialog(_windowService.GetMainWindow());
             }
         }
 
@@ -154,7 +154,7 @@ namespace Declaration2024.ViewModels
             {
                 string[] printers = await GetAvailablePrintersAsync();
                 var printWindow = new PrintWindow(printers);
-                string? selectedPrinter = await printWindow.ShowDialog<string?>(_WindowService.GetMainWindow());
+                string? selectedPrinter = await printWindow.ShowDialog<string?>(_windowService.GetMainWindow());
                 // A cancelled dialog returns null, and nothing is printed.
                 if (selectedPrinter != null)
                     await PrintFilesLinuxAsync(selectedPrinter, tifFiles);
@@ -212,7 +212,7 @@ namespace Declaration2024.ViewModels
             try
             {
                 var printWindow = new PrintWindow();
-                string? selectedPrinter = await printWindow.ShowDialog<string?>(_WindowService.GetMainWindow());
+                string? selectedPrinter = await printWindow.ShowDialog<string?>(_windowService.GetMainWindow());
                 if (!string.IsNullOrEmpty(selectedPrinter))
                 {
                     var printSettings = new PrinterSettings
@@ -296,7 +296,7 @@ namespace Declaration2024.ViewModels
 
         private async void OpenPrint()
         {
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             if (!await mainWindow.FullValidating(mainWindow.Sender, mainWindow.E))
             {
                 await mainWindow.ShowWarning();
@@ -310,7 +310,7 @@ namespace Declaration2024.ViewModels
         /// </summary>
         private async void OpenPreWatching()
         {
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             if (!await mainWindow.FullValidating(mainWindow.Sender, mainWindow.E))
             {
                 await mainWindow.ShowWarning();
@@ -326,7 +326,7 @@ namespace Declaration2024.ViewModels
         public async void LaunchCreateNew()
         {
             _isLaunch = true;
-            while (!_WindowService.GetMainWindow().IsVisible)
+            while (!_windowService.GetMainWindow().IsVisible)
             {
                 await Task.Delay(10);
             }
@@ -345,12 +345,12 @@ namespace Declaration2024.ViewModels
         /// </summary>
         public void ChangeTitle(string filename)
         {
-            _WindowService.GetMainWindow().Title = filename + " - Декларация 2024";
+            _windowService.GetMainWindow().Title = filename + " - Декларация 2024";
         }
 
         public void ClearTitle()
         {
-            _WindowService.GetMainWindow().Title = "Декларация 2024";
+            _windowService.GetMainWindow().Title = "Декларация 2024";
         }
         /// <summary>
         /// Saves the current declaration as indented JSON in a .de4 file. File.Create overwrites an
@@ -359,7 +359,7 @@ namespace Declaration2024.ViewModels
         public async Task<bool> SaveFileAsync()
         {
             DeclarationClass declaration = _service.GetCurrentDeclarationClass();
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             try
             {
                 // Before serializing, the entry being edited on the currency, income-source and
@@ -428,7 +428,7 @@ namespace Declaration2024.ViewModels
                 var loadDlg = new FilePickerOpenOptions();
                 loadDlg.FileTypeFilter = new List<FilePickerFileType>() { new FilePickerFileType("Declaration Files (*.de4)") { Patterns = new List<string>() { "*.de4" } } };
 
-                MainWindow mainWindow = _WindowService.GetMainWindow();
+                MainWindow mainWindow = _windowService.GetMainWindow();
                 var result = (await mainWindow.StorageProvider.OpenFilePickerAsync(loadDlg)).Select(file => file.TryGetLocalPath()).ToArray();
 
                 if (DeserializeFileAndLoadAsync(result[0]))
@@ -466,7 +466,7 @@ namespace Declaration2024.ViewModels
                     Title = "Ошибка"
                 };
                 validation.GetControl<Button>("Button1").Content = "Закрыть";
-                validation.ShowDialog(_WindowService.GetMainWindow());
+                validation.ShowDialog(_windowService.GetMainWindow());
                 return false;
             }
         }
@@ -500,7 +500,7 @@ namespace Declaration2024.ViewModels
                 if (declaration.CurrencyIncomeList.Count != 0)
                 {
                     IncomeOutTabViewModel.EnableControls = true;
-                    _WindowService.GetConditionTabView().FindControl<CheckBox>("Check_ForeignCurrency").IsChecked = true;
+                    _windowService.GetConditionTabView().FindControl<CheckBox>("Check_ForeignCurrency").IsChecked = true;
                 }
                 SocialDeductionsTabViewModel.LoadToView(declaration);
                 StandartDeductionsTabViewModel.LoadToView(declaration);
@@ -524,7 +524,7 @@ namespace Declaration2024.ViewModels
                     Title = "Ошибка"
                 };
                 message.GetControl<Button>("Button1").Content = "Закрыть";
-                message.ShowDialog(_WindowService.GetMainWindow());
+                message.ShowDialog(_windowService.GetMainWindow());
                 IsLoaded = false;
             }
         }
@@ -536,25 +536,25 @@ namespace Declaration2024.ViewModels
         {
             var window = new AboutWindow();
             window.DataContext = new AboutViewModel(window);
-            window.ShowDialog<string?>(_WindowService.GetMainWindow());
+            window.ShowDialog<string?>(_windowService.GetMainWindow());
             return Task.CompletedTask;
         }
 
         /// <summary>
         /// Exports the XML to a user-chosen folder under the same validation rule as preview. The
-        /// totals are computed before export because MakeXML_1 takes them as input.
+        /// totals are computed before export because ExportXML.MakeXML takes them as input.
         /// </summary>
         private async Task UploadXML()
         {
-            MainWindow mainWindow = _WindowService.GetMainWindow();
+            MainWindow mainWindow = _windowService.GetMainWindow();
             if (!await mainWindow.FullValidating(mainWindow.Sender, mainWindow.E))
             {
                 await mainWindow.ShowWarning();
                 DeclarationClass declaration = _service.GetCurrentDeclarationClass();
-                SvodSum _svSum = new SvodSum();
-                _svSum.MakeSvodSum(declaration);
+                SvodSum svodSum = new SvodSum();
+                svodSum.MakeSvodSum(declaration);
 
-                var storageProvider = _WindowService.GetMainWindow().StorageProvider;
+                var storageProvider = _windowService.GetMainWindow().StorageProvider;
                 var folder = new FolderPickerOpenOptions()
                 {
                     Title = "Folder file",
@@ -563,34 +563,34 @@ namespace Declaration2024.ViewModels
                 var result = await storageProvider.OpenFolderPickerAsync(folder);
                 if (result != null && result.Count > 0)
                 {
-                    string _path = result[0].Path.LocalPath;
-                    // MakeXML_1 receives a folder prefix that file names are appended to, so it
-                    // must end with a separator. For example, "/home/u/docs" becomes
+                    string folderPath = result[0].Path.LocalPath;
+                    // ExportXML.MakeXML receives a folder prefix that file names are appended to,
+                    // so it must end with a separator. For example, "/home/u/docs" becomes
                     // "/home/u/docs/".
-                    if (!_path.EndsWith(Path.DirectorySeparatorChar))
+                    if (!folderPath.EndsWith(Path.DirectorySeparatorChar))
                     {
-                        _path += Path.DirectorySeparatorChar;
+                        folderPath += Path.DirectorySeparatorChar;
                     }
                     try
                     {
-                        string _file_name = ExportXML.MakeXML_1(declaration, _svSum, _path);
+                        string fileName = ExportXML.MakeXML(declaration, svodSum, folderPath);
                         var validation = new ValidateDialogWindow
                         {
-                            ValidationMessage = "Создан файл " + _path + _file_name + ".xml",
+                            ValidationMessage = "Создан файл " + folderPath + fileName + ".xml",
                             Title = "Сохранение XML"
                         };
                         validation.GetControl<Button>("Button1").Content = "Закрыть";
-                        await validation.ShowDialog(_WindowService.GetMainWindow());
+                        await validation.ShowDialog(_windowService.GetMainWindow());
                     }
                     catch
                     {
                         var validation = new ValidateDialogWindow
                         {
-                            ValidationMessage = "Не удалось создать файл по указанному пути " + _path + ". Попробуйте выбрать другой каталог.",
+                            ValidationMessage = "Не удалось создать файл по указанному пути " + folderPath + ". Попробуйте выбрать другой каталог.",
                             Title = "Сохранение XML"
                         };
                         validation.GetControl<Button>("Button1").Content = "Закрыть";
-                        await validation.ShowDialog(_WindowService.GetMainWindow());
+                        await validation.ShowDialog(_windowService.GetMainWindow());
 
                     }
                 }
@@ -604,7 +604,7 @@ namespace Declaration2024.ViewModels
         public void SaveContentSet(DeclarationClass declaration)
         {
             declaration.ContentSet = ContentTypeEnum.None;
-            ConditionTabViewModel conditionTabViewModel = _WindowService.GetConditionTabViewModel();
+            ConditionTabViewModel conditionTabViewModel = _windowService.GetConditionTabViewModel();
             if (conditionTabViewModel.IsPhysicalFace)
             {
                 declaration.ContentSet |= ContentTypeEnum.Inquiry;
@@ -632,7 +632,7 @@ namespace Declaration2024.ViewModels
         /// </summary>
         private void LoadContentSet(DeclarationClass declaration)
         {
-            ConditionTabViewModel conditionTabViewModel = _WindowService.GetConditionTabViewModel();
+            ConditionTabViewModel conditionTabViewModel = _windowService.GetConditionTabViewModel();
             conditionTabViewModel.IsInLoad = true;
 
             // Each checkbox mirrors one bit of ContentSet. For example, Inquiry|Business checks
@@ -664,7 +664,7 @@ namespace Declaration2024.ViewModels
                 };
                 messageWindow.SP_Validate.IsVisible = false;
                 messageWindow.SP_Message.IsVisible = true;
-                await messageWindow.ShowDialog<bool?>(_WindowService.GetMainWindow());
+                await messageWindow.ShowDialog<bool?>(_windowService.GetMainWindow());
                 switch (messageWindow.Result)
                 {
                     case ValidateDialogWindow.ResultEnum.Yes:
@@ -680,14 +680,14 @@ namespace Declaration2024.ViewModels
             }
             // ChangeDeclType runs before the business and income tabs are cleared. It replaces the
             // declaration first, so the clears work on the new one.
-            TypeDeclEnum type = await new SelectNDFLView(_service).ShowDialog<TypeDeclEnum>(_WindowService.GetMainWindow());
+            TypeDeclEnum type = await new SelectNDFLView(_service).ShowDialog<TypeDeclEnum>(_windowService.GetMainWindow());
             ChangeDeclType(type, false);
             ClearTitle();
 
 
             BusinessTabViewModel.ClearIncomes();
             BusinessTabViewModel.ClearOther();
-            _WindowService.GetIncomeTabViewModel().ClearPage(true);
+            _windowService.GetIncomeTabViewModel().ClearPage(true);
         }
 
 
@@ -707,8 +707,8 @@ namespace Declaration2024.ViewModels
                 // a type set before it would be lost.
                 _service.GetCurrentDeclarationClass().DeclType = value;
             }
-            _WindowService.GetIncomeTab().FindControl<TabControl>("IncomesTabControl").SelectedIndex = 0;
-            var mw = _WindowService.GetMainWindow();
+            _windowService.GetIncomeTab().FindControl<TabControl>("IncomesTabControl").SelectedIndex = 0;
+            var mw = _windowService.GetMainWindow();
             mw.FindControl<TabControl>("MenuTab").SelectedIndex = 0;
             if (value == TypeDeclEnum.Simple)
             {
@@ -779,21 +779,21 @@ namespace Declaration2024.ViewModels
 
             try
             {
-                SvodSum _svSum = new SvodSum();
+                SvodSum svodSum = new SvodSum();
                 DeclarationClass declaration = _service.GetCurrentDeclarationClass();
-                _svSum.MakeSvodSum(declaration);
-                string? localAppData = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+                svodSum.MakeSvodSum(declaration);
+                string? userProfile = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
 
-                if (!Directory.Exists(Path.Combine(localAppData, "temp")))
+                if (!Directory.Exists(Path.Combine(userProfile, "temp")))
                 {
-                    Directory.CreateDirectory(Path.Combine(localAppData, "temp"));
+                    Directory.CreateDirectory(Path.Combine(userProfile, "temp"));
                 }
-                string _file_name_xml = ExportXML.MakeXML_1(_service.GetCurrentDeclarationClass(), _svSum, Path.Combine(localAppData, "temp") + Path.DirectorySeparatorChar);
-                _WindowService.GetMainWindow().IsEnabled = false;
-                // MakeXML_1 returns the name without its extension, so ".xml" is added here. For a
-                // returned name "X", the helper gets <profile>/temp/X.xml.
-                string _file_name_pdf417 = Path.Combine(localAppData, "temp", _file_name_xml + ".xml");
-                ViewFile(_file_name_pdf417, type);
+                string xmlName = ExportXML.MakeXML(_service.GetCurrentDeclarationClass(), svodSum, Path.Combine(userProfile, "temp") + Path.DirectorySeparatorChar);
+                _windowService.GetMainWindow().IsEnabled = false;
+                // ExportXML.MakeXML returns the name without its extension, so ".xml" is added
+                // here. For a returned name "X", the helper gets <profile>/temp/X.xml.
+                string xmlPath = Path.Combine(userProfile, "temp", xmlName + ".xml");
+                ViewFile(xmlPath, type);
             }
             catch (Exception ex)
             {
@@ -803,11 +803,11 @@ namespace Declaration2024.ViewModels
                     Title = "Ошибка"
                 };
                 message.GetControl<Button>("Button1").Content = "Закрыть";
-                await message.ShowDialog(_WindowService.GetMainWindow());
+                await message.ShowDialog(_windowService.GetMainWindow());
             }
             finally
             {
-                _WindowService.GetMainWindow().IsEnabled = true;
+                _windowService.GetMainWindow().IsEnabled = true;
             }
         }
 
@@ -822,17 +822,17 @@ namespace Declaration2024.ViewModels
                 throw new FileNotFoundException("Отсутствует файл данных или доступ к нему " + filePath);
             }
 
-            string? PrintNdAppPath;
+            string? printNdAppPath;
             // The helper's I/O encoding is UTF-16 on Windows and UTF-8 on Linux. The same choice
             // is passed to the helper as "/output-encoding:utf-16" or "/output-encoding:utf-8".
             Encoding encoding = Encoding.Unicode;
             if (RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
             {
-                PrintNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App.exe";
+                printNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App.exe";
             }
             else if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
             {
-                PrintNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App";
+                printNdAppPath = AppDomain.CurrentDomain.BaseDirectory + "PrintNdPdf417App";
                 encoding = Encoding.UTF8;
             }
             else
@@ -840,15 +840,15 @@ namespace Declaration2024.ViewModels
                 throw new NotSupportedException("Операционная система не поддерживается.#3");
             }
 
-            if (!File.Exists(PrintNdAppPath))
+            if (!File.Exists(printNdAppPath))
             {
-                throw new FileNotFoundException("Отсутствует программа просмотра или доступ к ней " + PrintNdAppPath);
+                throw new FileNotFoundException("Отсутствует программа просмотра или доступ к ней " + printNdAppPath);
             }
 
             var processInformation = new ProcessStartInfo
             {
                 ErrorDialog = true,
-                FileName = PrintNdAppPath,
+                FileName = printNdAppPath,
                 UseShellExecute = false,
                 CreateNoWindow = false,
                 WindowStyle = ProcessWindowStyle.Normal,
@@ -862,8 +862,7 @@ namespace Declaration2024.ViewModels
             processInformation.ArgumentList.Add(filePath);
             processInformation.ArgumentList.Add(type);
             processInformation.ArgumentList.Add("/output-encoding:" + encoding.WebName);
-            var process = new Process() { StartInfo = processInformation };
-            using (var program = process)
+            using (var program = new Process() { StartInfo = processInformation })
             {
                 program.Start();
                 program.WaitForExit();
@@ -871,7 +870,7 @@ namespace Declaration2024.ViewModels
                 {
                     // On failure, the first stderr line is read and dropped. The second line
                     // becomes the exception message, and the rest is drained.
-                    string? output_1 = program.StandardError.ReadLine();
+                    program.StandardError.ReadLine();
                     string? output = program.StandardError.ReadLine();
                     program.StandardError.ReadToEnd();
                     throw new Exception(output);
