@@ -9,8 +9,8 @@ namespace Declaration2024;
 
 public partial class ValidateDialogWindow : Window
 {
-    private SolidColorBrush brush1 = new SolidColorBrush(Color.Parse("#D9F2DD"), 1);
-    private SolidColorBrush brush2 = new SolidColorBrush(Color.Parse("#267333"), 1);
+    private SolidColorBrush _warningBackground = new SolidColorBrush(Color.Parse("#D9F2DD"), 1);
+    private SolidColorBrush _warningForeground = new SolidColorBrush(Color.Parse("#267333"), 1);
     public ValidateDialogWindow()
     {
         InitializeComponent();
@@ -34,8 +34,8 @@ public partial class ValidateDialogWindow : Window
             if (value)
             {
                 BT_Warning!.Content = "Продолжить";
-                BT_Warning.Background = brush1;
-                BT_Warning.Foreground = brush2;
+                BT_Warning.Background = _warningBackground;
+                BT_Warning.Foreground = _warningForeground;
             }
         }
     }
