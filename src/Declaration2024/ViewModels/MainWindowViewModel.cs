@@ -139,7 +139,7 @@ namespace Declaration2024.ViewModels
                 var message = new ValidateDialogWindow();
                 message.ValidationMessage = "Файл " + FileName + " со Справкой отсутствует по пути " + fp + ", либо Справка недоступна ввиду отсутствия пакета для работы с файлами .chm ";
                 message.Title = "Ошибка";
-                message.GetControl<Button>("Button1").Content = "Закрыть";
+                message.GetControl<Button>("BT_Warning").Content = "Закрыть";
                 message.ShowDialog(_WindowService.GetMainWindow());
             }
         }
@@ -465,7 +465,7 @@ namespace Declaration2024.ViewModels
                     ValidationMessage = "Нарушена структура de4-файла. Прочесть данные не удалось",
                     Title = "Ошибка"
                 };
-                validation.GetControl<Button>("Button1").Content = "Закрыть";
+                validation.GetControl<Button>("BT_Warning").Content = "Закрыть";
                 validation.ShowDialog(_WindowService.GetMainWindow());
                 return false;
             }
@@ -523,7 +523,7 @@ namespace Declaration2024.ViewModels
                     ValidationMessage = "В процессе чтения данных возникла ошибка. Часть данных не загрузилась. Отправьте ваш файл *.de4 разработчику для анализа ситуации",
                     Title = "Ошибка"
                 };
-                message.GetControl<Button>("Button1").Content = "Закрыть";
+                message.GetControl<Button>("BT_Warning").Content = "Закрыть";
                 message.ShowDialog(_WindowService.GetMainWindow());
                 IsLoaded = false;
             }
@@ -579,7 +579,7 @@ namespace Declaration2024.ViewModels
                             ValidationMessage = "Создан файл " + _path + _file_name + ".xml",
                             Title = "Сохранение XML"
                         };
-                        validation.GetControl<Button>("Button1").Content = "Закрыть";
+                        validation.GetControl<Button>("BT_Warning").Content = "Закрыть";
                         await validation.ShowDialog(_WindowService.GetMainWindow());
                     }
                     catch
@@ -589,7 +589,7 @@ namespace Declaration2024.ViewModels
                             ValidationMessage = "Не удалось создать файл по указанному пути " + _path + ". Попробуйте выбрать другой каталог.",
                             Title = "Сохранение XML"
                         };
-                        validation.GetControl<Button>("Button1").Content = "Закрыть";
+                        validation.GetControl<Button>("BT_Warning").Content = "Закрыть";
                         await validation.ShowDialog(_WindowService.GetMainWindow());
 
                     }
@@ -802,7 +802,7 @@ namespace Declaration2024.ViewModels
                     ValidationMessage = ex.Message,
                     Title = "Ошибка"
                 };
-                message.GetControl<Button>("Button1").Content = "Закрыть";
+                message.GetControl<Button>("BT_Warning").Content = "Закрыть";
                 await message.ShowDialog(_WindowService.GetMainWindow());
             }
             finally

@@ -207,7 +207,7 @@ namespace Declaration2024.ViewModels
                     Title = "Ошибка"
                 };
                 // Reuses the validation dialog as an error box by relabelling its button.
-                dialog.GetControl<Avalonia.Controls.Button>("Button1").Content = "Закрыть";
+                dialog.GetControl<Avalonia.Controls.Button>("BT_Warning").Content = "Закрыть";
                 
                 await dialog.ShowDialog(_windowService.GetMainWindow());
                 
