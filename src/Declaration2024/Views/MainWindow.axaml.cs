@@ -36,7 +36,7 @@ namespace Declaration2024.Views
         public object Sender;
         public SelectionChangedEventArgs E;
         public bool FindErr;
-        public bool Close_Accepted;
+        public bool CloseAccepted;
         public MainWindow()
         {
             InitializeComponent();
@@ -231,7 +231,7 @@ namespace Declaration2024.Views
         }
         private async void Window_Closing(object sender, WindowClosingEventArgs e)
         {
-            if(Close_Accepted == false)
+            if(CloseAccepted == false)
             {
                 // Cancel is set before the first await because this handler is async void. Once it
                 // awaits, the closing event has already finished, so only a cancel set
@@ -256,14 +256,14 @@ namespace Declaration2024.Views
                         return;
                     // Set before Close() so that the Closing event raised again by Close() skips
                     // the dialog and lets the window shut.
-                    Close_Accepted = true;
+                    CloseAccepted = true;
                     this.Close();
                 }
                 else
                 {
                     if (validationDialog.Result == ValidateDialogWindow.ResultEnum.No)
                     {
-                        Close_Accepted = true;
+                        CloseAccepted = true;
                         this.Close();
                     }
                     else
