@@ -32,16 +32,14 @@ public partial class ConstructionDeductionsTabView : UserControl
     private void W_OnKeyDown_7_2_2m(object sender, KeyEventArgs e)
     {
         // Shared by both purchase deduction fields.
-        int value = 2_000_000;
-        ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 7, 2, value);
+        ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 7, 2, 2_000_000);
     }
 
     private void W_OnKeyDown_6_30k(object sender, KeyEventArgs e)
     {
         // Used by the whole-number tax-returned field (format "0"), so no decimal places are
         // passed.
-        int value = 300_000;
-        ControlHandlers.HandleNumericKeyDown(sender, e, 6, value);
+        ControlHandlers.HandleNumericKeyDown(sender, e, 6, 300_000);
     }
 
     // Изменение при двойном клике
