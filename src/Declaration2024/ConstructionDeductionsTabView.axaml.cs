@@ -35,7 +35,7 @@ public partial class ConstructionDeductionsTabView : UserControl
         ControlHandlers.HandleNumericUpDownKeyDown(sender, e, 7, 2, 2_000_000);
     }
 
-    private void W_OnKeyDown_6_30k(object sender, KeyEventArgs e)
+    private void W_OnKeyDown_6_300k(object sender, KeyEventArgs e)
     {
         // Used by the whole-number tax-returned field (format "0"), so no decimal places are
         // passed.
