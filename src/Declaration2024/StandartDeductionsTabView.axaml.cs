@@ -52,13 +52,13 @@ namespace Declaration2024
     public void TappedChild(object sender, TappedEventArgs e)
     {
       // Получение элемента кнопки по имени
-      var EditButton = this.FindControl<Button>("EditChild");
+      var editButton = this.FindControl<Button>("EditChild");
 
       // Проверка на существование кнопки и её команды
-      if (EditButton != null && EditButton.Command != null)
+      if (editButton != null && editButton.Command != null)
       {
         // Выполнение команды кнопки
-        EditButton.Command.Execute(null);
+        editButton.Command.Execute(null);
       }
     }
     public StandartDeductionsTabView()
