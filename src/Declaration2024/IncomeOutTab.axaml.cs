@@ -19,7 +19,7 @@ namespace Declaration2024
 {
     public partial class IncomeOutTab : UserControl
     {
-        private DateTime _startdate = new DateTime(2024, 1, 1);
+        private DateTime _startDate = new DateTime(2024, 1, 1);
 
         public IncomeOutTab()
         {
@@ -32,18 +32,18 @@ namespace Declaration2024
         {
             AvaloniaXamlLoader.Load(this);
 
-            var IncomeDate = this.FindControl<CalendarDatePicker>("IncomeDate");
-            if (IncomeDate != null)
+            var incomeDate = this.FindControl<CalendarDatePicker>("IncomeDate");
+            if (incomeDate != null)
             {
-                IncomeDate!.DisplayDateStart = new DateTime(2024, 1, 1);
-                IncomeDate!.DisplayDateEnd = new DateTime(2024, 12, 31, 23, 59, 59);
+                incomeDate.DisplayDateStart = new DateTime(2024, 1, 1);
+                incomeDate.DisplayDateEnd = new DateTime(2024, 12, 31, 23, 59, 59);
             }
 
-            var HoldDate = this.FindControl<CalendarDatePicker>("HoldDate");
-            if (HoldDate != null)
+            var holdDate = this.FindControl<CalendarDatePicker>("HoldDate");
+            if (holdDate != null)
             {
-                HoldDate!.DisplayDateStart = new DateTime(2023, 1, 1);
-                HoldDate!.DisplayDateEnd = new DateTime(2025, 12, 31, 23, 59, 59);
+                holdDate.DisplayDateStart = new DateTime(2023, 1, 1);
+                holdDate.DisplayDateEnd = new DateTime(2025, 12, 31, 23, 59, 59);
             }
         }
 
@@ -54,7 +54,7 @@ namespace Declaration2024
             // Clearing a picker never leaves it empty: the date snaps back to 1 January 2024.
             if (dp != null && dp.SelectedDate == null)
             {
-                dp.SelectedDate = _startdate;
+                dp.SelectedDate = _startDate;
             }
         }
 
