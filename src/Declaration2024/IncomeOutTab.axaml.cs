@@ -3,17 +3,9 @@ using Avalonia.Input;
 using Avalonia.Markup.Xaml;
 using System;
 using Declaration2024.Utilities;
-using Declaration2024.Models;
 using Declaration2024.ViewModels;
-using System.Formats.Tar;
 using Avalonia;
 using Avalonia.Data;
-using Avalonia.Data.Core;
-using Avalonia.Data.Core.Plugins;
-using Avalonia.Interactivity;
-using DynamicData;
-using Tmds.DBus.Protocol;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 
 namespace Declaration2024
 {

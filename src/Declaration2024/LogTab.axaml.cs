@@ -1,7 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Interactivity;
-using ReactiveUI;
-using System.Reactive;
 using Avalonia.Markup.Xaml;
 
 namespace Declaration2024;

@@ -1,28 +1,7 @@
-using System.Text.Json;
-using System.Xml.XPath;
-using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
-using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
-using Avalonia.Media;
-using Avalonia.Media.Imaging;
-using Avalonia.Themes.Fluent;
-using Avalonia.Controls.Primitives;
-using Avalonia.Layout;
-using Newtonsoft.Json;
-using Avalonia.Threading;
-using ReactiveUI;
-using System.Reactive;
-using System.Windows.Input;
-using Avalonia.Data;
-using System.Xml.Serialization;
-using Avalonia.Controls.Templates;
-using Avalonia.Controls.ApplicationLifetimes;
-using Declaration2024.Models;
 using Declaration2024.Utilities;
-using Declaration2024.ViewModels;
-using Microsoft.Extensions.DependencyInjection;
 
 namespace Declaration2024
 
