@@ -31,8 +31,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
         bool _enableReg = true;
         private DateTime _regRightDate = new DateTime(2024, 1, 1);
         private DateTime _actDate = new DateTime(2024, 1, 1);
-        DateTime maxd = new DateTime(2024, 12, 31, 23, 59, 59);
-        DateTime mind = new DateTime(1990, 1, 1);
+        DateTime _maxDate = new DateTime(2024, 12, 31, 23, 59, 59);
+        DateTime _minDate = new DateTime(1990, 1, 1);
         public ObservableCollection<string> ComboBoxObjectNameItems3 { get; set; } = new ObservableCollection<string>();
         public ObservableCollection<string> ComboBoxObjectNameItems1 { get; set; } = new ObservableCollection<string>
         {
@@ -65,8 +65,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
         public ObservableCollection<string> ComboBoxObjectCodeTypeItems { get; set; } = new ObservableCollection<string> { "", "Кадастровый номер", "Номер отсутствует" };
         /// <summary>
         /// Fills the dialog from an existing entry. The date bounds must be set before the dates
-        /// are assigned, because the date setters clamp to mind and maxd. For example, with param 1
-        /// a stored date in 2010 loads as 2014-01-01.
+        /// are assigned, because the date setters clamp to _minDate and _maxDate. For example, with
+        /// param 1 a stored date in 2010 loads as 2014-01-01.
         /// </summary>
         public AddEditConstructionDialogModel(Window window, InputClasses.ConstructionObject item, bool isPens, int param=0)
         {
@@ -84,18 +84,18 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     c = _window.FindControl<CalendarDatePicker>("RegRightDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     c = _window.FindControl<CalendarDatePicker>("ActDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 2:
@@ -108,18 +108,18 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     c = _window.FindControl<CalendarDatePicker>("RegRightDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     c = _window.FindControl<CalendarDatePicker>("ActDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 4:
@@ -132,18 +132,18 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     c = _window.FindControl<CalendarDatePicker>("RegRightDate");
                     if (c != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     c = _window.FindControl<CalendarDatePicker>("ActDate");
                     if (c != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     break;
             }
@@ -185,18 +185,18 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     c = _window.FindControl<CalendarDatePicker>("RegRightDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     c = _window.FindControl<CalendarDatePicker>("ActDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 2:
@@ -209,18 +209,18 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     c = _window.FindControl<CalendarDatePicker>("RegRightDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     c = _window.FindControl<CalendarDatePicker>("ActDate");
                     if (c != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 4:
@@ -233,18 +233,18 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     c = _window.FindControl<CalendarDatePicker>("RegRightDate");
                     if (c != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     c = _window.FindControl<CalendarDatePicker>("ActDate");
                     if (c != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        c.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        c.DisplayDateEnd = _maxDate;
                     }
                     break;
             }
@@ -429,8 +429,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
             get { return _regRightDate; }
             set
             {
-                if (value > maxd) value = maxd;
-                if (value < mind) value = mind;
+                if (value > _maxDate) value = _maxDate;
+                if (value < _minDate) value = _minDate;
                 this.RaiseAndSetIfChanged(ref _regRightDate, value);
                 if (IsKP)
                 {
@@ -447,8 +447,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
             get { return _actDate; }
             set
             {
-                if (value > maxd) value = maxd;
-                if (value < mind) value = mind;
+                if (value > _maxDate) value = _maxDate;
+                if (value < _minDate) value = _minDate;
                 this.RaiseAndSetIfChanged(ref _actDate, value);
                 if (IsInvest)
                 {

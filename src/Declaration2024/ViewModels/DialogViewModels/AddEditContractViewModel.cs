@@ -45,8 +45,8 @@ public class AddEditContractViewModel : ReactiveObject
         var contractDP = _window.FindControl<CalendarDatePicker>("ContractDate");
         if (contractDP != null)
         {
-            contractDP.DisplayDateStart = mind;
-            contractDP.DisplayDateEnd = maxd;
+            contractDP.DisplayDateStart = _minDate;
+            contractDP.DisplayDateEnd = _maxDate;
         }
 
         _inn = item.INN;
@@ -95,8 +95,8 @@ public class AddEditContractViewModel : ReactiveObject
         var contractDP = _window.FindControl<CalendarDatePicker>("ContractDate");
         if (contractDP != null)
         {
-            contractDP.DisplayDateStart = mind;
-            contractDP.DisplayDateEnd = maxd;
+            contractDP.DisplayDateStart = _minDate;
+            contractDP.DisplayDateEnd = _maxDate;
         }
 
         // This goes through the setter so that the date is clamped and change notification is
@@ -217,24 +217,24 @@ public class AddEditContractViewModel : ReactiveObject
         set => this.RaiseAndSetIfChanged(ref _contractNum, value);
     }
 
-    private DateTime maxd = new DateTime(2024, 12, 31, 23, 59, 59);
-    private DateTime mind = new DateTime(1990, 1, 1);
+    private DateTime _maxDate = new DateTime(2024, 12, 31, 23, 59, 59);
+    private DateTime _minDate = new DateTime(1990, 1, 1);
 
     public DateTime ContractDate
     {
         // A null stored date is reported as the lower bound rather than null.
-        get => _contractDate ?? mind;
+        get => _contractDate ?? _minDate;
         set
         {
             // Out-of-range dates are clamped, not rejected. For example, 2025-03-01 becomes
             // 2024-12-31 23:59:59, and 1985-06-01 becomes 1990-01-01.
-            if (value > maxd)
+            if (value > _maxDate)
             {
-                value = maxd;
+                value = _maxDate;
             }
-            if (value < mind)
+            if (value < _minDate)
             {
-                value = mind;
+                value = _minDate;
             }
 
             this.RaiseAndSetIfChanged(ref _contractDate, value);

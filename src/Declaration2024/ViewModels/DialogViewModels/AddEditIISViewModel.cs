@@ -29,8 +29,8 @@ public class AddEditIISViewModel : ReactiveObject
     public ICommand ValidateAndAddCommand { get; }
     public ICommand CloseCommand { get; }
 
-    private DateTime maxd = new DateTime(2024, 12, 31, 23, 59, 59);
-    private DateTime mind = new DateTime(1990, 1, 1);
+    private DateTime _maxDate = new DateTime(2024, 12, 31, 23, 59, 59);
+    private DateTime _minDate = new DateTime(1990, 1, 1);
 
     // Constructor
     public AddEditIISViewModel(Window window, IndividualInvestmentAccount item)
@@ -39,15 +39,15 @@ public class AddEditIISViewModel : ReactiveObject
         var contractDP = _window.FindControl<CalendarDatePicker>("ContractDate");
         if (contractDP != null)
         {
-            contractDP.DisplayDateStart = mind;
-            contractDP.DisplayDateEnd = maxd;
+            contractDP.DisplayDateStart = _minDate;
+            contractDP.DisplayDateEnd = _maxDate;
         }
         // Both date pickers get the same bounds as the clamping setters.
         var IISDP = _window.FindControl<CalendarDatePicker>("IISDate");
         if (IISDP != null)
         {
-            IISDP.DisplayDateStart = mind;
-            IISDP.DisplayDateEnd = maxd;
+            IISDP.DisplayDateStart = _minDate;
+            IISDP.DisplayDateEnd = _maxDate;
         }
 
         _inn = item.INN;
@@ -75,14 +75,14 @@ public class AddEditIISViewModel : ReactiveObject
         var contractDP = _window.FindControl<CalendarDatePicker>("ContractDate");
         if (contractDP != null)
         {
-            contractDP.DisplayDateStart = mind;
-            contractDP.DisplayDateEnd = maxd;
+            contractDP.DisplayDateStart = _minDate;
+            contractDP.DisplayDateEnd = _maxDate;
         }
         var IISDP = _window.FindControl<CalendarDatePicker>("IISDate");
         if (IISDP != null)
         {
-            IISDP.DisplayDateStart = mind;
-            IISDP.DisplayDateEnd = maxd;
+            IISDP.DisplayDateStart = _minDate;
+            IISDP.DisplayDateEnd = _maxDate;
         }
         // Fields are assigned directly here, so the setters' clamping and change notification are
         // bypassed; the values are already in range.
@@ -149,13 +149,13 @@ public class AddEditIISViewModel : ReactiveObject
         get => _contractDate;
         set
         {
-            if (value > maxd)
+            if (value > _maxDate)
             {
-                value = maxd;
+                value = _maxDate;
             }
-            if (value < mind)
+            if (value < _minDate)
             {
-                value = mind;
+                value = _minDate;
             }
             this.RaiseAndSetIfChanged(ref _contractDate, value);
         }
@@ -166,13 +166,13 @@ public class AddEditIISViewModel : ReactiveObject
         get => _iISDate;
         set
         {
-            if (value > maxd)
+            if (value > _maxDate)
             {
-                value = maxd;
+                value = _maxDate;
             }
-            if (value < mind)
+            if (value < _minDate)
             {
-                value = mind;
+                value = _minDate;
             }
             this.RaiseAndSetIfChanged(ref _iISDate, value);
         }

@@ -26,8 +26,8 @@ public class AddEditLongTermViewModel : ReactiveObject
     public ICommand ValidateAndAddCommand { get; }
     public ICommand CloseCommand { get; }
 
-    private DateTime maxd = new DateTime(2024, 12, 31, 23, 59, 59);
-    private DateTime mind = new DateTime(1990, 1, 1);
+    private DateTime _maxDate = new DateTime(2024, 12, 31, 23, 59, 59);
+    private DateTime _minDate = new DateTime(1990, 1, 1);
 
     // Constructors
     public AddEditLongTermViewModel(Window window, LongTermAgreement item) : this(window)
@@ -53,8 +53,8 @@ public class AddEditLongTermViewModel : ReactiveObject
         var contractDP = _window.FindControl<CalendarDatePicker>("ContractDate");
         if (contractDP != null)
         {
-            contractDP.DisplayDateStart = mind;
-            contractDP.DisplayDateEnd = maxd;
+            contractDP.DisplayDateStart = _minDate;
+            contractDP.DisplayDateEnd = _maxDate;
         }
 
         ValidateAndAddCommand = ReactiveCommand.Create(ValidateAndAddItem);
@@ -115,13 +115,13 @@ public class AddEditLongTermViewModel : ReactiveObject
         set
         {
             // Out-of-range dates are clamped to the same bounds as the date picker.
-            if (value > maxd)
+            if (value > _maxDate)
             {
-                value = maxd;
+                value = _maxDate;
             }
-            if (value < mind)
+            if (value < _minDate)
             {
-                value = mind;
+                value = _minDate;
             }
             this.RaiseAndSetIfChanged(ref _contractDate, value);
         }
