@@ -71,7 +71,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
         public AddEditConstructionDialogModel(Window window, InputClasses.ConstructionObject item, bool isPens, int param=0)
         {
             _window = window;
-            CalendarDatePicker c=null;
+            CalendarDatePicker datePicker=null;
             // Sets which sums can be entered and the date range for each form type. Param 1 and 3
             // allow dates from 2014, and the default allows dates from 1990. When isPens is set,
             // the upper bound is the end of 2027 instead of the end of 2024. Cases 2 and 4 keep
@@ -81,21 +81,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 case 1:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 2:
@@ -105,21 +105,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 case 3:
                     EnablePrice = true;
                     EnableCreditSum = false;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 4:
@@ -129,21 +129,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 default:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
             }
@@ -176,27 +176,27 @@ namespace Declaration2024.ViewModels.DialogViewModels
         public AddEditConstructionDialogModel(Window window, bool isPens, int param = 0)
         {
             _window = window;
-            CalendarDatePicker c = null;
+            CalendarDatePicker datePicker = null;
             switch (param)
             {
                 case 1:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 2:
@@ -206,21 +206,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 case 3:
                     EnablePrice = true;
                     EnableCreditSum = false;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 4:
@@ -230,21 +230,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 default:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
                         _minDate = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = _minDate;
+                        datePicker.DisplayDateStart = _minDate;
                         if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = _maxDate;
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
             }
@@ -353,27 +353,27 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 // The current index is saved before the list is swapped, because swapping
                 // ItemsSource can change the selection. The window must contain a ComboBox named
                 // ObjectName.
-                int s = SelectedObjectName;
-                ComboBox co = _window.FindControl<ComboBox>("ObjectName");                
+                int savedIndex = SelectedObjectName;
+                ComboBox objectNameBox = _window.FindControl<ComboBox>("ObjectName");                
                 if (value)
                 {                    
-                    co.Clear();
-                    co.ItemsSource = ComboBoxObjectNameItems2;
+                    objectNameBox.Clear();
+                    objectNameBox.ItemsSource = ComboBoxObjectNameItems2;
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems2);
                     // The investment list has five entries, indices 0 to 4. A higher index from
                     // the full list has no match in it, so the selection falls back to the empty
                     // entry.
-                    if (s < 5)
-                        co.SelectedIndex = s;
+                    if (savedIndex < 5)
+                        objectNameBox.SelectedIndex = savedIndex;
                     else
-                        co.SelectedIndex = 0;
+                        objectNameBox.SelectedIndex = 0;
                 }
                 else
                 {
-                    co.ItemsSource = ComboBoxObjectNameItems1;
+                    objectNameBox.ItemsSource = ComboBoxObjectNameItems1;
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems1);
                     // The full list holds every index of the investment list, so the saved one fits.
-                    co.SelectedIndex = s;
+                    objectNameBox.SelectedIndex = savedIndex;
                 }                                
             }
         }
