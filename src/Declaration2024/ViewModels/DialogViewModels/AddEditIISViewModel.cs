@@ -43,11 +43,11 @@ public class AddEditIISViewModel : ReactiveObject
             contractDP.DisplayDateEnd = _maxDate;
         }
         // Both date pickers get the same bounds as the clamping setters.
-        var IISDP = _window.FindControl<CalendarDatePicker>("IISDate");
-        if (IISDP != null)
+        var iisDP = _window.FindControl<CalendarDatePicker>("IISDate");
+        if (iisDP != null)
         {
-            IISDP.DisplayDateStart = _minDate;
-            IISDP.DisplayDateEnd = _maxDate;
+            iisDP.DisplayDateStart = _minDate;
+            iisDP.DisplayDateEnd = _maxDate;
         }
 
         _inn = item.INN;
@@ -55,7 +55,7 @@ public class AddEditIISViewModel : ReactiveObject
         _name = item.Name;
         _contractNum = item.ContractNumber;
         _contractDate = item.ContractDate;
-        _iISDate = item.AccountOpenDate;
+        _iisDate = item.AccountOpenDate;
         _sum = item.InvestmentSum;
         _isSimplified = item.IsSimplified;
         _simplifiedReturnSum = item.SimplifiedReturnSum;
@@ -78,16 +78,16 @@ public class AddEditIISViewModel : ReactiveObject
             contractDP.DisplayDateStart = _minDate;
             contractDP.DisplayDateEnd = _maxDate;
         }
-        var IISDP = _window.FindControl<CalendarDatePicker>("IISDate");
-        if (IISDP != null)
+        var iisDP = _window.FindControl<CalendarDatePicker>("IISDate");
+        if (iisDP != null)
         {
-            IISDP.DisplayDateStart = _minDate;
-            IISDP.DisplayDateEnd = _maxDate;
+            iisDP.DisplayDateStart = _minDate;
+            iisDP.DisplayDateEnd = _maxDate;
         }
         // Fields are assigned directly here, so the setters' clamping and change notification are
         // bypassed; the values are already in range.
         _contractDate = new DateTime(2024, 1, 1);
-        _iISDate = new DateTime(2024, 1, 1);
+        _iisDate = new DateTime(2024, 1, 1);
 
         ValidateAndAddCommand = ReactiveCommand.Create(ValidateAndAddItem);
         CloseCommand = ReactiveCommand.Create(Close);
@@ -160,10 +160,10 @@ public class AddEditIISViewModel : ReactiveObject
             this.RaiseAndSetIfChanged(ref _contractDate, value);
         }
     }
-    private DateTime _iISDate = new(2024, 1, 1);
+    private DateTime _iisDate = new(2024, 1, 1);
     public DateTime IISDate
     {
-        get => _iISDate;
+        get => _iisDate;
         set
         {
             if (value > _maxDate)
@@ -174,7 +174,7 @@ public class AddEditIISViewModel : ReactiveObject
             {
                 value = _minDate;
             }
-            this.RaiseAndSetIfChanged(ref _iISDate, value);
+            this.RaiseAndSetIfChanged(ref _iisDate, value);
         }
     }
 
