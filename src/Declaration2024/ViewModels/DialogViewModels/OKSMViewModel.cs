@@ -95,12 +95,12 @@ namespace Declaration2024.ViewModels.DialogViewModels
         
 
         //===================[== КОНСТРУКТОР ==]===================
-        public OKSMViewModel(XmlDataLoader xmlDataLoader, string filePath, Window window, XmlDataLoader.WhatDoWith999Type No999)
+        public OKSMViewModel(XmlDataLoader xmlDataLoader, string filePath, Window window, XmlDataLoader.WhatDoWith999Type no999)
         {
             _xmlDataLoader = xmlDataLoader;
-            // No999 is passed through to the loader, which decides how the list is filtered; the
+            // no999 is passed through to the loader, which decides how the list is filtered; the
             // list is loaded only once.
-            ListOKSM = _xmlDataLoader.LoadOKSMFromXml(filePath, No999);
+            ListOKSM = _xmlDataLoader.LoadOKSMFromXml(filePath, no999);
             OkCommand = ReactiveCommand.Create(SelectItem);
             CancelCommand = ReactiveCommand.Create(CloseDialog);
             _window = window;
