@@ -115,23 +115,23 @@ namespace Declaration2024.ViewModels.DialogViewModels
             IsDeductionButtonEnabled = IncomeCode != string.Empty && IncomeConst.HasDeductCodes.Contains(IncomeCode);
             if (DeductionCode != string.Empty)
             {
-                var aa = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
-                CodeDeduct = aa.Code;
-                MaxSum = aa.MaxSum;
-                EnableDeduction = aa.Enabled && aa.Visible;
+                var deduction = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
+                CodeDeduct = deduction.Code;
+                MaxSum = deduction.MaxSum;
+                EnableDeduction = deduction.Enabled && deduction.Visible;
                 // AuthStav is reset and then set only after IncomeSum is already loaded. This
                 // keeps the saved DeductionSum from being recalculated. Later income edits do
                 // recalculate it.
                 AuthStav = null;
 
-                if (!string.IsNullOrWhiteSpace(aa.Stav))
+                if (!string.IsNullOrWhiteSpace(deduction.Stav))
                 {
                     if (IncomeSum != null)
                     {
                         // The rate is applied only for a positive income and a Stav that parses as
                         // a number. Otherwise AuthStav stays null and no automatic recalculation
                         // happens.
-                        if ((IncomeSum > 0) && decimal.TryParse(aa.Stav, out var stavka))
+                        if ((IncomeSum > 0) && decimal.TryParse(deduction.Stav, out var stavka))
                         {
                             AuthStav = stavka;
                         }
@@ -167,17 +167,17 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             if (DeductionCode != string.Empty)
             {
-                var aa = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
-                CodeDeduct = aa.Code;
-                MaxSum = aa.MaxSum;
-                EnableDeduction = aa.Enabled && aa.Visible;
+                var deduction = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
+                CodeDeduct = deduction.Code;
+                MaxSum = deduction.MaxSum;
+                EnableDeduction = deduction.Enabled && deduction.Visible;
                 AuthStav = null;
 
-                if (!string.IsNullOrWhiteSpace(aa.Stav))
+                if (!string.IsNullOrWhiteSpace(deduction.Stav))
                 {
                     if (IncomeSum != null)
                     {
-                        if ((IncomeSum > 0) && decimal.TryParse(aa.Stav, out var stavka))
+                        if ((IncomeSum > 0) && decimal.TryParse(deduction.Stav, out var stavka))
                         {
                             AuthStav = stavka;
                         }
@@ -237,16 +237,16 @@ namespace Declaration2024.ViewModels.DialogViewModels
             IsStandartIncome = false;
             if (DeductionCode != string.Empty)
             {
-                var aa = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
-                CodeDeduct = aa.Code;
-                MaxSum = aa.MaxSum;
-                EnableDeduction = aa.Enabled && aa.Visible;
+                var deduction = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
+                CodeDeduct = deduction.Code;
+                MaxSum = deduction.MaxSum;
+                EnableDeduction = deduction.Enabled && deduction.Visible;
                 AuthStav = null;
-                if (!string.IsNullOrWhiteSpace(aa.Stav))
+                if (!string.IsNullOrWhiteSpace(deduction.Stav))
                 {
                     if (IncomeSum != null)
                     {
-                        if ((IncomeSum > 0) && decimal.TryParse(aa.Stav, out var stavka))
+                        if ((IncomeSum > 0) && decimal.TryParse(deduction.Stav, out var stavka))
                         {
                             AuthStav = stavka;
                         }
