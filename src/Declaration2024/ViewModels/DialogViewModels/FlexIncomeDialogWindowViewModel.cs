@@ -28,7 +28,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
         private bool _isDeductionButtonEnabled;
         private bool _monthEnable;
         private bool _free;
-        private int _selectedincome;
+        private int _selectedIncome;
         private bool _isIT;
         private decimal? _holdSum;
         private bool _isOther;
@@ -48,7 +48,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
         {
             _window = window;
             _window.Title = selectedIncome == 1 ? "Сведения о стандартном, социальном или имущественном вычете из справки 2-НДФЛ" : "Сведения о доходе";
-            _selectedincome = selectedIncome;
+            _selectedIncome = selectedIncome;
             OkCommand = ReactiveCommand.Create(AddItem);
             CancelCommand = ReactiveCommand.Create(Close);
             SelectIncomeCommand = ReactiveCommand.Create(SelectIncome);
@@ -94,8 +94,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
             SelectIncomeCommand = ReactiveCommand.Create(SelectIncome);
             SelectDeductionCommand = ReactiveCommand.Create(SelectDeduction);
 
-            _selectedincome = 13;
-            IsVisibleControls = _selectedincome == 13 && (income13.IncomeCod == "1510" || income13.IncomeCod == "1511" || income13.IncomeCod == "1512");
+            _selectedIncome = 13;
+            IsVisibleControls = _selectedIncome == 13 && (income13.IncomeCod == "1510" || income13.IncomeCod == "1511" || income13.IncomeCod == "1512");
             if (IsVisibleControls)
             {
                 // IsAfter2016 = true clears IncomeSum, so the loaded sum is saved first and
@@ -157,7 +157,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             SelectIncomeCommand = ReactiveCommand.Create(SelectIncome);
             SelectDeductionCommand = ReactiveCommand.Create(SelectDeduction);
 
-            _selectedincome = 15;
+            _selectedIncome = 15;
             IsVisibleControls = false;
             MonthEnable = income.Month > 0;
             IsIncomeSumEnabled = !string.IsNullOrEmpty(IncomeCode);
@@ -209,7 +209,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             // Mode 0 is used for residents and 30 otherwise. The mode later selects the income
             // code filter and the record type built in AddItem.
-            _selectedincome = isRes ? 0 : 30;
+            _selectedIncome = isRes ? 0 : 30;
             IsVisibleControls = false;
             MonthEnable = income.Month > 0 ? true : false;
             IsIncomeSumEnabled = !string.IsNullOrEmpty(IncomeCode);
@@ -264,7 +264,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             CancelCommand = ReactiveCommand.Create(Close);
             SelectDeductionCommand = ReactiveCommand.Create(SelectSubtract);
 
-            _selectedincome = 1;
+            _selectedIncome = 1;
             IsVisibleControls = false;
             IsDeductionButtonEnabled = true;
             DeductionCode = deduct.SubtractCod;
@@ -483,7 +483,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             // The mode decides which income codes the picker lists. Mode 0 passes an empty filter,
             // and mode 30 also asks the picker to copy the month into all declarations.
-            switch (_selectedincome)
+            switch (_selectedIncome)
             {
                 case 13:
                     {
@@ -672,7 +672,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 Month = 1;
             }
 
-            if (_selectedincome != 1)
+            if (_selectedIncome != 1)
             {
                 if (string.IsNullOrWhiteSpace(IncomeCode))
                 {
@@ -738,7 +738,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             // The built record type depends on the mode. Null sums are saved as 0, and the record
             // is returned through Close to the caller of ShowDialog.
-            switch (_selectedincome)
+            switch (_selectedIncome)
             {
                 case 0:
                 case 30:
