@@ -86,7 +86,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             DeductionCode = income13.SubtractCod;
             // _free is set only after IncomeSum is assigned, so loading does not copy income into
             // the deduction. The stored DeductionSum is set next and kept.
-            _free = DeductionCode == "599" ? true : false;
+            _free = DeductionCode == "599";
             DeductionSum = income13.SubtractSum;
 
             OkCommand = ReactiveCommand.Create(AddItem);
@@ -149,7 +149,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             IncomeCode = income.IncomeCod;
             IncomeSum = income.IncomeSum;
             DeductionCode = income.SubtractCod;
-            _free = DeductionCode == "599" ? true : false;
+            _free = DeductionCode == "599";
             DeductionSum = income.SubtractSum;
 
             OkCommand = ReactiveCommand.Create(AddItem);
@@ -198,7 +198,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             CadastralPrice = income.CadastralPrice;
             IncomeSum = income.IncomeSum;
             DeductionCode = income.SubtractCod;
-            _free = DeductionCode == "599" ? true : false;
+            _free = DeductionCode == "599";
             DeductionSum = income.SubtractSum;
             TaxRate = income.TaxRate;
 
@@ -211,7 +211,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             // code filter and the record type built in AddItem.
             _selectedIncome = isRes ? 0 : 30;
             IsVisibleControls = false;
-            MonthEnable = income.Month > 0 ? true : false;
+            MonthEnable = income.Month > 0;
             IsIncomeSumEnabled = !string.IsNullOrEmpty(IncomeCode);
             EnableDeduction = !string.IsNullOrEmpty(DeductionCode) && !_free;
             IsDeductionButtonEnabled = IncomeCode != string.Empty && IncomeConst.HasDeductCodes.Contains(IncomeCode);
