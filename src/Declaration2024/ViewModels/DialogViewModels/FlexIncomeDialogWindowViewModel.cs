@@ -220,10 +220,10 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 // Same as above: save the loaded sum before IsAfter2016 clears it, then put it
                 // back.
-                var income2 = IncomeSum;
+                var loadedSum = IncomeSum;
                 IsAfter2016 = true;
                 IsIncomeSumEnabled = false;
-                IncomeSum = income2;
+                IncomeSum = loadedSum;
             }
             else
             {
@@ -508,10 +508,10 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     }
             }
 
-            var viewModel = new XmlDataLoader();
+            var xmlDataLoader = new XmlDataLoader();
             IncomeCodesWindow incomeCodesWindow = new();
             incomeCodesWindow.DataContext = new IncomeCodesViewModel(
-                viewModel, "Declaration2024.Res.Incomes.xml",
+                xmlDataLoader, "Declaration2024.Res.Incomes.xml",
                 incomeCodesWindow,
                 filter, filteralcoolgreaterthan0,
                 copymonthinalldeclaration3, _typeDeclEnum, _isIT);
@@ -565,15 +565,15 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 // income code.
                 string resource = "Declaration2024.Res.V" + IncomeCode + ".xml";
                 str = "1";
-                var viewModel = new XmlDataLoader();
+                var xmlDataLoader = new XmlDataLoader();
                 str = "2";
-                DeductionDialogWindow incomeCodesWindow = new();
+                DeductionDialogWindow deductionWindow = new();
                 str = "3";
-                incomeCodesWindow.DataContext = new DeductionViewModel(
-                    viewModel, resource, incomeCodesWindow);
+                deductionWindow.DataContext = new DeductionViewModel(
+                    xmlDataLoader, resource, deductionWindow);
                 str = "4";
 
-                DeductionXML? result = await incomeCodesWindow.ShowDialog<DeductionXML?>(_window);
+                DeductionXML? result = await deductionWindow.ShowDialog<DeductionXML?>(_window);
                 str = "5";
 
                 if (result is not null)
@@ -628,15 +628,15 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 string resource = "Declaration2024.Res.DeductionsNA.xml";
                 str = "1";
-                var viewModel = new XmlDataLoader();
+                var xmlDataLoader = new XmlDataLoader();
                 str = "2";
-                DeductionDialogWindow incomeCodesWindow = new();
+                DeductionDialogWindow deductionWindow = new();
                 str = "3";
-                incomeCodesWindow.DataContext = new DeductionViewModel(
-                    viewModel, resource, incomeCodesWindow);
+                deductionWindow.DataContext = new DeductionViewModel(
+                    xmlDataLoader, resource, deductionWindow);
                 str = "4";
 
-                DeductionXML? result = await incomeCodesWindow.ShowDialog<DeductionXML?>(_window);
+                DeductionXML? result = await deductionWindow.ShowDialog<DeductionXML?>(_window);
                 str = "5";
                 if (result != null)
                 {
