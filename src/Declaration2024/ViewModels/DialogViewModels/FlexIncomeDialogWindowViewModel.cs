@@ -556,38 +556,38 @@ namespace Declaration2024.ViewModels.DialogViewModels
         }
         private async void SelectDeduction()
         {
-            // str records how far the steps got. The error dialog reports it to show which step
+            // step records how far the steps got. The error dialog reports it to show which step
             // threw.
-            string str = "0";
+            string step = "0";
             try
             {
                 // The list of allowed deductions comes from an embedded resource named after the
                 // income code.
                 string resource = "Declaration2024.Res.V" + IncomeCode + ".xml";
-                str = "1";
+                step = "1";
                 var xmlDataLoader = new XmlDataLoader();
-                str = "2";
+                step = "2";
                 DeductionDialogWindow deductionWindow = new();
-                str = "3";
+                step = "3";
                 deductionWindow.DataContext = new DeductionViewModel(
                     xmlDataLoader, resource, deductionWindow);
-                str = "4";
+                step = "4";
 
                 DeductionXML? result = await deductionWindow.ShowDialog<DeductionXML?>(_window);
-                str = "5";
+                step = "5";
 
                 if (result is not null)
                 {
                     DeductionCode = result.Code;
 
-                    str = "6";
-                    str = "7";
+                    step = "6";
+                    step = "7";
                     DeductionSum = null;
 
-                    str = "8";
-                    str = "9";
+                    step = "8";
+                    step = "9";
                     CodeDeduct = result.Code;
-                    str = "10";
+                    step = "10";
                     MaxSum = result.MaxSum;
 
                     // Clear the rate from any earlier choice so a stale percent is not applied to
@@ -617,39 +617,39 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 await new ValidateDialogWindow
                 {
-                    ValidationMessage = $"При выполнении строки {str} произошла ошибка: {ex.Message}"
+                    ValidationMessage = $"При выполнении строки {step} произошла ошибка: {ex.Message}"
                 }.ShowDialog(_window);
             }
         }
         private async void SelectSubtract()
         {
-            string str = "0";
+            string step = "0";
             try
             {
                 string resource = "Declaration2024.Res.DeductionsNA.xml";
-                str = "1";
+                step = "1";
                 var xmlDataLoader = new XmlDataLoader();
-                str = "2";
+                step = "2";
                 DeductionDialogWindow deductionWindow = new();
-                str = "3";
+                step = "3";
                 deductionWindow.DataContext = new DeductionViewModel(
                     xmlDataLoader, resource, deductionWindow);
-                str = "4";
+                step = "4";
 
                 DeductionXML? result = await deductionWindow.ShowDialog<DeductionXML?>(_window);
-                str = "5";
+                step = "5";
                 if (result != null)
                 {
-                    str = "6";
+                    step = "6";
                     DeductionCode = result.Code;
-                    str = "7";
+                    step = "7";
                     DeductionSum = null;
 
-                    str = "8";
+                    step = "8";
                     // Deductions from the 2-NDFL list are always editable. The income-based flags
                     // Enabled and Visible do not apply here.
                     EnableDeduction = true;
-                    str = "9";
+                    step = "9";
                     MaxSum = result.MaxSum;
                     CodeDeduct = result.Code;
                 }
@@ -658,7 +658,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 await new ValidateDialogWindow
                 {
-                    ValidationMessage = $"При выполнении строки {str} произошла ошибка: {ex.Message}"
+                    ValidationMessage = $"При выполнении строки {step} произошла ошибка: {ex.Message}"
                 }.ShowDialog(_window);
             }
         }
