@@ -664,7 +664,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
         }
         private void AddItem()
         {
-            object? obj = null;
+            object? item = null;
 
             // Month 0 is stored as January. A null month also becomes 1 when the record is built.
             if (Month == 0)
@@ -742,7 +742,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 case 0:
                 case 30:
-                    obj = new IncomeOther
+                    item = new IncomeOther
                     {
                         HoldSum = HoldSum ?? 0,
                         IncomeCod = IncomeCode,
@@ -756,14 +756,14 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     };
                     break;
                 case 1:
-                    obj = new Deduct
+                    item = new Deduct
                     {
                         SubtractCod = DeductionCode,
                         SubtractSum = DeductionSum ?? 0
                     };
                     break;
                 case 13:
-                    obj = new Income13
+                    item = new Income13
                     {
                         Month = Month ?? 1,
                         IncomeCod = IncomeCode,
@@ -776,7 +776,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     };
                     break;
                 case 15:
-                    obj = new Income15
+                    item = new Income15
                     {
                         Month = Month ?? 1,
                         IncomeCod = IncomeCode,
@@ -786,7 +786,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     };
                     break;
             }
-            _window.Close(obj);
+            _window.Close(item);
         }
         /// <summary>
         /// num names the corrective action after the message. 0 reopens the income picker, 3 and 7
