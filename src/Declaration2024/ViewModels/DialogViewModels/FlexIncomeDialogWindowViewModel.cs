@@ -789,19 +789,19 @@ namespace Declaration2024.ViewModels.DialogViewModels
             _window.Close(item);
         }
         /// <summary>
-        /// num names the corrective action after the message. 0 reopens the income picker, 3 and 7
-        /// reopen the deduction pickers, and the others focus the named input. If the user skips,
+        /// action names the corrective step after the message. 0 reopens the income picker, 3 and
+        /// 7 reopen the deduction pickers, and the others focus the named input. If the user skips,
         /// nothing is done.
         /// </summary>
-        private async void ValidateIncome(string mes, short num)
+        private async void ValidateIncome(string message, short action)
         {
-            var validateDialog = new ValidateDialogWindow { ValidationMessage = mes };
+            var validateDialog = new ValidateDialogWindow { ValidationMessage = message };
             await validateDialog.ShowDialog(_window);
             if (validateDialog.IsSkipped)
             {
                 return;
             }
-            switch (num)
+            switch (action)
             {
                 case 0:
                     {
@@ -810,16 +810,16 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     }
                 case 1:
                     {
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_IncomeSum");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_IncomeSum");
+                        field?.Focus();
                         break;
                     }
                 case 2:
                     {
                         // Both the deduction-exceeds-income and the missing-deduction-sum cases
                         // send the user to the deduction field.
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_DeductionSum");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_DeductionSum");
+                        field?.Focus();
                         break;
                     }
                 case 3:
@@ -829,20 +829,20 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     }
                 case 4:
                     {
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_AgreementPrice");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_AgreementPrice");
+                        field?.Focus();
                         break;
                     }
                 case 5:
                     {
-                        var nud_IncomeSum = _window.Find<TextBox>("TB_CadastralNumber");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<TextBox>("TB_CadastralNumber");
+                        field?.Focus();
                         break;
                     }
                 case 6:
                     {
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_CadastralPrice");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_CadastralPrice");
+                        field?.Focus();
                         break;
                     }
                 case 7:
