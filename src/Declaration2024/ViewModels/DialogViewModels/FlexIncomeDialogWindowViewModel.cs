@@ -511,7 +511,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             var xmlDataLoader = new XmlDataLoader();
             IncomeCodesWindow incomeCodesWindow = new();
             incomeCodesWindow.DataContext = new IncomeCodesViewModel(
-                xmlDataLoader, "Declaration2024.Res.Incomes.xml",
+                xmlDataLoader, IncomeOutTabViewModel.IncomesResource,
                 incomeCodesWindow,
                 filter, filteralcoolgreaterthan0,
                 copymonthinalldeclaration3, _typeDeclEnum, _isIT);
