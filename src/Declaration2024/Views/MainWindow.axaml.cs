@@ -2,27 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Avalonia.Controls;
-using Avalonia.Markup.Xaml;
 using Declaration2024.Services;
-using Avalonia.Interactivity;
 using Avalonia;
 using Avalonia.Layout;
 using Avalonia.Media;
 using Avalonia.Media.Imaging;
 using Avalonia.Platform;
-using System.Drawing.Printing;
-using System.Text.Json;
-using Avalonia.Controls.Platform;
 using Avalonia.Controls.Templates;
-using Avalonia.Input.Platform;
-using ReactiveUI;
-using System.IO;
-using Declaration2024.ViewModels;
-using MsBox.Avalonia;
-using MsBox.Avalonia.Enums;
-using MsBox.Avalonia.Models;
-using static System.Formats.Asn1.AsnWriter;
-using Avalonia.Data;
 using Declaration2024.Models;
 using Avalonia.Media.Immutable;
 
@@ -36,7 +22,7 @@ namespace Declaration2024.Views
         public object Sender;
         public SelectionChangedEventArgs E;
         public bool FindErr;
-        public bool Close_Accepted;
+        public bool CloseAccepted;
         public MainWindow()
         {
             InitializeComponent();
@@ -231,7 +217,7 @@ namespace Declaration2024.Views
         }
         private async void Window_Closing(object sender, WindowClosingEventArgs e)
         {
-            if(Close_Accepted == false)
+            if(CloseAccepted == false)
             {
                 // Cancel is set before the first await because this handler is async void. Once it
                 // awaits, the closing event has already finished, so only a cancel set
@@ -256,14 +242,14 @@ namespace Declaration2024.Views
                         return;
                     // Set before Close() so that the Closing event raised again by Close() skips
                     // the dialog and lets the window shut.
-                    Close_Accepted = true;
+                    CloseAccepted = true;
                     this.Close();
                 }
                 else
                 {
                     if (validationDialog.Result == ValidateDialogWindow.ResultEnum.No)
                     {
-                        Close_Accepted = true;
+                        CloseAccepted = true;
                         this.Close();
                     }
                     else

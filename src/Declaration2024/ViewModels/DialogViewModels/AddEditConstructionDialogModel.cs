@@ -31,8 +31,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
         bool _enableReg = true;
         private DateTime _regRightDate = new DateTime(2024, 1, 1);
         private DateTime _actDate = new DateTime(2024, 1, 1);
-        DateTime maxd = new DateTime(2024, 12, 31, 23, 59, 59);
-        DateTime mind = new DateTime(1990, 1, 1);
+        DateTime _maxDate = new DateTime(2024, 12, 31, 23, 59, 59);
+        DateTime _minDate = new DateTime(1990, 1, 1);
         public ObservableCollection<string> ComboBoxObjectNameItems3 { get; set; } = new ObservableCollection<string>();
         public ObservableCollection<string> ComboBoxObjectNameItems1 { get; set; } = new ObservableCollection<string>
         {
@@ -65,13 +65,13 @@ namespace Declaration2024.ViewModels.DialogViewModels
         public ObservableCollection<string> ComboBoxObjectCodeTypeItems { get; set; } = new ObservableCollection<string> { "", "Кадастровый номер", "Номер отсутствует" };
         /// <summary>
         /// Fills the dialog from an existing entry. The date bounds must be set before the dates
-        /// are assigned, because the date setters clamp to mind and maxd. For example, with param 1
-        /// a stored date in 2010 loads as 2014-01-01.
+        /// are assigned, because the date setters clamp to _minDate and _maxDate. For example, with
+        /// param 1 a stored date in 2010 loads as 2014-01-01.
         /// </summary>
         public AddEditConstructionDialogModel(Window window, InputClasses.ConstructionObject item, bool isPens, int param=0)
         {
             _window = window;
-            CalendarDatePicker c=null;
+            CalendarDatePicker datePicker=null;
             // Sets which sums can be entered and the date range for each form type. Param 1 and 3
             // allow dates from 2014, and the default allows dates from 1990. When isPens is set,
             // the upper bound is the end of 2027 instead of the end of 2024. Cases 2 and 4 keep
@@ -81,21 +81,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 case 1:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 2:
@@ -105,21 +105,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 case 3:
                     EnablePrice = true;
                     EnableCreditSum = false;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 4:
@@ -129,21 +129,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 default:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
             }
@@ -176,27 +176,27 @@ namespace Declaration2024.ViewModels.DialogViewModels
         public AddEditConstructionDialogModel(Window window, bool isPens, int param = 0)
         {
             _window = window;
-            CalendarDatePicker c = null;
+            CalendarDatePicker datePicker = null;
             switch (param)
             {
                 case 1:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 2:
@@ -206,21 +206,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 case 3:
                     EnablePrice = true;
                     EnableCreditSum = false;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(2014, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(2014, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
                 case 4:
@@ -230,21 +230,21 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 default:
                     EnablePrice = true;
                     EnableCreditSum = true;
-                    c = _window.FindControl<CalendarDatePicker>("RegRightDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("RegRightDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
-                    c = _window.FindControl<CalendarDatePicker>("ActDate");
-                    if (c != null)
+                    datePicker = _window.FindControl<CalendarDatePicker>("ActDate");
+                    if (datePicker != null)
                     {
-                        mind = new DateTime(1990, 1, 1);
-                        c.DisplayDateStart = mind;
-                        if (!isPens) maxd = new DateTime(2024, 12, 31, 23, 59, 59); else maxd = new DateTime(2027, 12, 31, 23, 59, 59);
-                        c.DisplayDateEnd = maxd;
+                        _minDate = new DateTime(1990, 1, 1);
+                        datePicker.DisplayDateStart = _minDate;
+                        if (!isPens) _maxDate = new DateTime(2024, 12, 31, 23, 59, 59); else _maxDate = new DateTime(2027, 12, 31, 23, 59, 59);
+                        datePicker.DisplayDateEnd = _maxDate;
                     }
                     break;
             }
@@ -353,27 +353,27 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 // The current index is saved before the list is swapped, because swapping
                 // ItemsSource can change the selection. The window must contain a ComboBox named
                 // ObjectName.
-                int s = SelectedObjectName;
-                ComboBox co = _window.FindControl<ComboBox>("ObjectName");                
+                int savedIndex = SelectedObjectName;
+                ComboBox objectNameBox = _window.FindControl<ComboBox>("ObjectName");                
                 if (value)
                 {                    
-                    co.Clear();
-                    co.ItemsSource = ComboBoxObjectNameItems2;
+                    objectNameBox.Clear();
+                    objectNameBox.ItemsSource = ComboBoxObjectNameItems2;
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems2);
                     // The investment list has five entries, indices 0 to 4. A higher index from
                     // the full list has no match in it, so the selection falls back to the empty
                     // entry.
-                    if (s < 5)
-                        co.SelectedIndex = s;
+                    if (savedIndex < 5)
+                        objectNameBox.SelectedIndex = savedIndex;
                     else
-                        co.SelectedIndex = 0;
+                        objectNameBox.SelectedIndex = 0;
                 }
                 else
                 {
-                    co.ItemsSource = ComboBoxObjectNameItems1;
+                    objectNameBox.ItemsSource = ComboBoxObjectNameItems1;
                     ComboBoxObjectNameItems3.AddRange(ComboBoxObjectNameItems1);
                     // The full list holds every index of the investment list, so the saved one fits.
-                    co.SelectedIndex = s;
+                    objectNameBox.SelectedIndex = savedIndex;
                 }                                
             }
         }
@@ -429,8 +429,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
             get { return _regRightDate; }
             set
             {
-                if (value > maxd) value = maxd;
-                if (value < mind) value = mind;
+                if (value > _maxDate) value = _maxDate;
+                if (value < _minDate) value = _minDate;
                 this.RaiseAndSetIfChanged(ref _regRightDate, value);
                 if (IsKP)
                 {
@@ -447,8 +447,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
             get { return _actDate; }
             set
             {
-                if (value > maxd) value = maxd;
-                if (value < mind) value = mind;
+                if (value > _maxDate) value = _maxDate;
+                if (value < _minDate) value = _minDate;
                 this.RaiseAndSetIfChanged(ref _actDate, value);
                 if (IsInvest)
                 {

@@ -29,8 +29,8 @@ public class AddEditIISViewModel : ReactiveObject
     public ICommand ValidateAndAddCommand { get; }
     public ICommand CloseCommand { get; }
 
-    private DateTime maxd = new DateTime(2024, 12, 31, 23, 59, 59);
-    private DateTime mind = new DateTime(1990, 1, 1);
+    private DateTime _maxDate = new DateTime(2024, 12, 31, 23, 59, 59);
+    private DateTime _minDate = new DateTime(1990, 1, 1);
 
     // Constructor
     public AddEditIISViewModel(Window window, IndividualInvestmentAccount item)
@@ -39,15 +39,15 @@ public class AddEditIISViewModel : ReactiveObject
         var contractDP = _window.FindControl<CalendarDatePicker>("ContractDate");
         if (contractDP != null)
         {
-            contractDP.DisplayDateStart = mind;
-            contractDP.DisplayDateEnd = maxd;
+            contractDP.DisplayDateStart = _minDate;
+            contractDP.DisplayDateEnd = _maxDate;
         }
         // Both date pickers get the same bounds as the clamping setters.
-        var IISDP = _window.FindControl<CalendarDatePicker>("IISDate");
-        if (IISDP != null)
+        var iisDP = _window.FindControl<CalendarDatePicker>("IISDate");
+        if (iisDP != null)
         {
-            IISDP.DisplayDateStart = mind;
-            IISDP.DisplayDateEnd = maxd;
+            iisDP.DisplayDateStart = _minDate;
+            iisDP.DisplayDateEnd = _maxDate;
         }
 
         _inn = item.INN;
@@ -55,7 +55,7 @@ public class AddEditIISViewModel : ReactiveObject
         _name = item.Name;
         _contractNum = item.ContractNumber;
         _contractDate = item.ContractDate;
-        _iISDate = item.AccountOpenDate;
+        _iisDate = item.AccountOpenDate;
         _sum = item.InvestmentSum;
         _isSimplified = item.IsSimplified;
         _simplifiedReturnSum = item.SimplifiedReturnSum;
@@ -75,19 +75,19 @@ public class AddEditIISViewModel : ReactiveObject
         var contractDP = _window.FindControl<CalendarDatePicker>("ContractDate");
         if (contractDP != null)
         {
-            contractDP.DisplayDateStart = mind;
-            contractDP.DisplayDateEnd = maxd;
+            contractDP.DisplayDateStart = _minDate;
+            contractDP.DisplayDateEnd = _maxDate;
         }
-        var IISDP = _window.FindControl<CalendarDatePicker>("IISDate");
-        if (IISDP != null)
+        var iisDP = _window.FindControl<CalendarDatePicker>("IISDate");
+        if (iisDP != null)
         {
-            IISDP.DisplayDateStart = mind;
-            IISDP.DisplayDateEnd = maxd;
+            iisDP.DisplayDateStart = _minDate;
+            iisDP.DisplayDateEnd = _maxDate;
         }
         // Fields are assigned directly here, so the setters' clamping and change notification are
         // bypassed; the values are already in range.
         _contractDate = new DateTime(2024, 1, 1);
-        _iISDate = new DateTime(2024, 1, 1);
+        _iisDate = new DateTime(2024, 1, 1);
 
         ValidateAndAddCommand = ReactiveCommand.Create(ValidateAndAddItem);
         CloseCommand = ReactiveCommand.Create(Close);
@@ -149,32 +149,32 @@ public class AddEditIISViewModel : ReactiveObject
         get => _contractDate;
         set
         {
-            if (value > maxd)
+            if (value > _maxDate)
             {
-                value = maxd;
+                value = _maxDate;
             }
-            if (value < mind)
+            if (value < _minDate)
             {
-                value = mind;
+                value = _minDate;
             }
             this.RaiseAndSetIfChanged(ref _contractDate, value);
         }
     }
-    private DateTime _iISDate = new(2024, 1, 1);
+    private DateTime _iisDate = new(2024, 1, 1);
     public DateTime IISDate
     {
-        get => _iISDate;
+        get => _iisDate;
         set
         {
-            if (value > maxd)
+            if (value > _maxDate)
             {
-                value = maxd;
+                value = _maxDate;
             }
-            if (value < mind)
+            if (value < _minDate)
             {
-                value = mind;
+                value = _minDate;
             }
-            this.RaiseAndSetIfChanged(ref _iISDate, value);
+            this.RaiseAndSetIfChanged(ref _iisDate, value);
         }
     }
 

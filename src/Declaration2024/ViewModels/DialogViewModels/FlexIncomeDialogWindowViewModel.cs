@@ -28,7 +28,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
         private bool _isDeductionButtonEnabled;
         private bool _monthEnable;
         private bool _free;
-        private int _selectedincome;
+        private int _selectedIncome;
         private bool _isIT;
         private decimal? _holdSum;
         private bool _isOther;
@@ -48,7 +48,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
         {
             _window = window;
             _window.Title = selectedIncome == 1 ? "Сведения о стандартном, социальном или имущественном вычете из справки 2-НДФЛ" : "Сведения о доходе";
-            _selectedincome = selectedIncome;
+            _selectedIncome = selectedIncome;
             OkCommand = ReactiveCommand.Create(AddItem);
             CancelCommand = ReactiveCommand.Create(Close);
             SelectIncomeCommand = ReactiveCommand.Create(SelectIncome);
@@ -86,7 +86,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             DeductionCode = income13.SubtractCod;
             // _free is set only after IncomeSum is assigned, so loading does not copy income into
             // the deduction. The stored DeductionSum is set next and kept.
-            _free = DeductionCode == "599" ? true : false;
+            _free = DeductionCode == "599";
             DeductionSum = income13.SubtractSum;
 
             OkCommand = ReactiveCommand.Create(AddItem);
@@ -94,8 +94,8 @@ namespace Declaration2024.ViewModels.DialogViewModels
             SelectIncomeCommand = ReactiveCommand.Create(SelectIncome);
             SelectDeductionCommand = ReactiveCommand.Create(SelectDeduction);
 
-            _selectedincome = 13;
-            IsVisibleControls = _selectedincome == 13 && (income13.IncomeCod == "1510" || income13.IncomeCod == "1511" || income13.IncomeCod == "1512");
+            _selectedIncome = 13;
+            IsVisibleControls = _selectedIncome == 13 && (income13.IncomeCod == "1510" || income13.IncomeCod == "1511" || income13.IncomeCod == "1512");
             if (IsVisibleControls)
             {
                 // IsAfter2016 = true clears IncomeSum, so the loaded sum is saved first and
@@ -115,23 +115,23 @@ namespace Declaration2024.ViewModels.DialogViewModels
             IsDeductionButtonEnabled = IncomeCode != string.Empty && IncomeConst.HasDeductCodes.Contains(IncomeCode);
             if (DeductionCode != string.Empty)
             {
-                var aa = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
-                CodeDeduct = aa.Code;
-                MaxSum = aa.MaxSum;
-                EnableDeduction = aa.Enabled && aa.Visible;
+                var deduction = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
+                CodeDeduct = deduction.Code;
+                MaxSum = deduction.MaxSum;
+                EnableDeduction = deduction.Enabled && deduction.Visible;
                 // AuthStav is reset and then set only after IncomeSum is already loaded. This
                 // keeps the saved DeductionSum from being recalculated. Later income edits do
                 // recalculate it.
                 AuthStav = null;
 
-                if (!string.IsNullOrWhiteSpace(aa.Stav))
+                if (!string.IsNullOrWhiteSpace(deduction.Stav))
                 {
                     if (IncomeSum != null)
                     {
                         // The rate is applied only for a positive income and a Stav that parses as
                         // a number. Otherwise AuthStav stays null and no automatic recalculation
                         // happens.
-                        if ((IncomeSum > 0) && decimal.TryParse(aa.Stav, out var stavka))
+                        if ((IncomeSum > 0) && decimal.TryParse(deduction.Stav, out var stavka))
                         {
                             AuthStav = stavka;
                         }
@@ -149,7 +149,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             IncomeCode = income.IncomeCod;
             IncomeSum = income.IncomeSum;
             DeductionCode = income.SubtractCod;
-            _free = DeductionCode == "599" ? true : false;
+            _free = DeductionCode == "599";
             DeductionSum = income.SubtractSum;
 
             OkCommand = ReactiveCommand.Create(AddItem);
@@ -157,7 +157,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             SelectIncomeCommand = ReactiveCommand.Create(SelectIncome);
             SelectDeductionCommand = ReactiveCommand.Create(SelectDeduction);
 
-            _selectedincome = 15;
+            _selectedIncome = 15;
             IsVisibleControls = false;
             MonthEnable = income.Month > 0;
             IsIncomeSumEnabled = !string.IsNullOrEmpty(IncomeCode);
@@ -167,17 +167,17 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             if (DeductionCode != string.Empty)
             {
-                var aa = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
-                CodeDeduct = aa.Code;
-                MaxSum = aa.MaxSum;
-                EnableDeduction = aa.Enabled && aa.Visible;
+                var deduction = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
+                CodeDeduct = deduction.Code;
+                MaxSum = deduction.MaxSum;
+                EnableDeduction = deduction.Enabled && deduction.Visible;
                 AuthStav = null;
 
-                if (!string.IsNullOrWhiteSpace(aa.Stav))
+                if (!string.IsNullOrWhiteSpace(deduction.Stav))
                 {
                     if (IncomeSum != null)
                     {
-                        if ((IncomeSum > 0) && decimal.TryParse(aa.Stav, out var stavka))
+                        if ((IncomeSum > 0) && decimal.TryParse(deduction.Stav, out var stavka))
                         {
                             AuthStav = stavka;
                         }
@@ -198,7 +198,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             CadastralPrice = income.CadastralPrice;
             IncomeSum = income.IncomeSum;
             DeductionCode = income.SubtractCod;
-            _free = DeductionCode == "599" ? true : false;
+            _free = DeductionCode == "599";
             DeductionSum = income.SubtractSum;
             TaxRate = income.TaxRate;
 
@@ -209,9 +209,9 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             // Mode 0 is used for residents and 30 otherwise. The mode later selects the income
             // code filter and the record type built in AddItem.
-            _selectedincome = isRes ? 0 : 30;
+            _selectedIncome = isRes ? 0 : 30;
             IsVisibleControls = false;
-            MonthEnable = income.Month > 0 ? true : false;
+            MonthEnable = income.Month > 0;
             IsIncomeSumEnabled = !string.IsNullOrEmpty(IncomeCode);
             EnableDeduction = !string.IsNullOrEmpty(DeductionCode) && !_free;
             IsDeductionButtonEnabled = IncomeCode != string.Empty && IncomeConst.HasDeductCodes.Contains(IncomeCode);
@@ -220,10 +220,10 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 // Same as above: save the loaded sum before IsAfter2016 clears it, then put it
                 // back.
-                var income2 = IncomeSum;
+                var loadedSum = IncomeSum;
                 IsAfter2016 = true;
                 IsIncomeSumEnabled = false;
-                IncomeSum = income2;
+                IncomeSum = loadedSum;
             }
             else
             {
@@ -237,16 +237,16 @@ namespace Declaration2024.ViewModels.DialogViewModels
             IsStandartIncome = false;
             if (DeductionCode != string.Empty)
             {
-                var aa = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
-                CodeDeduct = aa.Code;
-                MaxSum = aa.MaxSum;
-                EnableDeduction = aa.Enabled && aa.Visible;
+                var deduction = XmlDataLoader.GetOneDeduct($"Declaration2024.Res.V{IncomeCode}.xml", DeductionCode);
+                CodeDeduct = deduction.Code;
+                MaxSum = deduction.MaxSum;
+                EnableDeduction = deduction.Enabled && deduction.Visible;
                 AuthStav = null;
-                if (!string.IsNullOrWhiteSpace(aa.Stav))
+                if (!string.IsNullOrWhiteSpace(deduction.Stav))
                 {
                     if (IncomeSum != null)
                     {
-                        if ((IncomeSum > 0) && decimal.TryParse(aa.Stav, out var stavka))
+                        if ((IncomeSum > 0) && decimal.TryParse(deduction.Stav, out var stavka))
                         {
                             AuthStav = stavka;
                         }
@@ -264,7 +264,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
             CancelCommand = ReactiveCommand.Create(Close);
             SelectDeductionCommand = ReactiveCommand.Create(SelectSubtract);
 
-            _selectedincome = 1;
+            _selectedIncome = 1;
             IsVisibleControls = false;
             IsDeductionButtonEnabled = true;
             DeductionCode = deduct.SubtractCod;
@@ -483,7 +483,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             // The mode decides which income codes the picker lists. Mode 0 passes an empty filter,
             // and mode 30 also asks the picker to copy the month into all declarations.
-            switch (_selectedincome)
+            switch (_selectedIncome)
             {
                 case 13:
                     {
@@ -508,10 +508,10 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     }
             }
 
-            var viewModel = new XmlDataLoader();
+            var xmlDataLoader = new XmlDataLoader();
             IncomeCodesWindow incomeCodesWindow = new();
             incomeCodesWindow.DataContext = new IncomeCodesViewModel(
-                viewModel, "Declaration2024.Res.Incomes.xml",
+                xmlDataLoader, IncomeOutTabViewModel.IncomesResource,
                 incomeCodesWindow,
                 filter, filteralcoolgreaterthan0,
                 copymonthinalldeclaration3, _typeDeclEnum, _isIT);
@@ -556,38 +556,38 @@ namespace Declaration2024.ViewModels.DialogViewModels
         }
         private async void SelectDeduction()
         {
-            // str records how far the steps got. The error dialog reports it to show which step
+            // step records how far the steps got. The error dialog reports it to show which step
             // threw.
-            string str = "0";
+            string step = "0";
             try
             {
                 // The list of allowed deductions comes from an embedded resource named after the
                 // income code.
                 string resource = "Declaration2024.Res.V" + IncomeCode + ".xml";
-                str = "1";
-                var viewModel = new XmlDataLoader();
-                str = "2";
-                DeductionDialogWindow incomeCodesWindow = new();
-                str = "3";
-                incomeCodesWindow.DataContext = new DeductionViewModel(
-                    viewModel, resource, incomeCodesWindow);
-                str = "4";
+                step = "1";
+                var xmlDataLoader = new XmlDataLoader();
+                step = "2";
+                DeductionDialogWindow deductionWindow = new();
+                step = "3";
+                deductionWindow.DataContext = new DeductionViewModel(
+                    xmlDataLoader, resource, deductionWindow);
+                step = "4";
 
-                DeductionXML? result = await incomeCodesWindow.ShowDialog<DeductionXML?>(_window);
-                str = "5";
+                DeductionXML? result = await deductionWindow.ShowDialog<DeductionXML?>(_window);
+                step = "5";
 
                 if (result is not null)
                 {
                     DeductionCode = result.Code;
 
-                    str = "6";
-                    str = "7";
+                    step = "6";
+                    step = "7";
                     DeductionSum = null;
 
-                    str = "8";
-                    str = "9";
+                    step = "8";
+                    step = "9";
                     CodeDeduct = result.Code;
-                    str = "10";
+                    step = "10";
                     MaxSum = result.MaxSum;
 
                     // Clear the rate from any earlier choice so a stale percent is not applied to
@@ -617,39 +617,39 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 await new ValidateDialogWindow
                 {
-                    ValidationMessage = $"При выполнении строки {str} произошла ошибка: {ex.Message}"
+                    ValidationMessage = $"При выполнении строки {step} произошла ошибка: {ex.Message}"
                 }.ShowDialog(_window);
             }
         }
         private async void SelectSubtract()
         {
-            string str = "0";
+            string step = "0";
             try
             {
                 string resource = "Declaration2024.Res.DeductionsNA.xml";
-                str = "1";
-                var viewModel = new XmlDataLoader();
-                str = "2";
-                DeductionDialogWindow incomeCodesWindow = new();
-                str = "3";
-                incomeCodesWindow.DataContext = new DeductionViewModel(
-                    viewModel, resource, incomeCodesWindow);
-                str = "4";
+                step = "1";
+                var xmlDataLoader = new XmlDataLoader();
+                step = "2";
+                DeductionDialogWindow deductionWindow = new();
+                step = "3";
+                deductionWindow.DataContext = new DeductionViewModel(
+                    xmlDataLoader, resource, deductionWindow);
+                step = "4";
 
-                DeductionXML? result = await incomeCodesWindow.ShowDialog<DeductionXML?>(_window);
-                str = "5";
+                DeductionXML? result = await deductionWindow.ShowDialog<DeductionXML?>(_window);
+                step = "5";
                 if (result != null)
                 {
-                    str = "6";
+                    step = "6";
                     DeductionCode = result.Code;
-                    str = "7";
+                    step = "7";
                     DeductionSum = null;
 
-                    str = "8";
+                    step = "8";
                     // Deductions from the 2-NDFL list are always editable. The income-based flags
                     // Enabled and Visible do not apply here.
                     EnableDeduction = true;
-                    str = "9";
+                    step = "9";
                     MaxSum = result.MaxSum;
                     CodeDeduct = result.Code;
                 }
@@ -658,13 +658,13 @@ namespace Declaration2024.ViewModels.DialogViewModels
             {
                 await new ValidateDialogWindow
                 {
-                    ValidationMessage = $"При выполнении строки {str} произошла ошибка: {ex.Message}"
+                    ValidationMessage = $"При выполнении строки {step} произошла ошибка: {ex.Message}"
                 }.ShowDialog(_window);
             }
         }
         private void AddItem()
         {
-            object? obj = null;
+            object? item = null;
 
             // Month 0 is stored as January. A null month also becomes 1 when the record is built.
             if (Month == 0)
@@ -672,7 +672,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
                 Month = 1;
             }
 
-            if (_selectedincome != 1)
+            if (_selectedIncome != 1)
             {
                 if (string.IsNullOrWhiteSpace(IncomeCode))
                 {
@@ -738,11 +738,11 @@ namespace Declaration2024.ViewModels.DialogViewModels
 
             // The built record type depends on the mode. Null sums are saved as 0, and the record
             // is returned through Close to the caller of ShowDialog.
-            switch (_selectedincome)
+            switch (_selectedIncome)
             {
                 case 0:
                 case 30:
-                    obj = new IncomeOther
+                    item = new IncomeOther
                     {
                         HoldSum = HoldSum ?? 0,
                         IncomeCod = IncomeCode,
@@ -756,14 +756,14 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     };
                     break;
                 case 1:
-                    obj = new Deduct
+                    item = new Deduct
                     {
                         SubtractCod = DeductionCode,
                         SubtractSum = DeductionSum ?? 0
                     };
                     break;
                 case 13:
-                    obj = new Income13
+                    item = new Income13
                     {
                         Month = Month ?? 1,
                         IncomeCod = IncomeCode,
@@ -776,7 +776,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     };
                     break;
                 case 15:
-                    obj = new Income15
+                    item = new Income15
                     {
                         Month = Month ?? 1,
                         IncomeCod = IncomeCode,
@@ -786,22 +786,22 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     };
                     break;
             }
-            _window.Close(obj);
+            _window.Close(item);
         }
         /// <summary>
-        /// num names the corrective action after the message. 0 reopens the income picker, 3 and 7
-        /// reopen the deduction pickers, and the others focus the named input. If the user skips,
+        /// action names the corrective step after the message. 0 reopens the income picker, 3 and
+        /// 7 reopen the deduction pickers, and the others focus the named input. If the user skips,
         /// nothing is done.
         /// </summary>
-        private async void ValidateIncome(string mes, short num)
+        private async void ValidateIncome(string message, short action)
         {
-            var validateDialog = new ValidateDialogWindow { ValidationMessage = mes };
+            var validateDialog = new ValidateDialogWindow { ValidationMessage = message };
             await validateDialog.ShowDialog(_window);
             if (validateDialog.IsSkipped)
             {
                 return;
             }
-            switch (num)
+            switch (action)
             {
                 case 0:
                     {
@@ -810,16 +810,16 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     }
                 case 1:
                     {
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_IncomeSum");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_IncomeSum");
+                        field?.Focus();
                         break;
                     }
                 case 2:
                     {
                         // Both the deduction-exceeds-income and the missing-deduction-sum cases
                         // send the user to the deduction field.
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_DeductionSum");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_DeductionSum");
+                        field?.Focus();
                         break;
                     }
                 case 3:
@@ -829,20 +829,20 @@ namespace Declaration2024.ViewModels.DialogViewModels
                     }
                 case 4:
                     {
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_AgreementPrice");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_AgreementPrice");
+                        field?.Focus();
                         break;
                     }
                 case 5:
                     {
-                        var nud_IncomeSum = _window.Find<TextBox>("TB_CadastralNumber");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<TextBox>("TB_CadastralNumber");
+                        field?.Focus();
                         break;
                     }
                 case 6:
                     {
-                        var nud_IncomeSum = _window.Find<NumericUpDown>("NUD_CadastralPrice");
-                        nud_IncomeSum?.Focus();
+                        var field = _window.Find<NumericUpDown>("NUD_CadastralPrice");
+                        field?.Focus();
                         break;
                     }
                 case 7:
