@@ -31,8 +31,7 @@ namespace InputClasses
         /// </summary>
         public int AddBusiness()
         {
-            BusinessIncome temp = new BusinessIncome();
-            BusinessIncomeList.Add(temp);
+            BusinessIncomeList.Add(new BusinessIncome());
 
             return BusinessQuantity - 1;
         }

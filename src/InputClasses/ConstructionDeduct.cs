@@ -46,8 +46,7 @@ namespace InputClasses
         /// </summary>
         public int AddConstructionObject()
         {
-            ConstructionObject temp = new ConstructionObject();
-            ConstructionObjectsList.Add(temp);
+            ConstructionObjectsList.Add(new ConstructionObject());
 
             return ConstructionObjectsQuantity - 1;
         }

@@ -54,8 +54,7 @@ namespace InputClasses
         /// </summary>
         public int AddCurrency()
         {
-            CurrencyIncome temp = new CurrencyIncome();
-            CurrencyIncomeList.Add(temp);
+            CurrencyIncomeList.Add(new CurrencyIncome());
 
             return CurrencyQuantity - 1;
         }
@@ -65,8 +64,7 @@ namespace InputClasses
         /// </summary>
         public int AddSourseInfo()
         {
-            SourseInfo temp = new SourseInfo();
-            SourseInfoList.Add(temp);
+            SourseInfoList.Add(new SourseInfo());
 
             return SourseInfoQuantity - 1;
         }
