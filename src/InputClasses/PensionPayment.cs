@@ -28,7 +28,7 @@ namespace InputClasses
             INN = string.Empty;
             KPP = string.Empty;
             ContractNumber = string.Empty;
-            ContractDate = new DateTime(2024, 1, 1); ;
+            ContractDate = new DateTime(2024, 1, 1);
             PaymentsSum = 0;
             SimplifiedReturnSum = 0;
         }
