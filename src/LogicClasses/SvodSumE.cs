@@ -42,10 +42,10 @@ namespace LogicClasses
         /// The quarter totals count only months marked by standard business income. They hold the
         /// amounts before the income cap, so their sum can differ from SumStWithLim.
         /// </summary>
-        public decimal SumST_kv1 { get; set; } = default!;
-        public decimal SumST_kv2 { get; set; } = default!;
-        public decimal SumST_kv3 { get; set; } = default!;
-        public decimal SumST_kv4 { get; set; } = default!;
+        public decimal SumST_kv1 { get; set; }
+        public decimal SumST_kv2 { get; set; }
+        public decimal SumST_kv3 { get; set; }
+        public decimal SumST_kv4 { get; set; }
         public SvodSumE()
         {
         }
