@@ -113,7 +113,7 @@ namespace LogicClasses
                 //С41_Ставка
                 if (item.S31_VidDoh == "25")
                 {
-                    item.Proc = (decimal)ci.TaxRate * 0.01M;
+                    item.Proc = ci.TaxRate * 0.01M;
                     item.S41_Stavka = ci.TaxRate.ToString();
                 }
                 //N50_Курс1
