@@ -436,7 +436,7 @@ namespace LogicClasses
                         break;
                 }
             }
-            // This is the raw requested amount. It is capped at line 444 before it is used.
+            // This is the raw requested amount. It is capped by R1_temp below before it is used.
             InvV = id.P1SecuritiesSum;
 
             //связанные суммы
@@ -481,7 +481,7 @@ namespace LogicClasses
                 // This takes the smaller of the total group 7 loss and the loss on the "_o"
                 // subgroup alone, then floors it at zero. With a total loss of 100 and an "_o"
                 // loss of 60, Ub_75 is 60. If the "_o" subgroup shows a gain, the result is
-                // negative and line 451 turns it into 0.
+                // negative and the next line turns it into 0.
                 Ub_75 = Rash_72_itog - Doh_71_itog > Rash_7_o - Doh_7_o ? Rash_7_o - Doh_7_o : Rash_72_itog - Doh_71_itog;
                 Ub_75 = Ub_75 > 0 ? Ub_75 : 0;
                 Ub_85 = Rash_82_itog - Doh_81_itog > Rash_8_o - Doh_8_o ? Rash_8_o - Doh_8_o : Rash_82_itog - Doh_81_itog;
@@ -528,8 +528,8 @@ namespace LogicClasses
             // 100, it is 200.
             decimal decom = Doh_21 > Rash_22 + Ub_23 ? Doh_21 - Rash_22 - Ub_23 : 0;
             // The digital-asset loss is placed against the part 2 gain first. It is reduced by
-            // what was placed, so only the rest can reach part 3 at line 490. Swapping these steps
-            // would change how the loss is split between parts 2 and 3.
+            // what was placed, so only the rest can reach part 3 through Ub_to3fromCFA. Swapping
+            // these steps would change how the loss is split between parts 2 and 3.
             Ub_to2fromCFA = Ub_CFA > decom ? decom : Ub_CFA;
             Ub_CFA -= Ub_to2fromCFA;
             // decom now holds the part 2 net loss. The digital-asset profit is reduced by at most
@@ -549,7 +549,7 @@ namespace LogicClasses
             Ub_to3fromCFA = Ub_CFA > R3_temp ? R3_temp : Ub_CFA;
             R3_temp -= Ub_to3fromCFA;
             Ub_CFA -= Ub_to3fromCFA;
-            // The digital-asset profit left after line 482 is reduced again by the part 3 net
+            // The digital-asset profit left after Ub_toCFAfrom2 is reduced again by the part 3 net
             // loss. If part 3 has no net loss, Ub_toCFAfrom3 is 0.
             decom = Rash_32 > Doh_31 ? Rash_32 - Doh_31 : 0;
             Ub_toCFAfrom3 = Prib_CFA > decom ? decom : Prib_CFA;
@@ -559,11 +559,11 @@ namespace LogicClasses
             Ub_36 = fromI > R3_temp ? R3_temp : fromI;
             R3_temp -= Ub_36;
             // Ub_37 adds up every deduction placed against part 3. This includes the digital-asset
-            // loss moved in at line 490.
+            // loss moved in through Ub_to3fromCFA.
             Ub_37 = Rash_32 + Ub_33 + Ub_34 + Rash_35_Dop + Ub_36 + Ub_to3fromCFA;
 
             // Profit and loss for parts 4 and 5 are computed as mutually exclusive non-negative
-            // values. Lines 508 onward rely on this.
+            // values. The offsets below rely on this.
             Pr_43 = Doh_41 > Rash_42 ? Doh_41 - Rash_42 : 0; //доходы по налогу Ч.4
             Ub_44 = Rash_42 > Doh_41 ? Rash_42 - Doh_41 : 0; //расходы по налогу Ч.4
             Pr_53 = Doh_51 > Rash_52 ? Doh_51 - Rash_52 : 0;  //доходы по налогу Ч.5
@@ -583,7 +583,7 @@ namespace LogicClasses
             if (Pr_53 > 0)
             {
                 // The second carry-forward goes to the part 5 profit first. Only its remainder,
-                // LY_UB_92 minus Ub_55, is offered to the part 4 profit at line 518. The order of
+                // LY_UB_92 minus Ub_55, is offered to the part 4 profit as Ub_45. The order of
                 // these two blocks therefore matters. For example, with LY_UB_92 100, Pr_53 70 and
                 // Pr_43 50, Ub_55 is 70 and Ub_45 is 30.
                 Ub_55 = Pr_53 > LY_UB_92 ? LY_UB_92 : Pr_53;
@@ -600,7 +600,7 @@ namespace LogicClasses
                 Ub_56 = Ub_49;
             }
             // Whatever part 4 loss is not used by Ub_49 is then offset against the part 1 profit
-            // left after Ub_111. This must run after line 522, because it subtracts Ub_49.
+            // left after Ub_111. This must run after the Ub_49 block, because it subtracts Ub_49.
             if (Pr_17 > Ub_111)
             {
                 Ub_410 = (Ub_44 - Ub_49) > (Pr_17 - Ub_111) ? Pr_17 - Ub_111 : Ub_44 - Ub_49;
@@ -614,8 +614,8 @@ namespace LogicClasses
                 Ub_47 = Ub_58;
             }
             // The part of Ub_18 not used in part 2 (Ub_113) is offset last, against the part 4
-            // profit still left after Ub_45 and Ub_47. It therefore has to follow lines 474 and
-            // 532.
+            // profit still left after Ub_45 and Ub_47. It therefore has to follow the Ub_113 and
+            // Ub_47 blocks.
             if (Pr_43 > (Ub_45+Ub_47))
             {
                 Ub_114 = (Ub_18-Ub_113) > (Pr_43 - Ub_45 - Ub_47) ? Pr_43 - Ub_45 - Ub_47 : Ub_18 - Ub_113;
@@ -627,7 +627,7 @@ namespace LogicClasses
         /// This is the investment-account variant. It uses its own income and subtract codes and
         /// has no digital-asset or coupon codes. It takes no prior-year data, so LY_UB_91 and
         /// LY_UB_92 are set to 0 and Ub_111, Ub_55 and Ub_45 stay at their Reset value of 0. That
-        /// reduces the conditions at lines 947–962 to plain profit checks.
+        /// reduces the conditions of the part 4 and 5 offsets below to plain profit checks.
         /// </summary>
         public void FormSvodSumIIS(ObservableCollection<InputClasses.SourseInfo> RFSourses, ObservableCollection<InputClasses.CurrencyIncome> curIncomes, decimal fromI, InputClasses.InvestmentDeduct id)
         {
