@@ -192,11 +192,11 @@ namespace LogicClasses
             // These hold the running total of each bracket across the quarters. Later increases
             // are capped by the room left in a bracket, and later decreases by what a bracket
             // already holds.
-            decimal i_temp__old_fiz = 0,
-                i_temp__new_fiz = 0,
-                i_temp__ip_fiz = 0,
-                k_temp__old_fiz = 0,
-                k_temp__ip_fiz = 0;
+            decimal total = 0,
+                total_18 = 0,
+                total_20 = 0,
+                total_15 = 0,
+                total_22 = 0;
 
             // Each branch writes only some fields, so without this reset a previous run of another
             // declaration type would leave its amounts and Has flags behind.
@@ -250,17 +250,17 @@ namespace LogicClasses
                 A80 = Math.Min(650_000, sv.N51);
                 A80_15 = Math.Max(0, sv.N51 - 650_000);
 
-                i_temp__old_fiz = A80;
-                k_temp__old_fiz = A80_15;
+                total = A80;
+                total_15 = A80_15;
 
                 // A rise fills the room left in the base bracket first. Continuing the example,
                 // the room is 0, so N52 = 750,000 gives A100 = 0 and A100_15 = 100,000.
                 if (sv.N52 > sv.N51)
                 {
-                    A100 = Math.Max(0, Math.Min(650_000 - i_temp__old_fiz, sv.N52 - sv.N51));
+                    A100 = Math.Max(0, Math.Min(650_000 - total, sv.N52 - sv.N51));
                     A100_15 = Math.Max(0, sv.N52 - sv.N51 - A100);
-                    i_temp__old_fiz += A100;
-                    k_temp__old_fiz += A100_15;
+                    total += A100;
+                    total_15 += A100_15;
                 }
                 else
                 {
@@ -268,37 +268,37 @@ namespace LogicClasses
                     // the base bracket. With a _15 total of 50,000, N51 = 700,000 and N52 =
                     // 620,000 give V110_15 = 50,000 and V110 = 30,000. Equal values land here with
                     // all zeros.
-                    V110_15 = Math.Max(0, Math.Min(k_temp__old_fiz, sv.N51 - sv.N52));
+                    V110_15 = Math.Max(0, Math.Min(total_15, sv.N51 - sv.N52));
                     V110 = Math.Max(0, sv.N51 - sv.N52 - V110_15);
-                    k_temp__old_fiz -= V110_15;
-                    i_temp__old_fiz -= V110;
+                    total_15 -= V110_15;
+                    total -= V110;
                 }
 
                 if (sv.N53 > sv.N52)
                 {
-                    A130 = Math.Max(0, Math.Min(650_000 - i_temp__old_fiz, sv.N53 - sv.N52));
+                    A130 = Math.Max(0, Math.Min(650_000 - total, sv.N53 - sv.N52));
                     A130_15 = Math.Max(0, sv.N53 - sv.N52 - A130);
-                    i_temp__old_fiz += A130;
-                    k_temp__old_fiz += A130_15;
+                    total += A130;
+                    total_15 += A130_15;
                 }
                 else
                 {
-                    V140_15 = Math.Max(0, Math.Min(k_temp__old_fiz, sv.N52 - sv.N53));
+                    V140_15 = Math.Max(0, Math.Min(total_15, sv.N52 - sv.N53));
                     V140 = Math.Max(0, sv.N52 - sv.N53 - V140_15);
-                    k_temp__old_fiz -= V140_15;
-                    i_temp__old_fiz -= V140;
+                    total_15 -= V140_15;
+                    total -= V140;
                 }
 
                 // The running totals are not updated after this step, since no later quarter reads
                 // them.
                 if (sv.N54 > sv.N53)
                 {
-                    A160 = Math.Max(0, Math.Min(650_000 - i_temp__old_fiz, sv.N54 - sv.N53 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
+                    A160 = Math.Max(0, Math.Min(650_000 - total, sv.N54 - sv.N53 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
                     A160_15 = Math.Max(0, sv.N54 - sv.N53 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum - A160);
                 }
                 else
                 {
-                    V170_15 = Math.Max(0, Math.Min(k_temp__old_fiz, sv.N53 - sv.N54));
+                    V170_15 = Math.Max(0, Math.Min(total_15, sv.N53 - sv.N54));
                     V170 = Math.Max(0, sv.N53 - sv.N54 - V170_15);
                 }
 
@@ -322,31 +322,30 @@ namespace LogicClasses
                 A80_20 = Math.Min(6000000, Math.Max(0, sv.N51 - 312000 - 390000 - 2700000));
                 A80_22 = Math.Max(0, sv.N51 - 312000 - 390000 - 2700000 - 6000000);
 
-                // i_temp__old_fiz tracks the base bracket, k_temp__old_fiz tracks _15,
-                // i_temp__new_fiz tracks _18, i_temp__ip_fiz tracks _20 and k_temp__ip_fiz tracks
-                // _22.
-                i_temp__old_fiz = A80;
-                k_temp__old_fiz = A80_15;
-                i_temp__new_fiz = A80_18;
-                i_temp__ip_fiz = A80_20;
-                k_temp__ip_fiz = A80_22;
+                // total tracks the base bracket, and total_15 to total_22 track the bracket of
+                // their suffix.
+                total = A80;
+                total_15 = A80_15;
+                total_18 = A80_18;
+                total_20 = A80_20;
+                total_22 = A80_22;
 
                 // A rise fills the lowest bracket that still has room, then the next. After N51 =
                 // 1,000,000, a value of N52 = 1,100,000 gives A100_18 = 100,000, because the first
                 // two brackets are already full.
                 if (sv.N52 > sv.N51)
                 {
-                    A100 = Math.Max(0, Math.Min(312000 - i_temp__old_fiz, sv.N52 - sv.N51));
-                    A100_15 = Math.Max(0, Math.Min(390_000 - k_temp__old_fiz, sv.N52 - sv.N51 - A100));
-                    A100_18 = Math.Max(0, Math.Min(2700000 - i_temp__new_fiz, sv.N52 - sv.N51 - A100 - A100_15));
-                    A100_20 = Math.Max(0, Math.Min(6000000 - i_temp__ip_fiz, sv.N52 - sv.N51 - A100 - A100_15 - A100_18));
+                    A100 = Math.Max(0, Math.Min(312000 - total, sv.N52 - sv.N51));
+                    A100_15 = Math.Max(0, Math.Min(390_000 - total_15, sv.N52 - sv.N51 - A100));
+                    A100_18 = Math.Max(0, Math.Min(2700000 - total_18, sv.N52 - sv.N51 - A100 - A100_15));
+                    A100_20 = Math.Max(0, Math.Min(6000000 - total_20, sv.N52 - sv.N51 - A100 - A100_15 - A100_18));
                     A100_22 = Math.Max(0, sv.N52 - sv.N51 - A100 - A100_15 - A100_18 - A100_20);
                     
-                    i_temp__old_fiz += A100;
-                    k_temp__old_fiz += A100_15;
-                    i_temp__new_fiz += A100_18;
-                    i_temp__ip_fiz += A100_20;
-                    k_temp__ip_fiz += A100_22;
+                    total += A100;
+                    total_15 += A100_15;
+                    total_18 += A100_18;
+                    total_20 += A100_20;
+                    total_22 += A100_22;
                     
                 }
                 else
@@ -355,46 +354,46 @@ namespace LogicClasses
                     // bracket's running total, and any remainder lands in V110. This is the
                     // reverse of the filling order above. From 1,000,000 to 900,000 this gives
                     // V110_18 = 100,000.
-                    V110_22 = Math.Max(0, Math.Min(k_temp__ip_fiz, sv.N51 - sv.N52));
-                    V110_20 = Math.Max(0, Math.Min(i_temp__ip_fiz, sv.N51 - sv.N52 - V110_22));
-                    V110_18 = Math.Max(0, Math.Min(i_temp__new_fiz, sv.N51 - sv.N52 - V110_22 - V110_20));
-                    V110_15 = Math.Max(0, Math.Min(k_temp__old_fiz, sv.N51 - sv.N52 - V110_22 - V110_20 - V110_18));
+                    V110_22 = Math.Max(0, Math.Min(total_22, sv.N51 - sv.N52));
+                    V110_20 = Math.Max(0, Math.Min(total_20, sv.N51 - sv.N52 - V110_22));
+                    V110_18 = Math.Max(0, Math.Min(total_18, sv.N51 - sv.N52 - V110_22 - V110_20));
+                    V110_15 = Math.Max(0, Math.Min(total_15, sv.N51 - sv.N52 - V110_22 - V110_20 - V110_18));
                     V110 = Math.Max(0, sv.N51 - sv.N52 - V110_22 - V110_20 - V110_18 - V110_15);
 
-                    k_temp__ip_fiz -= V110_22;
-                    i_temp__ip_fiz -= V110_20;
-                    i_temp__new_fiz -= V110_18;
-                    k_temp__old_fiz -= V110_15;
-                    i_temp__old_fiz -= V110;
+                    total_22 -= V110_22;
+                    total_20 -= V110_20;
+                    total_18 -= V110_18;
+                    total_15 -= V110_15;
+                    total -= V110;
                 }
 
                 if (sv.N53 > sv.N52)
                 {
-                    A130 = Math.Max(0, Math.Min(312000 - i_temp__old_fiz, sv.N53 - sv.N52));
-                    A130_15 = Math.Max(0, Math.Min(390_000 - k_temp__old_fiz, sv.N53 - sv.N52 - A130));
-                    A130_18 = Math.Max(0, Math.Min(2700000 - i_temp__new_fiz, sv.N53 - sv.N52 - A130 - A130_15));
-                    A130_20 = Math.Max(0, Math.Min(6000000 - i_temp__ip_fiz, sv.N53 - sv.N52 - A130 - A130_15 - A130_18));
+                    A130 = Math.Max(0, Math.Min(312000 - total, sv.N53 - sv.N52));
+                    A130_15 = Math.Max(0, Math.Min(390_000 - total_15, sv.N53 - sv.N52 - A130));
+                    A130_18 = Math.Max(0, Math.Min(2700000 - total_18, sv.N53 - sv.N52 - A130 - A130_15));
+                    A130_20 = Math.Max(0, Math.Min(6000000 - total_20, sv.N53 - sv.N52 - A130 - A130_15 - A130_18));
                     A130_22 = Math.Max(0, sv.N53 - sv.N52 - A130 - A130_15 - A130_18 - A130_20);
 
-                    i_temp__old_fiz += A130;
-                    k_temp__old_fiz += A130_15;
-                    i_temp__new_fiz += A130_18;
-                    i_temp__ip_fiz += A130_20;
-                    k_temp__ip_fiz += A130_22;
+                    total += A130;
+                    total_15 += A130_15;
+                    total_18 += A130_18;
+                    total_20 += A130_20;
+                    total_22 += A130_22;
                 }
                 else
                 {
-                    V140_22 = Math.Max(0, Math.Min(k_temp__ip_fiz, sv.N52 - sv.N53));
-                    V140_20 = Math.Max(0, Math.Min(i_temp__ip_fiz, sv.N52 - sv.N53 - V140_22));
-                    V140_18 = Math.Max(0, Math.Min(i_temp__new_fiz, sv.N52 - sv.N53 - V140_22 - V140_20));
-                    V140_15 = Math.Max(0, Math.Min(k_temp__old_fiz, sv.N52 - sv.N53 - V140_22 - V140_20 - V140_18));
+                    V140_22 = Math.Max(0, Math.Min(total_22, sv.N52 - sv.N53));
+                    V140_20 = Math.Max(0, Math.Min(total_20, sv.N52 - sv.N53 - V140_22));
+                    V140_18 = Math.Max(0, Math.Min(total_18, sv.N52 - sv.N53 - V140_22 - V140_20));
+                    V140_15 = Math.Max(0, Math.Min(total_15, sv.N52 - sv.N53 - V140_22 - V140_20 - V140_18));
                     V140 = Math.Max(0, sv.N52 - sv.N53 - V140_22 - V140_20 - V140_18 - V140_15);
 
-                    k_temp__ip_fiz -= V140_22;
-                    i_temp__ip_fiz -= V140_20;
-                    i_temp__new_fiz -= V140_18;
-                    k_temp__old_fiz -= V140_15;
-                    i_temp__old_fiz -= V140;
+                    total_22 -= V140_22;
+                    total_20 -= V140_20;
+                    total_18 -= V140_18;
+                    total_15 -= V140_15;
+                    total -= V140;
                 }
 
                 // Both taxes are subtracted in every part, so the five parts sum to the increase
@@ -402,18 +401,18 @@ namespace LogicClasses
                 // brackets first.
                 if (sv.N54 > sv.N53)
                 {
-                    A160 = Math.Max(0, Math.Min(312000 - i_temp__old_fiz, sv.N54 - sv.N53 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
-                    A160_15 = Math.Max(0, Math.Min(390_000 - k_temp__old_fiz, sv.N54 - sv.N53 - A160 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
-                    A160_18 = Math.Max(0, Math.Min(2700000 - i_temp__new_fiz, sv.N54 - sv.N53 - A160 - A160_15 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
-                    A160_20 = Math.Max(0, Math.Min(6000000 - i_temp__ip_fiz, sv.N54 - sv.N53 - A160 - A160_15 - A160_18 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
+                    A160 = Math.Max(0, Math.Min(312000 - total, sv.N54 - sv.N53 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
+                    A160_15 = Math.Max(0, Math.Min(390_000 - total_15, sv.N54 - sv.N53 - A160 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
+                    A160_18 = Math.Max(0, Math.Min(2700000 - total_18, sv.N54 - sv.N53 - A160 - A160_15 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
+                    A160_20 = Math.Max(0, Math.Min(6000000 - total_20, sv.N54 - sv.N53 - A160 - A160_15 - A160_18 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum));
                     A160_22 = Math.Max(0, sv.N54 - sv.N53 - A160 - A160_15 - A160_18 - A160_20 - decl.Business.PatentPaymentSum - decl.Business.TradeTaxSum);
                 }
                 else
                 {
-                    V170_22 = Math.Max(0, Math.Min(k_temp__ip_fiz, sv.N53 - sv.N54));
-                    V170_20 = Math.Max(0, Math.Min(i_temp__ip_fiz, sv.N53 - sv.N54 - V170_22));
-                    V170_18 = Math.Max(0, Math.Min(i_temp__new_fiz, sv.N53 - sv.N54 - V170_22 - V170_20));
-                    V170_15 = Math.Max(0, Math.Min(k_temp__old_fiz, sv.N53 - sv.N54 - V170_22 - V170_20 - V170_18));
+                    V170_22 = Math.Max(0, Math.Min(total_22, sv.N53 - sv.N54));
+                    V170_20 = Math.Max(0, Math.Min(total_20, sv.N53 - sv.N54 - V170_22));
+                    V170_18 = Math.Max(0, Math.Min(total_18, sv.N53 - sv.N54 - V170_22 - V170_20));
+                    V170_15 = Math.Max(0, Math.Min(total_15, sv.N53 - sv.N54 - V170_22 - V170_20 - V170_18));
                     V170 = Math.Max(0, sv.N53 - sv.N54 - V170_22 - V170_20 - V170_18 - V170_15);
                 }
 
