@@ -22,8 +22,6 @@ public class XmlDataLoader
             throw new FileNotFoundException($"The file {filePath} does not exist.");
         }
 
-        var inspectionNumbers = new List<string>();
-
         // The result has one "Code Name" entry per Inspection element, in document order. A
         // missing Code attribute leaves a leading space.
         XDocument doc = XDocument.Load(filePath);
@@ -54,7 +52,6 @@ public class XmlDataLoader
                             select x;
             if (onededuct != null && onededuct.FirstOrDefault() != null)
             {
-                var xmlmax = onededuct.FirstOrDefault().Attribute("MaxSum")?.Value;
                 return (onededuct.FirstOrDefault().Attribute("Code").Value, Convert.ToDecimal(onededuct.FirstOrDefault().Attribute("MaxSum")?.Value ?? "0", CultureInfo.GetCultureInfo("ru-RU")));
             }
             else
@@ -62,7 +59,7 @@ public class XmlDataLoader
                 return (null, null);
             }
         }
-        catch (Exception er)
+        catch (Exception)
         {
             return (null, null);
         }
@@ -262,7 +259,6 @@ public class XmlDataLoader
             throw new FileNotFoundException($"The file {filePath} does not exist.");
         }
 
-        var inspectionNumbers = new List<string>();
         // Codes in the file are trimmed before comparison, but val is not. If several countries
         // share a code, the first one's text is returned; no match returns "".
         var mycode = from x in XDocument.Load(filePath).Descendants("Country")
@@ -340,7 +336,6 @@ public class XmlDataLoader
     public List<string> LoadDULFromXML(string filePath)
     {
         var assembly = Assembly.GetExecutingAssembly();
-        var inspectionNumbers = new List<string>();
 
         XDocument doc = XDocument.Load(assembly.GetManifestResourceStream(filePath));
 
