@@ -80,7 +80,7 @@ public class XmlDataLoader
         if (onededuct != null && onededuct.FirstOrDefault() != null)
         {
 
-            var y = new DeductionXML
+            return new DeductionXML
             {
                 Code = onededuct.FirstOrDefault().Attribute("Code")?.Value,
                 Name = onededuct.FirstOrDefault().Attribute("Name")?.Value,
@@ -90,8 +90,6 @@ public class XmlDataLoader
                 Equivalent = bool.Parse(onededuct.FirstOrDefault().Attribute("Equivalent")?.Value ?? "false"),
                 MaxSum = Convert.ToDecimal(onededuct.FirstOrDefault().Attribute("MaxSum")?.Value ?? "0", CultureInfo.GetCultureInfo("ru-RU"))
             };
-
-            return y;
         }
 
 
@@ -179,8 +177,7 @@ public class XmlDataLoader
         // at the end.
         if (incomes.Count > 12)
         {
-            IncomeXML myincome = new IncomeXML();
-            incomes.Add(myincome);
+            incomes.Add(new IncomeXML());
         }
         return incomes;
     }
@@ -293,8 +290,7 @@ public class XmlDataLoader
                                            .FirstOrDefault(t => t.Attribute("Date").Value == date.ToString("dd.MM.yyyy"));
             if (rateAndQuantity != null)
             {
-                var currency = rateAndQuantity.Attribute("Rate").Value;
-                return (rateAndQuantity.Attribute("Quantity").Value + " " + currency);
+                return (rateAndQuantity.Attribute("Quantity").Value + " " + rateAndQuantity.Attribute("Rate").Value);
             }
 
             var closestRateAndQuantity = country.Descendants("TendersDateRate")
