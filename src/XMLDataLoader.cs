@@ -273,7 +273,7 @@ public class XmlDataLoader
     /// is returned as "Quantity Rate Date", three parts instead of two. An unknown currency, or no
     /// earlier rate, returns a single space.
     /// </summary>
-    public string LoadRateAndQuantityIncomeFromXML(string filePath, DateTime date, string countryCode)
+    public string LoadRateAndQuantityIncomeFromXML(string filePath, DateTime date, string currencyCode)
     {
         if (!File.Exists(filePath))
         {
@@ -282,18 +282,18 @@ public class XmlDataLoader
 
         XDocument doc = XDocument.Load(filePath);
 
-        var country = doc.Descendants("Currency")
-                         .FirstOrDefault(c => c.Attribute("Code").Value == countryCode);
-        if (country != null)
+        var currency = doc.Descendants("Currency")
+                         .FirstOrDefault(c => c.Attribute("Code").Value == currencyCode);
+        if (currency != null)
         {
-            var rateAndQuantity = country.Descendants("TendersDateRate")
+            var rateAndQuantity = currency.Descendants("TendersDateRate")
                                            .FirstOrDefault(t => t.Attribute("Date").Value == date.ToString("dd.MM.yyyy"));
             if (rateAndQuantity != null)
             {
                 return (rateAndQuantity.Attribute("Quantity").Value + " " + rateAndQuantity.Attribute("Rate").Value);
             }
 
-            var closestRateAndQuantity = country.Descendants("TendersDateRate")
+            var closestRateAndQuantity = currency.Descendants("TendersDateRate")
                 .Select(t => new
                 {
                     Date = DateTime.ParseExact(t.Attribute("Date").Value, "dd.MM.yyyy", null),
@@ -314,7 +314,7 @@ public class XmlDataLoader
     }
 
 
-    public List<string> LoadCountryCodesFromXML(string filePath)
+    public List<string> LoadCurrencyCodesFromXML(string filePath)
     {
         if (!File.Exists(filePath))
         {
@@ -322,10 +322,10 @@ public class XmlDataLoader
         }
 
         XDocument doc = XDocument.Load(filePath);
-        var countryCodes = from c in doc.Descendants("Currency")
-                           select c.Attribute("Code").Value + " " + c.Attribute("Name").Value;
+        var currencyCodes = from c in doc.Descendants("Currency")
+                            select c.Attribute("Code").Value + " " + c.Attribute("Name").Value;
 
-        return countryCodes.ToList();
+        return currencyCodes.ToList();
     }
 
 

@@ -478,7 +478,7 @@ namespace Declaration2024.ViewModels
             HoldDate = c.HoldDate;
             CurrencyCode = c.CurrencyCode;
             CurrencyName = c.CurrencyCode.Length == 0 ? string.Empty
-                : new XmlDataLoader().LoadCountryCodesFromXML(CurrencyPath).FirstOrDefault(x => x.StartsWith(c.CurrencyCode + " "))?.Split(' ', 2)[1] ?? string.Empty;
+                : new XmlDataLoader().LoadCurrencyCodesFromXML(CurrencyPath).FirstOrDefault(x => x.StartsWith(c.CurrencyCode + " "))?.Split(' ', 2)[1] ?? string.Empty;
             IncomeUnits = c.CurrencyUnits;
             HoldUnits = c.CurrencyUnitsHoldDate;
             IncomeRate = Null(c.CurrencyExchange);

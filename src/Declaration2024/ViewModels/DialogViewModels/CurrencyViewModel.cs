@@ -16,7 +16,7 @@ namespace Declaration2024.ViewModels.DialogViewModels
         public CurrencyViewModel(XmlDataLoader xmlDataLoader, string filePath, Window window)
         {
             _window = window;
-            ListCurrency = xmlDataLoader.LoadCountryCodesFromXML(filePath);
+            ListCurrency = xmlDataLoader.LoadCurrencyCodesFromXML(filePath);
             OkCommand = ReactiveCommand.Create(() => _window.Close(SelectedItem));
             CancelCommand = ReactiveCommand.Create(() => _window.Close());
         }
