@@ -27,7 +27,7 @@ public class XmlDataLoader
         XDocument doc = XDocument.Load(filePath);
 
         var numbers = from x in doc.Descendants("Inspection")
-                      select x.Attribute("Code")?.Value.ToString() + " " + x.Value;
+                      select x.Attribute("Code")?.Value + " " + x.Value;
 
         return numbers.ToList();
     }
@@ -225,7 +225,7 @@ public class XmlDataLoader
 
         List<string> oksm = new List<string>();
         oksm = (from x in XDocument.Load(filePath).Descendants("Country")
-                select x.Attribute("Code")?.Value.ToString() + " " + x.Value).ToList();
+                select x.Attribute("Code")?.Value + " " + x.Value).ToList();
         // Change and Del both drop the last Country entry, so the file is expected to end with the
         // 999 entry. Change then replaces it with the fixed 999 text. On an empty list nothing is
         // removed.
@@ -338,7 +338,7 @@ public class XmlDataLoader
         // Each entry is "Kod Name$Mask". Callers split it on '$' to get the input mask for that
         // document type.
         var numbers = from x in doc.Descendants("SpDUL")
-                      select x.Attribute("Kod")?.Value.ToString() + " " + x.Attribute("Name")?.Value.ToString() + "$" + x.Attribute("Mask")?.Value.ToString();
+                      select x.Attribute("Kod")?.Value + " " + x.Attribute("Name")?.Value + "$" + x.Attribute("Mask")?.Value;
         return numbers.ToList();
 
     }
