@@ -523,19 +523,19 @@ namespace LogicClasses
                 Ub_113 = Ub_18 > Doh_21 - Rash_22 ? Doh_21 - Rash_22 : Ub_18;
                 Ub_23 = Ub_113;
             }
-            // decom is a scratch variable reused for three different limits. Here it is the part 2
+            // limit is set anew for each of the three caps below. Here it is the part 2
             // gain still left after Ub_23. For example, with Doh_21 500, Rash_22 200 and Ub_23
             // 100, it is 200.
-            decimal decom = Doh_21 > Rash_22 + Ub_23 ? Doh_21 - Rash_22 - Ub_23 : 0;
+            decimal limit = Doh_21 > Rash_22 + Ub_23 ? Doh_21 - Rash_22 - Ub_23 : 0;
             // The digital-asset loss is placed against the part 2 gain first. It is reduced by
             // what was placed, so only the rest can reach part 3 through Ub_to3fromCFA. Swapping
             // these steps would change how the loss is split between parts 2 and 3.
-            Ub_to2fromCFA = Ub_CFA > decom ? decom : Ub_CFA;
+            Ub_to2fromCFA = Ub_CFA > limit ? limit : Ub_CFA;
             Ub_CFA -= Ub_to2fromCFA;
-            // decom now holds the part 2 net loss. The digital-asset profit is reduced by at most
+            // limit now holds the part 2 net loss. The digital-asset profit is reduced by at most
             // that amount.
-            decom = Rash_22 > Doh_21 ? Rash_22 - Doh_21 : 0;
-            Ub_toCFAfrom2 = Prib_CFA > decom ? decom : Prib_CFA;
+            limit = Rash_22 > Doh_21 ? Rash_22 - Doh_21 : 0;
+            Ub_toCFAfrom2 = Prib_CFA > limit ? limit : Prib_CFA;
             Prib_CFA -= Ub_toCFAfrom2;
 
             Ub_33 = Ub_76 > R3_temp ? R3_temp : Ub_76;
@@ -551,8 +551,8 @@ namespace LogicClasses
             Ub_CFA -= Ub_to3fromCFA;
             // The digital-asset profit left after Ub_toCFAfrom2 is reduced again by the part 3 net
             // loss. If part 3 has no net loss, Ub_toCFAfrom3 is 0.
-            decom = Rash_32 > Doh_31 ? Rash_32 - Doh_31 : 0;
-            Ub_toCFAfrom3 = Prib_CFA > decom ? decom : Prib_CFA;
+            limit = Rash_32 > Doh_31 ? Rash_32 - Doh_31 : 0;
+            Ub_toCFAfrom3 = Prib_CFA > limit ? limit : Prib_CFA;
             Prib_CFA -= Ub_toCFAfrom3;
             // The fromI amount takes whatever part 3 remainder is left last of all. With R3_temp
             // 50 and fromI 80, Ub_36 is 50.
