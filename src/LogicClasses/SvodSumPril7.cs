@@ -85,29 +85,29 @@ namespace LogicClasses
                 {
                     // Picks the object that has no price, meaning the property already owned. Its
                     // date and share decide the cap and the share rate.
-                    int figure = (cd.ConstructionObjectsList[0].PriceSum > 0 ? 0 : 1);
-                    if (cd.ConstructionObjectsList[figure].IsInvestment)
+                    int owned = (cd.ConstructionObjectsList[0].PriceSum > 0 ? 0 : 1);
+                    if (cd.ConstructionObjectsList[owned].IsInvestment)
                     {
-                        if (cd.ConstructionObjectsList[figure].ActDate.Year < 2008) cap = 1;
-                        if (cd.ConstructionObjectsList[figure].ActDate.Year < 2014) //до 2014 доля расчитывается
+                        if (cd.ConstructionObjectsList[owned].ActDate.Year < 2008) cap = 1;
+                        if (cd.ConstructionObjectsList[owned].ActDate.Year < 2014) //до 2014 доля расчитывается
                         {
                             // A zero denominator is replaced by 1 so the division never throws.
                             // The share then equals the numerator itself.
-                            int localzn = (cd.ConstructionObjectsList[figure].ShareDenominator == 0) ? 1 : cd.ConstructionObjectsList[figure].ShareDenominator;
-                            shareRate = (decimal)cd.ConstructionObjectsList[figure].ShareNumerator / (decimal)localzn;
+                            int localzn = (cd.ConstructionObjectsList[owned].ShareDenominator == 0) ? 1 : cd.ConstructionObjectsList[owned].ShareDenominator;
+                            shareRate = (decimal)cd.ConstructionObjectsList[owned].ShareNumerator / (decimal)localzn;
                             // Marks the object so the share is printed. This changes the caller's
                             // object as a side effect.
-                            cd.ConstructionObjectsList[figure].IsPrintDolya = true;
+                            cd.ConstructionObjectsList[owned].IsPrintDolya = true;
                         }
                     }
                     else
                     {
-                        if (cd.ConstructionObjectsList[figure].RegRightDate.Year < 2008) cap = 1;
-                        if (cd.ConstructionObjectsList[figure].RegRightDate.Year < 2014) //до 2014 доля расчитывается
+                        if (cd.ConstructionObjectsList[owned].RegRightDate.Year < 2008) cap = 1;
+                        if (cd.ConstructionObjectsList[owned].RegRightDate.Year < 2014) //до 2014 доля расчитывается
                         {
-                            int localzn = (cd.ConstructionObjectsList[figure].ShareDenominator == 0) ? 1 : cd.ConstructionObjectsList[figure].ShareDenominator;
-                            shareRate = (decimal)cd.ConstructionObjectsList[figure].ShareNumerator / (decimal)localzn;
-                            cd.ConstructionObjectsList[figure].IsPrintDolya = true;
+                            int localzn = (cd.ConstructionObjectsList[owned].ShareDenominator == 0) ? 1 : cd.ConstructionObjectsList[owned].ShareDenominator;
+                            shareRate = (decimal)cd.ConstructionObjectsList[owned].ShareNumerator / (decimal)localzn;
+                            cd.ConstructionObjectsList[owned].IsPrintDolya = true;
                         }
                     }
                 }
