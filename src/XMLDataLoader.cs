@@ -22,14 +22,12 @@ public class XmlDataLoader
             throw new FileNotFoundException($"The file {filePath} does not exist.");
         }
 
-        var inspectionNumbers = new List<string>();
-
         // The result has one "Code Name" entry per Inspection element, in document order. A
         // missing Code attribute leaves a leading space.
         XDocument doc = XDocument.Load(filePath);
 
         var numbers = from x in doc.Descendants("Inspection")
-                      select x.Attribute("Code")?.Value.ToString() + " " + x.Value;
+                      select x.Attribute("Code")?.Value + " " + x.Value;
 
         return numbers.ToList();
     }
@@ -54,7 +52,6 @@ public class XmlDataLoader
                             select x;
             if (onededuct != null && onededuct.FirstOrDefault() != null)
             {
-                var xmlmax = onededuct.FirstOrDefault().Attribute("MaxSum")?.Value;
                 return (onededuct.FirstOrDefault().Attribute("Code").Value, Convert.ToDecimal(onededuct.FirstOrDefault().Attribute("MaxSum")?.Value ?? "0", CultureInfo.GetCultureInfo("ru-RU")));
             }
             else
@@ -62,7 +59,7 @@ public class XmlDataLoader
                 return (null, null);
             }
         }
-        catch (Exception er)
+        catch (Exception)
         {
             return (null, null);
         }
@@ -83,7 +80,7 @@ public class XmlDataLoader
         if (onededuct != null && onededuct.FirstOrDefault() != null)
         {
 
-            var y = new DeductionXML
+            return new DeductionXML
             {
                 Code = onededuct.FirstOrDefault().Attribute("Code")?.Value,
                 Name = onededuct.FirstOrDefault().Attribute("Name")?.Value,
@@ -93,8 +90,6 @@ public class XmlDataLoader
                 Equivalent = bool.Parse(onededuct.FirstOrDefault().Attribute("Equivalent")?.Value ?? "false"),
                 MaxSum = Convert.ToDecimal(onededuct.FirstOrDefault().Attribute("MaxSum")?.Value ?? "0", CultureInfo.GetCultureInfo("ru-RU"))
             };
-
-            return y;
         }
 
 
@@ -182,8 +177,7 @@ public class XmlDataLoader
         // at the end.
         if (incomes.Count > 12)
         {
-            IncomeXML myincome = new IncomeXML();
-            incomes.Add(myincome);
+            incomes.Add(new IncomeXML());
         }
         return incomes;
     }
@@ -231,7 +225,7 @@ public class XmlDataLoader
 
         List<string> oksm = new List<string>();
         oksm = (from x in XDocument.Load(filePath).Descendants("Country")
-                select x.Attribute("Code")?.Value.ToString() + " " + x.Value).ToList();
+                select x.Attribute("Code")?.Value + " " + x.Value).ToList();
         // Change and Del both drop the last Country entry, so the file is expected to end with the
         // 999 entry. Change then replaces it with the fixed 999 text. On an empty list nothing is
         // removed.
@@ -262,7 +256,6 @@ public class XmlDataLoader
             throw new FileNotFoundException($"The file {filePath} does not exist.");
         }
 
-        var inspectionNumbers = new List<string>();
         // Codes in the file are trimmed before comparison, but val is not. If several countries
         // share a code, the first one's text is returned; no match returns "".
         var mycode = from x in XDocument.Load(filePath).Descendants("Country")
@@ -280,7 +273,7 @@ public class XmlDataLoader
     /// is returned as "Quantity Rate Date", three parts instead of two. An unknown currency, or no
     /// earlier rate, returns a single space.
     /// </summary>
-    public string LoadRateAndQuantityIncomeFromXML(string filePath, DateTime date, string countryCode)
+    public string LoadRateAndQuantityIncomeFromXML(string filePath, DateTime date, string currencyCode)
     {
         if (!File.Exists(filePath))
         {
@@ -289,19 +282,18 @@ public class XmlDataLoader
 
         XDocument doc = XDocument.Load(filePath);
 
-        var country = doc.Descendants("Currency")
-                         .FirstOrDefault(c => c.Attribute("Code").Value == countryCode);
-        if (country != null)
+        var currency = doc.Descendants("Currency")
+                         .FirstOrDefault(c => c.Attribute("Code").Value == currencyCode);
+        if (currency != null)
         {
-            var rateAndQuantity = country.Descendants("TendersDateRate")
+            var rateAndQuantity = currency.Descendants("TendersDateRate")
                                            .FirstOrDefault(t => t.Attribute("Date").Value == date.ToString("dd.MM.yyyy"));
             if (rateAndQuantity != null)
             {
-                var currency = rateAndQuantity.Attribute("Rate").Value;
-                return (rateAndQuantity.Attribute("Quantity").Value + " " + currency);
+                return (rateAndQuantity.Attribute("Quantity").Value + " " + rateAndQuantity.Attribute("Rate").Value);
             }
 
-            var closestRateAndQuantity = country.Descendants("TendersDateRate")
+            var closestRateAndQuantity = currency.Descendants("TendersDateRate")
                 .Select(t => new
                 {
                     Date = DateTime.ParseExact(t.Attribute("Date").Value, "dd.MM.yyyy", null),
@@ -322,7 +314,7 @@ public class XmlDataLoader
     }
 
 
-    public List<string> LoadCountryCodesFromXML(string filePath)
+    public List<string> LoadCurrencyCodesFromXML(string filePath)
     {
         if (!File.Exists(filePath))
         {
@@ -330,24 +322,23 @@ public class XmlDataLoader
         }
 
         XDocument doc = XDocument.Load(filePath);
-        var countryCodes = from c in doc.Descendants("Currency")
-                           select c.Attribute("Code").Value + " " + c.Attribute("Name").Value;
+        var currencyCodes = from c in doc.Descendants("Currency")
+                            select c.Attribute("Code").Value + " " + c.Attribute("Name").Value;
 
-        return countryCodes.ToList();
+        return currencyCodes.ToList();
     }
 
 
     public List<string> LoadDULFromXML(string filePath)
     {
         var assembly = Assembly.GetExecutingAssembly();
-        var inspectionNumbers = new List<string>();
 
         XDocument doc = XDocument.Load(assembly.GetManifestResourceStream(filePath));
 
         // Each entry is "Kod Name$Mask". Callers split it on '$' to get the input mask for that
         // document type.
         var numbers = from x in doc.Descendants("SpDUL")
-                      select x.Attribute("Kod")?.Value.ToString() + " " + x.Attribute("Name")?.Value.ToString() + "$" + x.Attribute("Mask")?.Value.ToString();
+                      select x.Attribute("Kod")?.Value + " " + x.Attribute("Name")?.Value + "$" + x.Attribute("Mask")?.Value;
         return numbers.ToList();
 
     }
