@@ -25,13 +25,13 @@ namespace Declaration2024.ViewModels
     public class XmlTabModel : ReactiveObject
     {
         /// <summary>
-        /// Lower and upper bounds that the date setters clamp to. maxd ends at 23:59:59 so that any
+        /// Lower and upper bounds that the date setters clamp to. maxDate ends at 23:59:59 so that any
         /// time on its last day still falls inside the range.
         /// </summary>
         DateTime minSpr = new DateTime(2024, 1, 1);
         DateTime minBirth = new DateTime(1900, 1, 1);
         DateTime minDoc = new DateTime(1990, 1, 1);
-        DateTime maxd = new(2028, 12, 31, 23, 59, 59);
+        DateTime maxDate = new(2028, 12, 31, 23, 59, 59);
 
         private int _selectedType;
 
@@ -572,7 +572,7 @@ namespace Declaration2024.ViewModels
             get => _dateSprav;
             set
             {
-                if (value > maxd) value = maxd;
+                if (value > maxDate) value = maxDate;
                 if (value < minSpr) value = minSpr;
                 this.RaiseAndSetIfChanged(ref _dateSprav, value);
                 _sprav.DateSprav = value.Date;
@@ -623,7 +623,7 @@ namespace Declaration2024.ViewModels
         }
 
         /// <summary>
-        /// Birth dates are clamped to the range from 1900-01-01 to maxd. For example, 1899-12-31 is
+        /// Birth dates are clamped to the range from 1900-01-01 to maxDate. For example, 1899-12-31 is
         /// stored as 1900-01-01.
         /// </summary>
         public DateTime NPDateOfBirthday
@@ -631,7 +631,7 @@ namespace Declaration2024.ViewModels
             get => _nPDateOfBirthday;
             set
             {
-                if (value > maxd) value = maxd;
+                if (value > maxDate) value = maxDate;
                 if (value < minBirth) value = minBirth;
                 this.RaiseAndSetIfChanged(ref _nPDateOfBirthday, value);
                 _sprav.NP.DateOfBirthday = value.Date;
@@ -639,14 +639,14 @@ namespace Declaration2024.ViewModels
         }
 
         /// <summary>
-        /// Document dates are clamped to the range from 1990-01-01 to maxd.
+        /// Document dates are clamped to the range from 1990-01-01 to maxDate.
         /// </summary>
         public DateTime NPDateDoc
         {
             get => _nPDateDoc;
             set
             {
-                if (value > maxd) value = maxd;
+                if (value > maxDate) value = maxDate;
                 if (value < minDoc ) value = minDoc ;
                 this.RaiseAndSetIfChanged(ref _nPDateDoc, value);
                 _sprav.NP.DateDoc = value.Date;
@@ -773,7 +773,7 @@ namespace Declaration2024.ViewModels
             get => _clientDateOfBirthday;
             set
             {
-                if (value > maxd) value = maxd;
+                if (value > maxDate) value = maxDate;
                 if (value < minBirth) value = minBirth;
                 this.RaiseAndSetIfChanged(ref _clientDateOfBirthday, value);
                 _sprav.Client.DateOfBirthday = value.Date;
@@ -785,7 +785,7 @@ namespace Declaration2024.ViewModels
             get => _clientDateDoc;
             set
             {
-                if (value > maxd) value = maxd;
+                if (value > maxDate) value = maxDate;
                 if (value < minDoc) value = minDoc;
                 this.RaiseAndSetIfChanged(ref _clientDateDoc, value);
                 _sprav.Client.DateDoc = value.Date;
@@ -869,7 +869,7 @@ namespace Declaration2024.ViewModels
             get => _agrDate;
             set
             {
-                if (value > maxd) value = maxd;
+                if (value > maxDate) value = maxDate;
                 if (value < minDoc) value = minDoc;
                 this.RaiseAndSetIfChanged(ref _agrDate, value);
                 _sprav.AgrDate = value.Date;
