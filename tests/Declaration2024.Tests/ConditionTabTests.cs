@@ -100,4 +100,23 @@ public class ConditionTabTests
         (vm.IncpectionNumber, vm.OKTMO) = ("77 01", "4538-2000");
         Assert.Equal(("7701", "45382000"), (decl.InspectionNumber, decl.PersonInfo.OKTMO));
     }
+
+    [AvaloniaFact]
+    public void A_loaded_personal_return_shows_Lichno_from_another_tab()
+    {
+        var (window, service) = Open(new DeclarationClass());
+        var vm = service.GetConditionTabViewModel();
+        vm.IsFl = true;
+        window.FindControl<TabItem>("PersonInfoTab")!.IsSelected = true;
+        Dispatcher.UIThread.RunJobs();
+
+        var decl = new DeclarationClass();
+        vm.LoadToView(decl);
+        Assert.Equal((true, false, DeclGrantingTypeEnum.Personal), (vm.IsPersonally, vm.IsFl, decl.DeclGrantingType));
+
+        // A return filed through a representative still shows him.
+        decl = new DeclarationClass { DeclGrantingType = DeclGrantingTypeEnum.TrustFace };
+        vm.LoadToView(decl);
+        Assert.Equal((false, true, DeclGrantingTypeEnum.TrustFace), (vm.IsPersonally, vm.IsFl, decl.DeclGrantingType));
+    }
 }

@@ -110,10 +110,9 @@ namespace Declaration2024.ViewModels
             _isInLoad = true;
             OKTMO = declarationClass.PersonInfo.OKTMO ?? string.Empty;
             IsPersonally = declarationClass.DeclGrantingType == InputClasses.DeclGrantingTypeEnum.Personal;
-            // A declaration that is not personal is shown as filed through a representative;
-            // IsPersonally is never set back to true here for a personal one.
-            if(!IsPersonally)
-                IsFl = true;
+            // A declaration that is not personal is shown as filed through a representative, and a
+            // personal one is not: the radio group does not clear IsFl while the tab is not shown.
+            IsFl = !IsPersonally;
             RepresentativeName = declarationClass.RepresentativeName ?? string.Empty;
             RepresentativeSurName = declarationClass.RepresentativeSurName ?? string.Empty;
             RepresentativePatronymic = declarationClass.RepresentativePatronymic ?? string.Empty;
